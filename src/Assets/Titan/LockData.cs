@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LockData {
+	public bool available;
+	public string message;
+}

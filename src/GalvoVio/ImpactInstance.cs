@@ -1,0 +1,61 @@
+using UnityEngine;
+
+public class ImpactInstance : MonoBehaviour
+{
+	public GameObject parent;
+
+	private bool start;
+
+	private SkeletonAnimation skeletonAnimation;
+
+	public void Init(GameObject target)
+	{
+		if (target != null)
+		{
+			parent = target;
+		}
+		skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+		skeletonAnimation.state.Event += Event;
+		ForceAnimation(0, "effect");
+		start = true;
+	}
+
+	private void Update()
+	{
+		if (start && !(parent == null))
+		{
+			base.transform.position = new Vector3(parent.transform.position.x, base.transform.position.y, parent.transform.position.z - 0.01f);
+		}
+	}
+
+	private void Event(Spine.AnimationState state, int trackIndex, Spine.Event e)
+	{
+		if (e.ToString() == "End")
+		{
+			Object.Destroy(base.gameObject);
+		}
+	}
+
+	public void ForceAnimation(int state, string name)
+	{
+		skeletonAnimation.state.ClearTracks();
+		skeletonAnimation.state.AddAnimation(0, "" + name, loop: false, 0f);
+	}
+
+	private Transform FindTransform(Transform parent, string name)
+	{
+		if (parent.name.Equals(name))
+		{
+			return parent;
+		}
+		foreach (Transform item in parent)
+		{
+			Transform transform = FindTransform(item, name);
+			if (transform != null)
+			{
+				return transform;
+			}
+		}
+		return null;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SoundsConstants : MonoBehaviour {
+	public GameObject soundLoop;
+	public GameObject soundOnce;
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class MapBannerClose : MonoBehaviour
+{
+		float x0, y0, z0;
+	
+		void Start ()
+		{
+				x0 = transform.localScale.x;
+				y0 = transform.localScale.y;
+				z0 = transform.localScale.z;
+		}
+	
+		void Update ()
+		{
+	
+		}
+
+		void OnMouseDown ()
+		{
+				transform.localScale = new Vector3 (x0 * 0.9f, y0 * 0.9f, z0);
+		}
+
+		void OnMouseUp ()
+		{
+				transform.localScale = new Vector3 (x0, y0, z0);
+		}
+	
+		void OnMouseUpAsButton ()
+		{
+				transform.localScale = new Vector3 (x0, y0, z0);
+		
+				transform.parent.gameObject.SetActive (false);
+		}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class TacticTactics : MonoBehaviour {
+	public int objectValue;
+}
