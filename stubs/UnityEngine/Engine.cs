@@ -212,8 +212,8 @@ namespace UnityEngine
 			for (var t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
 				foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly && t.Assembly == typeof(Engine).Assembly) continue;
-					if (t == typeof(Component) || t == typeof(Behaviour)) continue;
+					// Unity copies what it serializes: public fields and [SerializeField] ones, not [NonSerialized] or readonly.
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			var b = from as Behaviour;

@@ -28,7 +28,7 @@ namespace UnityEngine
 				var target = p[1].Trim().Split(':');
 				uri.Host = target[0];
 				uri.Port = target.Length > 1 ? int.Parse(target[1]) : (uri.Scheme == "https" ? 443 : 80);
-				return uri.Uri.ToString();
+				return uri.Uri.AbsoluteUri;
 			}
 			return url;
 		}

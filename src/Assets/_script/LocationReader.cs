@@ -21,6 +21,7 @@ public class LocationReader : MonoBehaviour {
 	void Update() {
 		if (connection != null) {
 			if (connection.isDone) {
+				WWW done = connection;
 				if (connectionStatus == "readIp") {
 					if (!String.IsNullOrEmpty(connection.error)) {
 						Debug.Log("LocationReader: IP read response fault: " + connection.error);
@@ -45,7 +46,7 @@ public class LocationReader : MonoBehaviour {
 						}
 					}
 				}
-				connection = null;
+				if (connection == done) connection = null;
 			} else if (connectionTimer > 0) {
 				connectionTimer -= Time.deltaTime;
 				

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Spine;
-using Spine.Unity;
-using Spine.Unity.Modules;
 
 public class EffectOthers : MonoBehaviour {
 
