@@ -1,0 +1,5 @@
+
+public static class Constants
+{
+	public enum PresetCharacterType { Melee, Range, Magic }
+}
