@@ -18,7 +18,7 @@ namespace UnityEngine
 	public class Texture : Object { }
 	public class Texture2D : Texture { }
 	public class Sprite : Object { }
-	public class AudioClip : Object { }
+	public class AudioClip : Object { public float length; }
 	public class Font : Object { }
 	public class TextAsset : Object
 	{
@@ -56,9 +56,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool loop;
+		float endTime;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = clip != null; }
+		public void Play() { isPlaying = clip != null; endTime = Time.time + (clip == null ? 0 : clip.length); }
 		public void Stop() { isPlaying = false; }
+		void Update() { if (isPlaying && Time.time >= endTime) isPlaying = false; }
 	}
 
 	public class Camera : Behaviour

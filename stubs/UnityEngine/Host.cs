@@ -60,6 +60,13 @@ namespace UnityEngine
 			Application.FinishLoad();
 		}
 
+		/// <summary>Makes an object and its children a prefab: out of the scene, no messages; Instantiate copies it.</summary>
+		public static GameObject Prefab(GameObject root)
+		{
+			foreach (var g in Engine.Hierarchy(root).ToList()) { g.asset = true; Engine.objects.Remove(g); }
+			return root;
+		}
+
 		/// <summary>Registers an asset that Resources.Load(path) returns (prefabs, skeleton data, text).</summary>
 		public static void Register(string path, Object asset) { Resources.registered[path] = asset; }
 
@@ -112,6 +119,9 @@ namespace UnityEngine
 			Event.current = new Event();
 		}
 
+		/// <summary>The player closes the game: as Unity does on quit, PlayerPrefs are written to disk.</summary>
+		public static void Quit() { PlayerPrefs.Save(); }
+
 		/// <summary>A fresh process: no objects, no coroutines, PlayerPrefs read again from their file, time at zero.</summary>
 		public static void Reset()
 		{
@@ -128,6 +138,7 @@ namespace UnityEngine
 			Resources.registered.Clear();
 			PlayerPrefs.Reload();
 			GUI.typed.Clear();
+			Social.Deactivate();
 			Time.time = 0;
 			Time.timeScale = 1;
 		}

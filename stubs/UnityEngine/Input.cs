@@ -141,6 +141,7 @@ namespace UnityEngine
 
 		/// <summary>The platform sign-in goes through; without an activated one no user can sign in.</summary>
 		public static SocialPlatforms.ISocialPlatform Active = new NoPlatform();
+		internal static void Deactivate() { Active = new NoPlatform(); }
 		public static SocialPlatforms.ILocalUser localUser { get { return Active.localUser; } }
 	}
 }

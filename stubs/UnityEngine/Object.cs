@@ -39,7 +39,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
-		internal bool awoken;
+		internal bool awoken, asset;
 		public string tag = "Untagged";
 		public int layer;
 		public Transform transform { get; private set; }
@@ -60,7 +60,7 @@ namespace UnityEngine
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy
 		{
-			get { return activeSelfFlag && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return activeSelfFlag && !destroyed && !asset && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)
@@ -95,7 +95,7 @@ namespace UnityEngine
 			c.gameObject = this;
 			components.Add(c);
 			var b = c as Behaviour;
-			if (b != null && activeInHierarchy) { Engine.Awake(b); if (b.enabled) Engine.Send(b, "OnEnable"); }
+			if (b != null && activeInHierarchy && Host.building == 0) { Engine.Awake(b); if (b.enabled) Engine.Send(b, "OnEnable"); }
 			return c;
 		}
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,8 +14,24 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
+		Host.Reset();
+		FreshStatics();
 		Host.PlayerPrefsFolder = prefsFolder;
 		Host.Reset();
+		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_ID", "player-1");
+		Environment.SetEnvironmentVariable("SIGNIN_PLAYER_NAME", "Tester");
+	}
+
+	/// <summary>The game's and the plugins' static state as a new process has it: defaults, then the static initializers.</summary>
+	static void FreshStatics()
+	{
+		var types = typeof(PresetData).Assembly.GetTypes().Concat(typeof(GoogleAnalyticsV3).Assembly.GetTypes().Where(t => t.Namespace == null || !t.Namespace.StartsWith("UnityEngine")));
+		foreach (var type in types.Where(t => !t.IsGenericTypeDefinition))
+		{
+			foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral))
+				f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	public void Dispose()
