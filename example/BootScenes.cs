@@ -46,7 +46,7 @@ public static class BootScenes
 		return loading.AddComponent<LoadingAtlas>();
 	}
 
-	static void SoundPrefabs()
+	public static void SoundPrefabs()
 	{
 		var once = Make("SoundOnce");
 		once.AddComponent<AudioSource>();
