@@ -116,7 +116,5 @@ public static class BootScenes
 		});
 
 		Host.RegisterScene(4, "Loading", () => Make("LoadingConstants").AddComponent<LoadingConstants>());
-		Host.RegisterScene(5, "Story", null);
-		Host.RegisterScene(6, "MapPlay", null);
 	}
 }

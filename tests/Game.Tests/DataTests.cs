@@ -136,8 +136,9 @@ public class DataTests : GameTest
 		Assert.True(UnitAndSkillLocker.GetUnitLockData(squad[0]).available);
 		var locked = UnitAndSkillLocker.GetUnitLockData(squad[2]);
 		Assert.False(locked.available);
-		Assert.Equal("Win stage 5 to unlock", locked.message);
-		UserData.gameScoreEasy[4] = 2;
+		Assert.Equal("Win stage 1 to unlock", locked.message);
+		Assert.Equal("Win stage 6 to unlock", UnitAndSkillLocker.GetUnitLockData(squad[3]).message);
+		UserData.gameScoreEasy[0] = 2;
 		Assert.True(UnitAndSkillLocker.GetUnitLockData(squad[2]).available);
 
 		int bonus = PresetDefault.UNIT_SKILL[1][4]; // the squad bonus of the second unit kind

@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// A hero's unit kinds open with the campaign: kind k after winning stage 5k (the elite form five stages later).
+// A hero's unit kinds open with the campaign: the first at once, kind k after winning stage 5(k-1)+1, each elite form
+// five stages after its basic form.
 // A hero's battle skills open with the hero's level (5 per skill), a squad bonus once its unit kind is hired.
 public static class UnitAndSkillLocker
 {
@@ -10,7 +11,8 @@ public static class UnitAndSkillLocker
 		data.available = true;
 		int seq = PresetDefault.CHARA_GENERAL.IndexOf(unitId);
 		if (seq < 0) return data;
-		int stage = (seq % 12) / 2 * 5 + (seq % 2) * 5;
+		int kind = (seq % 12) / 2;
+		int stage = (kind == 0 ? 0 : 5 * (kind - 1) + 1) + (seq % 2) * 5;
 		if (stage > 0 && UserData.gameScoreEasy[stage - 1] != 2)
 		{
 			data.available = false;

@@ -55,7 +55,7 @@ public class MapLevelButton : MonoBehaviour
 					TutorialScript.nowTutorial++;
 				}
 				MapLevelConstants.back = 0;
-				targetScene = "GameplayOther";
+				targetScene = "GamePlayOther";
 				if (PresetLoaderService.isEnabled) {
 					PresetLoaderService.LoadStagePreset (MapLevelConstants.levelDifficulty, MapLevelConstants.levelChoosen);
 				}
@@ -91,11 +91,11 @@ public class MapLevelButton : MonoBehaviour
 			if (MapLevelConstants.levelChoosen == 0 && MapLevelConstants.levelDifficulty == 0) {
 				GameObject.Find ("Loading").GetComponent<LoadingAtlas> ().StartClose (targetScene);
 			} else {
-				if (targetScene.Equals ("GameplayOther")) {
+				if (targetScene.Equals ("GamePlayOther")) {
 					if (SkipButton.intPath != -1) {
 						GameObject.Find ("Loading").GetComponent<LoadingAtlas> ().StartClose ("Tips1");
 					} else {
-						GameObject.Find ("Loading").GetComponent<LoadingAtlas> ().StartClose ("GameplayOther");
+						GameObject.Find ("Loading").GetComponent<LoadingAtlas> ().StartClose ("GamePlayOther");
 					}
 				} else {
 					GameObject.Find ("Loading").GetComponent<LoadingAtlas> ().StartClose (targetScene);			

@@ -91,7 +91,6 @@ public static class UserData
 		characterLock[0] = 1;
 		characterLock[hero] = 1;
 		characterLock[PresetDefault.CHARA_HERO_MEMBER[0][0]] = 1;
-		characterLock[PresetDefault.CHARA_HERO_MEMBER[0][2]] = 1;
 		characterFormation = new List<int> { hero, PresetDefault.CHARA_HERO_MEMBER[0][0], 0, 0, 0, 0, 0, 0, 0 };
 
 		characterSkillLock = Zeros(PresetDefault.SKILL_NAME_STRING.Count);
