@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
-// The game's default tables. Character ids: 0 the captain, heroes 1-6 and 94, titans 7-16, and each hero's
-// twelve units (six kinds, a basic and its upgraded form side by side) from 17 on; hero 94's squad is 89-93 and 95-101.
+// The game's default tables. Character ids: 0 the captain, heroes 1-6, 94 and 95 (coming soon), titans 7-16, and each
+// hero's twelve units (six kinds, a basic and its upgraded form side by side): 17-88 for heroes 1-6, 96-107 for hero 94,
+// 89-93 and 108-114 for hero 95.
 public static class PresetDefault
 {
 	public const int STATUS_AILMENT_STUN = 1;
@@ -14,13 +15,14 @@ public static class PresetDefault
 
 	public static bool IS_TRIAL_STAGES_AVAILABLE = true;
 
-	public static List<int> CHARA_HERO = new List<int> { 1, 2, 3, 4, 5, 6, 94 };
-	public static List<bool> IS_HERO_COMING_SOON = new List<bool> { false, false, false, false, false, false, false };
+	public static List<int> CHARA_HERO = new List<int> { 1, 2, 3, 4, 5, 6, 94, 95 };
+	public static List<bool> IS_HERO_COMING_SOON = new List<bool> { false, false, false, false, false, false, false, true };
 	public static List<int> CHARA_TITAN = Range(7, 10);
 	public static List<List<int>> CHARA_HERO_MEMBER = new List<List<int>>
 	{
 		Range(17, 12), Range(29, 12), Range(41, 12), Range(53, 12), Range(65, 12), Range(77, 12),
-		new List<int> { 89, 90, 91, 92, 93, 95, 96, 97, 98, 99, 100, 101 },
+		Range(96, 12),
+		new List<int> { 89, 90, 91, 92, 93, 108, 109, 110, 111, 112, 113, 114 },
 	};
 	public static List<int> CHARA_GENERAL = Flatten(CHARA_HERO_MEMBER);
 
@@ -80,11 +82,12 @@ public static class PresetDefault
 		string[] heroes = { "Arthur", "Brynhild", "Cassius", "Darius", "Elena", "Faruk" };
 		string[] titans = { "Aegis", "Canumbra", "Zephyros", "Fallen God", "Ancient Dragon", "War God", "Dracaraz", "Lunar", "Niffle", "Heaven General" };
 		string[] kinds = { "Swordman", "Archer", "Mage", "Spearman", "Crossbowman", "Priest" };
-		return Each(102, i =>
+		return Each(115, i =>
 		{
 			if (i == 0) return "Captain";
 			if (i >= 1 && i <= 6) return heroes[i - 1];
 			if (i == 94) return "Gorath";
+			if (i == 95) return "Valkyrie";
 			if (i >= 7 && i <= 16) return titans[i - 7];
 			int hero = -1, index = 0;
 			for (int h = 0; h < CHARA_HERO_MEMBER.Count; h++) if (CHARA_HERO_MEMBER[h].Contains(i)) { hero = h; index = CHARA_HERO_MEMBER[h].IndexOf(i); }

@@ -1,5 +1,6 @@
 // Stand-in for OnePF OpenIAB (in-app billing): billing is there but nobody pays. purchaseProduct ends in
 // purchaseFailedEvent and the inventory is empty, unless a test itself records a purchase with RecordPurchaseForTest.
+// As the native plugin does, every answer arrives on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,10 +65,12 @@ namespace OnePF
 		public static void RecordPurchaseForTest(string sku) { paid.Add(sku); }
 
 		public static void mapSku(string sku, string storeName, string storeSku) { if (storeName == Store) skus[sku] = storeSku; }
-		public static void init(Options options) { OpenIABEventManager.BillingSupported(); }
-		public static void queryInventory() { OpenIABEventManager.InventoryLoaded(new Inventory(owned)); }
+		public static void init(Options options) { UnityEngine.Engine.later.Add(OpenIABEventManager.BillingSupported); }
+		public static void queryInventory() { UnityEngine.Engine.later.Add(() => OpenIABEventManager.InventoryLoaded(new Inventory(owned))); }
+		public static void purchaseProduct(string sku, string developerPayload) { UnityEngine.Engine.later.Add(() => Purchase(sku)); }
+		public static void consumeProduct(Purchase purchase) { UnityEngine.Engine.later.Add(() => Consume(purchase)); }
 
-		public static void purchaseProduct(string sku, string developerPayload)
+		static void Purchase(string sku)
 		{
 			if (!paid.Remove(sku)) { OpenIABEventManager.PurchaseFailed(6, "Unpaid: the billing stand-in takes no payment"); return; }
 			string storeSku;
@@ -76,7 +79,7 @@ namespace OnePF
 			OpenIABEventManager.PurchaseSucceeded(purchase);
 		}
 
-		public static void consumeProduct(Purchase purchase)
+		static void Consume(Purchase purchase)
 		{
 			if (owned.Remove(purchase)) OpenIABEventManager.ConsumeSucceeded(purchase);
 			else OpenIABEventManager.ConsumeFailed("Not owned: " + purchase.Sku);

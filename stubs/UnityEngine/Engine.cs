@@ -13,6 +13,8 @@ namespace UnityEngine
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly HashSet<long> touching = new HashSet<long>();
+		/// <summary>Callbacks that plugins deliver on the next frame, as native SDKs answer through the message queue.</summary>
+		internal static readonly List<Action> later = new List<Action>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		internal static IEnumerable<GameObject> Hierarchy(GameObject root)
@@ -81,6 +83,9 @@ namespace UnityEngine
 			Time.deltaTime = delta * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Input.BeginFrame();
+			var answers = later.ToList();
+			later.Clear();
+			foreach (var answer in answers) answer();
 			foreach (var b in Live())
 				if (!b.started && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
 			foreach (var b in Live()) Send(b, "FixedUpdate");

@@ -130,6 +130,7 @@ namespace UnityEngine
 			Engine.pendingDestroy.Clear();
 			Engine.coroutines.Clear();
 			Engine.touching.Clear();
+			Engine.later.Clear();
 			Application.pendingLevel = null;
 			Application.loadedLevelName = null;
 			Application.openedUrls.Clear();

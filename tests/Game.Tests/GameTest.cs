@@ -50,5 +50,48 @@ public abstract class GameTest : IDisposable
 
 	protected static T Add<T>(GameObject g) where T : Component { return g.AddComponent<T>(); }
 
+	/// <summary>
+	/// Objects as a scene holds them, one path a string: "Parent/Child:TextMesh,BoxCollider2D" makes (or reuses) each
+	/// object on the path and adds the named components (engine, plugin or game scripts) to the last one.
+	/// A name ending in "!" starts inactive. Returns the last object of the first path.
+	/// </summary>
+	protected static GameObject Tree(params string[] paths)
+	{
+		GameObject first = null;
+		foreach (var path in paths)
+		{
+			var parts = path.Split(':');
+			GameObject node = null;
+			foreach (var raw in parts[0].Split('/'))
+			{
+				bool inactive = raw.EndsWith("!");
+				string name = raw.TrimEnd('!');
+				Transform found = node == null
+					? Host.Objects.Where(g => g.transform.parent == null && g.name == name).Select(g => g.transform).FirstOrDefault()
+					: node.transform.FindChild(name);
+				node = found != null ? found.gameObject : Make(name, node);
+				if (inactive) node.SetActive(false);
+			}
+			if (parts.Length > 1)
+				foreach (var type in parts[1].Split(','))
+					node.AddComponent(ComponentType(type.Trim()));
+			if (first == null) first = node;
+		}
+		return first;
+	}
+
+	static Type ComponentType(string name)
+	{
+		foreach (var assembly in new[] { typeof(PresetData).Assembly, typeof(GameObject).Assembly })
+		{
+			var t = assembly.GetType(name) ?? assembly.GetType("UnityEngine." + name);
+			if (t != null) return t;
+		}
+		throw new ArgumentException("no component type " + name);
+	}
+
+	/// <summary>The active object at that path ("Root/Child"), or null.</summary>
+	protected static GameObject At(string path) { return GameObject.Find(path); }
+
 	protected static string Text(GameObject g) { return g.GetComponent<TextMesh>().text; }
 }

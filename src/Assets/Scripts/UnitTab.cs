@@ -451,7 +451,7 @@ public class UnitTab : MonoBehaviour {
 			FindTransform(go.transform, "Text").gameObject.SetActive(true);
 			FindTransform(go.transform, "ButtonBuy").gameObject.SetActive(true);
 			
-			if (PresetData.IsHero(UnitConstants.xNow)) {
+			if (ShopListener.StoreHeroes.Contains(now)) {
 				string price = "";
 				
 				if (now == 3) {
