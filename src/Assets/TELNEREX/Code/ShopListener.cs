@@ -91,7 +91,7 @@ public class ShopListener : MonoBehaviour {
 	private void SetType1(){
 		print("beli coeg..");
 		UserData.titanLocked[TitanConstants.xNow] = 1;
-		GameObject.Find("Contants").GetComponent<TitanConstants>().RefreshText();
+		GameObject.Find("Constants").GetComponent<TitanConstants>().RefreshText();
 		TrackMgr.Track("Purchase","Titan"+(TitanConstants.xNow+1),"Unlock",1);
 	}
 

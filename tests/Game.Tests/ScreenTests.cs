@@ -1,0 +1,213 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ScreenTests : GameTest
+{
+	static TextMesh TextAt(string path) { return At(path).GetComponent<TextMesh>(); }
+	static bool Loaded(string level) { return Application.loadedLevelName == level; }
+
+	static void Place(GameObject g, float x, float y)
+	{
+		g.transform.position = new Vector3(x, y, 0);
+		(g.GetComponent<BoxCollider2D>() ?? g.AddComponent<BoxCollider2D>()).size = new Vector2(1, 1);
+	}
+
+	static void Drag(GameObject g, float x, float y)
+	{
+		Host.Mouse(g, "OnMouseDown");
+		Input.mousePosition = new Vector3(x * 72 + Screen.width / 2f, y * 72 + Screen.height / 2f, 0);
+		Host.RunFrames(1);
+		Host.Mouse(g, "OnMouseUp");
+	}
+
+	/// <summary>The Tactic scene: the current hero and its six unit kinds below, the three squads (hero + two units) above.</summary>
+	static void TacticScene()
+	{
+		Host.LoadLevel("Tactic");
+		Host.Build(() =>
+		{
+			MapTests.Tutorial();
+			BootScenes.Curtain();
+			Tree("Main Camera:Camera").tag = "MainCamera";
+			foreach (var text in new[] { "TextHero", "TextInfoLevel", "TextInfoName", "TextInfoHealth", "TextInfoAttack", "TextInfoDefense", "TextInfoPopulation", "TextInfoCooldown" }) Tree(text + ":TextMesh");
+			var slots = new[] { "TacticHero1", "TacticUnit1", "TacticUnit2", "TacticHero2", "TacticUnit3", "TacticUnit4", "TacticHero3", "TacticUnit5", "TacticUnit6" };
+			for (int i = 0; i < slots.Length; i++)
+			{
+				var slot = Tree(slots[i] + ":TacticTactics", slots[i] + "/Cross", slots[i] + "/BorderActive!", slots[i] + "/ButtonBorder/BorderContent:SpriteRenderer");
+				Place(slot, -8 + 2 * i, 2);
+				Tree(slots[i] + "/ButtonBorder:BoxCollider2D,TacticUnitsTactics");
+			}
+			var pool = new[] { "Hero", "Unit1", "Unit2", "Unit3", "Unit4", "Unit5", "Unit6" };
+			for (int i = 0; i < pool.Length; i++)
+			{
+				var unit = Tree(pool[i] + "/BorderContent:SpriteRenderer", pool[i] + "/Cross");
+				unit = At(pool[i]);
+				Place(unit, -6 + 2 * i, -3);
+				Add<TacticUnits>(unit);
+			}
+			Tree("_Module:TacticModule", "ArrowNext:BoxCollider2D,TacticNextPrev", "ButtonReset:BoxCollider2D,TacticReset", "ButtonSave:BoxCollider2D,TacticSave");
+		});
+		Host.RunFrames(1);
+	}
+
+	[Fact]
+	public void FormationPlacesHeroesAndUnitsSavesAndResets()
+	{
+		MapTests.Player();
+		TutorialScript.nowTutorial = 45;
+		UserData.characterLock[2] = 1;
+		UserData.characterLock[PresetDefault.CHARA_HERO_MEMBER[1][0]] = 1;
+		TacticScene();
+		Assert.Equal(1, At("TacticHero1").GetComponent<TacticTactics>().objectValue);
+		Assert.Equal(PresetDefault.CHARACTER_NAME_STRING[1], TextAt("TextHero").text);
+
+		Host.Click(At("ArrowNext"));
+		Assert.Equal(PresetDefault.CHARACTER_NAME_STRING[2], TextAt("TextHero").text);
+		Assert.NotNull(At("Unit2/Cross")); // not hired yet: cannot be placed
+		Drag(At("Hero"), -2, 2); // onto TacticHero2
+		Assert.Equal(2, At("TacticHero2").GetComponent<TacticTactics>().objectValue);
+		Drag(At("Unit1"), 0, 2); // onto TacticUnit3, in the second hero's squad
+		Drag(At("Unit2"), 2, 2); // crossed out: stays
+		Assert.Equal(0, At("TacticUnit4").GetComponent<TacticTactics>().objectValue);
+		Host.Click(At("ButtonSave"));
+		int unit = PresetDefault.CHARA_HERO_MEMBER[1][0];
+		Assert.Equal(new[] { 1, PresetDefault.CHARA_HERO_MEMBER[0][0], 0, 2, unit, 0, 0, 0, 0 }, UserData.characterFormation);
+		UserData.SaveUserData();
+		Host.Reset();
+		new LocalData();
+		Assert.Equal(unit, UserData.characterFormation[4]);
+
+		TacticScene();
+		Assert.Equal(unit, At("TacticUnit3").GetComponent<TacticTactics>().objectValue);
+		Host.Click(At("ButtonReset"));
+		Assert.True(new[] { "TacticHero1", "TacticHero2", "TacticUnit3" }.All(s => At(s).GetComponent<TacticTactics>().objectValue == 0));
+		Host.PressKey(KeyCode.Escape); // leaving with no hero keeps the first one
+		Host.RunFrames(2);
+		Assert.Equal(1, UserData.characterFormation[0]);
+		Assert.True(Host.RunUntil(() => Loaded("MapPlay"), 60));
+	}
+
+	static void TitanScene()
+	{
+		Host.LoadLevel("Titan");
+		Host.Build(() =>
+		{
+			BootScenes.Curtain();
+			Tree("StoreWrapper:StoreWrapper", "ShopListener:ShopListener", "ShopListener/Alert!/Text:TextMesh", "ShopListener/Alert/ButtonConfirm",
+				"CoinValue/Text:TextMesh", "CrystalValue/Text:TextMesh", "WarPoint/Text:TextMesh",
+				"Item/Item1/Icon:SpriteRenderer", "Item/Item2/Icon:SpriteRenderer", "Item/Item3/Icon:SpriteRenderer",
+				"Description/ButtonStock/CrystalIcon", "Description/ButtonStock/CoinIcon", "Description/ButtonStock/WarIcon", "Description/ButtonStock/TextPrice:TextMesh",
+				"Description/ButtonStock/ButtonBuy/Text:TextMesh", "Description/TextReq:TextMesh");
+			foreach (var text in new[] { "TextName", "TextDesc", "TextHealth", "TextAttack", "TextDefense", "TextStock" }) Tree("Description/" + text + ":TextMesh");
+			foreach (var item in new[] { "Item1", "Item3" }) Tree("Item/" + item + ":BoxCollider2D,TitanItem");
+			foreach (var alert in new[] { "Alert1", "Alert2", "Alert3" }) Tree("Description/" + alert + "/ButtonYes:BoxCollider2D,TitanButton", "Description/" + alert + "/ButtonNo:BoxCollider2D,TitanButton");
+			Tree("Description/ButtonStock/ButtonBuy:BoxCollider2D,TitanButton", "ArrowNext:BoxCollider2D,TitanNextPrev");
+			var constants = Tree("Constants:TitanConstants").GetComponent<TitanConstants>();
+			constants.icon = Enumerable.Range(1, 10).Select(i => new Sprite { name = "titan" + i }).ToList();
+		});
+		Host.RunFrames(2);
+		foreach (var alert in new[] { "Alert1", "Alert2", "Alert3" }) At("Description/" + alert).SetActive(false);
+	}
+
+	[Fact]
+	public void TitansUnlockWithWarPointsAndStockWithGold()
+	{
+		MapTests.Player();
+		TitanScene();
+		Assert.Equal("*You must clear stage 5 (normal)", TextAt("Description/TextReq").text);
+		Assert.Null(At("Description/ButtonStock"));
+
+		UserData.gameScoreEasy[4] = 2;
+		UserData.karmaPoint = 5;
+		TitanScene();
+		Assert.Equal("Unlock", TextAt("Description/ButtonStock/ButtonBuy/Text").text);
+		Host.Click(At("Description/ButtonStock/ButtonBuy"));
+		Assert.NotNull(At("Description/Alert2")); // 10 war points needed
+		UserData.karmaPoint = 15;
+		Host.Click(At("Description/ButtonStock/ButtonBuy"));
+		Host.Click(At("Description/Alert1/ButtonYes"));
+		Assert.Equal(1, UserData.titanLocked[0]);
+		Assert.Equal(5, UserData.karmaPoint);
+
+		int gold = UserData.goldPoint, price = PresetData.characters[7].price;
+		Assert.Equal("Buy", TextAt("Description/ButtonStock/ButtonBuy/Text").text);
+		Host.Click(At("Description/ButtonStock/ButtonBuy"));
+		Host.Click(At("Description/Alert1/ButtonYes"));
+		Assert.Equal(1, UserData.titanStock[0]);
+		Assert.Equal(gold - price, UserData.goldPoint);
+		Assert.Equal("Stock: 1", TextAt("Description/TextStock").text);
+
+		Host.Click(At("ArrowNext"));
+		Assert.Equal(PresetDefault.CHARACTER_NAME_STRING[8], TextAt("Description/TextName").text);
+		Assert.Equal("*You must clear stage 10 (normal)", TextAt("Description/TextReq").text);
+	}
+
+	[Fact]
+	public void StoreTitansAreUnlockedOnlyByAPaidPurchase()
+	{
+		MapTests.Player();
+		UserData.gameScoreEasy[14] = 2;
+		TitanConstants.xNow = 0;
+		TitanScene();
+		Host.Click(At("Item/Item3"));
+		Host.Click(At("Item/Item3"));
+		Assert.Equal(2, TitanConstants.xNow);
+		Host.Click(At("Description/ButtonStock/ButtonBuy"));
+		Host.Click(At("Description/Alert1/ButtonYes"));
+		Assert.True(Host.RunUntil(() => At("ShopListener/Alert/Text") != null && TextAt("ShopListener/Alert/Text").text.StartsWith("-Purchase Failed-\nSomething wrong"), 30));
+		Assert.Equal(0, UserData.titanLocked[2]);
+
+		OnePF.OpenIAB.RecordPurchaseForTest(StoreWrapper.GetProductID(7));
+		Host.Click(At("Description/ButtonStock/ButtonBuy"));
+		Host.Click(At("Description/Alert1/ButtonYes"));
+		Assert.True(Host.RunUntil(() => TextAt("ShopListener/Alert/Text").text.StartsWith("-Purchase Success-"), 30));
+		Assert.Equal(1, UserData.titanLocked[2]);
+		Assert.Equal("Buy", TextAt("Description/ButtonStock/ButtonBuy/Text").text);
+	}
+
+	static void AlchemyScene()
+	{
+		Host.LoadLevel("Alchemy");
+		Host.Build(() =>
+		{
+			BootScenes.Curtain();
+			Tree("CoinValue/Text:TextMesh", "CrystalValue/Text:TextMesh", "TempleArea/TempleArea1/TextName:TextMesh");
+			for (int i = 1; i <= 4; i++)
+			{
+				Tree("TempleArea/TempleArea1/Upgrade" + i + "/TextName:TextMesh", "TempleArea/TempleArea1/Upgrade" + i + "/TextDesc:TextMesh");
+				Tree("TempleArea/TempleArea2/Unit" + i + "/BorderActive", "TempleArea/TempleArea2/Unit" + i + "/Unit:BoxCollider2D,AlchemyButton",
+					"TempleArea/TempleArea2/Unit" + i + "/ButtonBuy/TextPrice:TextMesh", "TempleArea/TempleArea2/Unit" + i + "/ButtonBuy/ButtonBuy:BoxCollider2D,AlchemyButton");
+			}
+			Tree("Alert/Alert1/ButtonYes:BoxCollider2D,AlchemyButtonAlert", "Alert/Alert1/ButtonNo:BoxCollider2D,AlchemyButtonAlert", "Alert/Alert2/ButtonNo:BoxCollider2D,AlchemyButtonAlert");
+			Tree("Constants:AlchemyConstants");
+		});
+		Host.RunFrames(1);
+		At("Alert/Alert1").SetActive(false);
+		At("Alert/Alert2").SetActive(false);
+	}
+
+	[Fact]
+	public void AlchemyTempleUpgradesForCrystals()
+	{
+		MapTests.Player();
+		UserData.crystalPoint = 12;
+		AlchemyScene();
+		Assert.Equal("Gold Digger", TextAt("TempleArea/TempleArea1/TextName").text);
+		Host.Click(At("TempleArea/TempleArea2/Unit2/Unit"));
+		Assert.Equal("Exp. Boost", TextAt("TempleArea/TempleArea1/TextName").text);
+		Assert.Equal("5", TextAt("TempleArea/TempleArea2/Unit2/ButtonBuy/TextPrice").text);
+
+		Host.Click(At("TempleArea/TempleArea2/Unit2/ButtonBuy/ButtonBuy"));
+		Host.Click(At("Alert/Alert1/ButtonYes"));
+		Assert.Equal(1, UserData.templeLevel[1]);
+		Assert.Equal(7, UserData.crystalPoint);
+		Assert.Equal("10", TextAt("TempleArea/TempleArea2/Unit2/ButtonBuy/TextPrice").text);
+		Assert.Equal("7", TextAt("CrystalValue/Text").text);
+
+		Host.Click(At("TempleArea/TempleArea2/Unit2/ButtonBuy/ButtonBuy")); // 10 needed
+		Assert.NotNull(At("Alert/Alert2"));
+		Assert.Null(At("Alert/Alert1"));
+		Assert.Equal(1, UserData.templeLevel[1]);
+	}
+}
