@@ -210,4 +210,127 @@ public class ScreenTests : GameTest
 		Assert.Null(At("Alert/Alert1"));
 		Assert.Equal(1, UserData.templeLevel[1]);
 	}
+
+	static void AchievementScene()
+	{
+		Host.LoadLevel("Achievement");
+		Host.Build(() =>
+		{
+			BootScenes.Curtain();
+			for (int i = 1; i <= 8; i++)
+				Tree("Achievements/Unit" + i + "/TextProgress:TextMesh", "Achievements/Unit" + i + "/Cross!", "Achievements/Unit" + i + "/Unlock/Crystal",
+					"Achievements/Unit" + i + "/Unlock/ButtonBuy!:BoxCollider2D,AchievementButton");
+			Tree("Achievements/Alert!/ButtonNo:BoxCollider2D,AchievementButton");
+			Add<AchievementConstants>(At("Achievements"));
+		});
+		Host.RunFrames(1);
+	}
+
+	[Fact]
+	public void AchievementsShowProgressAndPayOnce()
+	{
+		MapTests.Player();
+		foreach (int unit in PresetDefault.CHARA_HERO_MEMBER[0].Take(10)) UserData.characterLock[unit] = 1;
+		UserData.gameScoreEasy[0] = UserData.gameScoreEasy[1] = 2;
+		UserData.gamePlayKills = 42;
+		AchievementScene();
+		Assert.Equal("Recruited 10 Unit.", TextAt("Achievements/Unit1/TextProgress").text);
+		Assert.Equal("2 of 30.", TextAt("Achievements/Unit2/TextProgress").text);
+		Assert.Equal("42 unit killed.", TextAt("Achievements/Unit4/TextProgress").text);
+		Assert.Null(At("Achievements/Unit2/Unlock/ButtonBuy")); // not earned yet
+
+		int crystals = UserData.crystalPoint;
+		Host.Click(At("Achievements/Unit1/Unlock/ButtonBuy"));
+		Assert.Equal(crystals + 5, UserData.crystalPoint);
+		Assert.Equal(1, UserData.achievement[0]);
+		Assert.NotNull(At("Achievements/Unit1/Cross"));
+		Host.Click(At("Achievements/Alert/ButtonNo"));
+		Assert.Null(At("Achievements/Alert"));
+
+		AchievementScene();
+		Assert.Null(At("Achievements/Unit1/Unlock/ButtonBuy"));
+		Assert.NotNull(At("Achievements/Unit1/Cross"));
+	}
+
+	static void ShopScene()
+	{
+		Host.LoadLevel("Shop");
+		Host.Build(() =>
+		{
+			BootScenes.Curtain();
+			Tree("StoreWrapper:StoreWrapper", "Item/Alert!/Text:TextMesh", "Item/Alert/ButtonConfirm:BoxCollider2D,ShopConfirm",
+				"ArrowNext:BoxCollider2D,ShopNextPrev", "ButtonClose:BoxCollider2D,ShopClose");
+			var shop = Add<ShopItem>(At("Item") ?? Tree("Item"));
+			shop.price = new System.Collections.Generic.List<float> { 9.99f, 0.99f, 4.99f, 9.99f, 19.99f, 49.99f };
+			shop.value = new System.Collections.Generic.List<int> { 0, 10, 60, 130, 280, 750 };
+			shop.best = new System.Collections.Generic.List<int> { 0, 0, 0, 1, 0, 0 };
+			shop.iconImage = Enumerable.Range(0, 6).Select(i => new Sprite { name = "pack" + i }).ToList();
+			shop.bestImage = new System.Collections.Generic.List<Sprite> { new Sprite { name = "none" }, new Sprite { name = "best" } };
+			shop.items = new System.Collections.Generic.List<GameObject>();
+			for (int i = 1; i <= 3; i++)
+				shop.items.Add(Tree("Item/Item" + i + "/Icon:SpriteRenderer", "Item/Item" + i + "/Best:SpriteRenderer", "Item/Item" + i + "/TextPrice:TextMesh", "Item/Item" + i + "/TextValue:TextMesh",
+					"Item/Item" + i + "/ButtonBuy:BoxCollider2D,ShopPurchase").transform.parent.gameObject);
+		});
+		Host.RunFrames(2);
+	}
+
+	[Fact]
+	public void ShopShowsPricesAndOnlyAPaidPurchaseAddsCrystals()
+	{
+		MapTests.Player();
+		ShopScene();
+		Assert.Equal("Unlock\nTitans", TextAt("Item/Item1/TextValue").text);
+		Assert.Equal("10\nCrystals", TextAt("Item/Item2/TextValue").text);
+		Assert.Equal(StoreWrapper.GetFormattedPrice(0), TextAt("Item/Item2/TextPrice").text);
+		Host.Click(At("ArrowNext"));
+		Assert.Equal("10\nCrystals", TextAt("Item/Item1/TextValue").text);
+		Assert.Equal("best", At("Item/Item3/Best").GetComponent<SpriteRenderer>().sprite.name);
+
+		int crystals = UserData.crystalPoint;
+		Host.Click(At("Item/Item1/ButtonBuy"));
+		Assert.Equal("-Please Wait-\nYour purchase is being processed.", TextAt("Item/Alert/Text").text);
+		Assert.True(Host.RunUntil(() => TextAt("Item/Alert/Text").text.StartsWith("-Purchase Failed-"), 30));
+		Assert.Equal(crystals, UserData.crystalPoint);
+		Host.Click(At("Item/Alert/ButtonConfirm"));
+		Assert.Null(At("Item/Alert"));
+
+		OnePF.OpenIAB.RecordPurchaseForTest(StoreWrapper.GetProductID(0));
+		Host.Click(At("Item/Item1/ButtonBuy"));
+		Assert.True(Host.RunUntil(() => TextAt("Item/Alert/Text").text.StartsWith("-Purchase Success-"), 30));
+		Assert.Equal(crystals + 10, UserData.crystalPoint);
+
+		Host.Click(At("ButtonClose"));
+		Assert.True(Host.RunUntil(() => Loaded("MapPlay"), 60));
+	}
+
+	[Fact]
+	public void BlackMarketTradesCrystalsForGoldAndWarPointsForCrystals()
+	{
+		MapTests.Player();
+		UserData.crystalPoint = 12;
+		UserData.karmaPoint = 150;
+		Host.LoadLevel("BlackMarket");
+		Host.Build(() =>
+		{
+			Tree("Inventory/goldText:TextMesh", "Inventory/crystalText:TextMesh", "Inventory/warpointText:TextMesh", "Item:MarketItem");
+			for (int i = 1; i <= 4; i++) Tree("Market/Item" + i + "/ButtonBuy:BoxCollider2D,MarketButton");
+			Tree("Market/Alert1!/ButtonYes:BoxCollider2D,MarketButton", "Market/Alert1/ButtonNo:BoxCollider2D,MarketButton", "Market/Alert2!/ButtonNo:BoxCollider2D,MarketButton");
+		});
+		Host.RunFrames(1);
+		int gold = UserData.goldPoint;
+		Host.Click(At("Market/Item1/ButtonBuy"));
+		Host.Click(At("Market/Alert1/ButtonYes"));
+		Assert.Equal(2, UserData.crystalPoint);
+		Assert.Equal(gold + 10000, UserData.goldPoint);
+		Assert.Equal("" + (gold + 10000), TextAt("Inventory/goldText").text);
+
+		Host.Click(At("Market/Item4/ButtonBuy")); // 200 war points needed
+		Assert.NotNull(At("Market/Alert2"));
+		Host.Click(At("Market/Alert2/ButtonNo"));
+		UserData.karmaPoint = 200;
+		Host.Click(At("Market/Item4/ButtonBuy"));
+		Host.Click(At("Market/Alert1/ButtonYes"));
+		Assert.Equal(12, UserData.crystalPoint);
+		Assert.Equal(0, UserData.karmaPoint);
+	}
 }
