@@ -138,7 +138,7 @@ namespace UnityEngine
 			Application.logCallback = null;
 			Resources.registered.Clear();
 			PlayerPrefs.Reload();
-			GUI.typed.Clear();
+			GUI.Reset();
 			Social.Deactivate();
 			Time.time = 0;
 			Time.timeScale = 1;

@@ -76,6 +76,7 @@ namespace UnityEngine
 		public static readonly List<string> drawn = new List<string>();
 
 		internal static void BeginFrame() { drawn.Clear(); }
+		internal static void Reset() { typed.Clear(); drawn.Clear(); nextName = focused = ""; }
 		public static void Label(Rect r, string text) { drawn.Add(text); }
 		public static void Box(Rect r, string text) { drawn.Add(text); }
 		public static void DrawTexture(Rect r, Texture t) { if (t != null) drawn.Add("[" + t.name + "]"); }

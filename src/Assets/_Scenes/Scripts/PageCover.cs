@@ -91,6 +91,7 @@ public class PageCover : MonoBehaviour {
 			
 			if (la!=null) {
 				la.StartClose(targetPage);
+				enabled=false;
 			}
 		}
 	}

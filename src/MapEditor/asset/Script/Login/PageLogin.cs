@@ -243,7 +243,7 @@ public class PageLogin : MonoBehaviour {
 				OnGUILoginInput();
 				break;
 			case USER_LOGIN_FAILED:
-				OnGUILoginFB();
+				OnGUILoginFailed();
 				break;
 			case USER_RESET_PASSWORD:
 				state = USER_RESET_PASSWORD_COMPLETE;
