@@ -165,7 +165,8 @@ public static class PresetDefault
 		return e;
 	}
 
-	// stage i of a difficulty (3 = trial): the enemy castle sends the first units of the heroes' squads from the right
+	// stage i of a difficulty (3 = trial): the enemy castle on the right (wave position 0) sends the first units of the
+	// heroes' squads, one by one and in groups
 	static PresetStage Stage(int i, int difficulty)
 	{
 		PresetStage s = new PresetStage();
@@ -175,7 +176,6 @@ public static class PresetDefault
 		s.goldReward = 100 + 20 * strength;
 		s.crystalReward = 1 + strength / 10;
 		PresetWave wave = new PresetWave();
-		wave.wavePosition = 1;
 		for (int k = 0; k <= i % 3; k++)
 		{
 			PresetCharacter enemy = Character(CHARA_HERO_MEMBER[(i + k) % 6][(k * 2) % 12]);
@@ -185,6 +185,9 @@ public static class PresetDefault
 			wave.characterInterval.Add(3 + k);
 		}
 		s.continuousWave.Add(wave);
+		PresetWave group = PresetUtils.Copy(wave);
+		group.dispatchDelay = 10;
+		s.groupWave.Add(group);
 		if (s.gameMode == 1) s.heroRight = Character(CHARA_HERO[i / 10 % 6]);
 		for (int w = 1; w <= 15; w++)
 		{

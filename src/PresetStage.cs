@@ -6,10 +6,10 @@ public class PresetStage
 {
 	public int gameMode = 0;
 	public int gameTime = 180;
-	public int castleLeftHealth = 1000;
+	public int castleLeftHealth = 0;
 	public int castleRightHealth = 1000;
-	public int leftDistance = 100;
-	public int rightDistance = 100;
+	public int leftDistance = 0;
+	public int rightDistance = 0;
 	public int disasterType = 0;
 	public int disasterTime = 0;
 	public int disasterTimeAction = 0;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 [Serializable]
 public class PresetWave
 {
-	public int wavePosition = 1;
+	public int wavePosition = 0;
 	public int dispatchMode = 0;
 	public int dispatchValue = 0;
 	public int dispatchDelay = 0;

@@ -16,6 +16,7 @@ namespace UnityEngine
 		public static void Log(object message, Object context) { Write(message, LogType.Log); }
 		public static void LogWarning(object message) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
+		public static void LogException(Exception e) { Write(e, LogType.Exception); }
 		static void Write(object message, LogType type)
 		{
 			string text = message == null ? "Null" : message.ToString();

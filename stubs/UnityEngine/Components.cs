@@ -90,6 +90,8 @@ namespace UnityEngine
 		public Vector2 size = new Vector2(1, 1);
 		public Vector2 offset;
 		public bool isTrigger;
+		internal float MinX { get { return transform.position.x + offset.x * transform.lossyScale.x - System.Math.Abs(size.x * transform.lossyScale.x) / 2; } }
+		internal float MaxX { get { return transform.position.x + offset.x * transform.lossyScale.x + System.Math.Abs(size.x * transform.lossyScale.x) / 2; } }
 		internal bool Overlaps(BoxCollider2D o)
 		{
 			Vector3 p = transform.position, q = o.transform.position, s = transform.lossyScale, t = o.transform.lossyScale;

@@ -38,9 +38,32 @@ namespace UnityEngine
 		{
 			var m = Find(c.GetType(), message);
 			if (m == null) return;
-			object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : args);
+			object result;
+			try { result = m.Invoke(c, m.GetParameters().Length == 0 ? null : args); }
+			catch (TargetInvocationException e) { Report(e.InnerException); return; }
 			var routine = result as IEnumerator;
 			if (routine != null && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine(routine);
+		}
+
+		/// <summary>As Unity's serializer leaves them on a new script: serialized arrays, lists and [Serializable] objects are never null.</summary>
+		internal static void Serialize(Component c)
+		{
+			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+				foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null) continue;
+					var ft = f.FieldType;
+					if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+				}
+		}
+
+		/// <summary>As Unity does, a script's exception is logged and stops only that call or coroutine.</summary>
+		internal static void Report(Exception e)
+		{
+			Host.Exceptions.Add(e);
+			Debug.LogException(e);
 		}
 
 		internal static void Awake(Behaviour b)
@@ -60,7 +83,10 @@ namespace UnityEngine
 		{
 			if (co.done) return;
 			if (co.owner.destroyed || co.owner.gameObject.destroyed) { co.done = true; return; }
-			if (!co.routine.MoveNext()) { co.done = true; return; }
+			bool more;
+			try { more = co.routine.MoveNext(); }
+			catch (Exception e) { Report(e); more = false; }
+			if (!more) { co.done = true; return; }
 			var y = co.routine.Current;
 			co.waiting = null;
 			if (y is WaitForSeconds) co.resumeAt = Time.time + ((WaitForSeconds)y).seconds;
@@ -145,12 +171,14 @@ namespace UnityEngine
 		static void Triggers()
 		{
 			var boxes = objects.ToList().Where(g => !g.destroyed && g.activeInHierarchy)
-				.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(b => b.enabled && !b.destroyed).ToList();
+				.SelectMany(g => g.components.OfType<BoxCollider2D>()).Where(b => b.enabled && !b.destroyed)
+				.Select(b => new { box = b, min = b.MinX, max = b.MaxX }).OrderBy(b => b.min).ToList();
 			var now = new HashSet<long>();
+			// sweep along x: only boxes whose x ranges meet are tested
 			for (int i = 0; i < boxes.Count; i++)
-				for (int j = i + 1; j < boxes.Count; j++)
+				for (int j = i + 1; j < boxes.Count && boxes[j].min <= boxes[i].max; j++)
 				{
-					var a = boxes[i]; var b = boxes[j];
+					var a = boxes[i].box; var b = boxes[j].box;
 					if (a.gameObject == b.gameObject || !a.Overlaps(b)) continue;
 					long key = Key(a, b);
 					now.Add(key);
@@ -201,6 +229,7 @@ namespace UnityEngine
 			{
 				var n = (Component)Activator.CreateInstance(c.GetType());
 				n.gameObject = copy;
+				Serialize(n);
 				copy.components.Add(n);
 				map[c] = n;
 			}

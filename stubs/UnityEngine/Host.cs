@@ -131,6 +131,7 @@ namespace UnityEngine
 			Engine.coroutines.Clear();
 			Engine.touching.Clear();
 			Engine.later.Clear();
+			Exceptions.Clear();
 			Application.pendingLevel = null;
 			Application.loadedLevelName = null;
 			Application.openedUrls.Clear();
@@ -143,6 +144,9 @@ namespace UnityEngine
 			Time.time = 0;
 			Time.timeScale = 1;
 		}
+
+		/// <summary>The exceptions the scripts threw (logged, as Unity logs them) since the last Reset.</summary>
+		public static readonly List<Exception> Exceptions = new List<Exception>();
 
 		public static IEnumerable<GameObject> Objects { get { return Engine.objects.Where(g => !g.destroyed); } }
 	}

@@ -94,6 +94,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type);
 			c.gameObject = this;
 			components.Add(c);
+			Engine.Serialize(c);
 			var b = c as Behaviour;
 			if (b != null && activeInHierarchy && Host.building == 0) { Engine.Awake(b); if (b.enabled) Engine.Send(b, "OnEnable"); }
 			return c;

@@ -36,6 +36,7 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		foreach (var e in Host.Exceptions) Console.WriteLine("SCRIPT EXCEPTION in " + GetType().Name + ": " + e.GetType().Name + " " + e.Message + " " + e.StackTrace.Split('\n').FirstOrDefault());
 		Host.Reset();
 		if (Directory.Exists(prefsFolder)) Directory.Delete(prefsFolder, true);
 	}

@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests : GameTest
+{
+	internal static SkeletonDataAsset Fighter()
+	{
+		var attack = new[] { "Start@0", "StartEvent@0.1", "EndEvent@0.3", "End@0.5" };
+		return BootScenes.Skeleton("fighter",
+			BootScenes.Anim("standby1", 0.5f, "End@0.5"), BootScenes.Anim("standby2", 0.5f, "End@0.5"), BootScenes.Anim("standby3", 0.5f, "End@0.5"),
+			BootScenes.Anim("move", 0.5f, "End@0.5"), BootScenes.Anim("attack1", 0.5f, attack), BootScenes.Anim("attack2", 0.5f, attack),
+			BootScenes.Anim("hit", 0.3f, "End@0.3"), BootScenes.Anim("fly", 0.3f, "End@0.3"), BootScenes.Anim("recover", 0.3f, "End@0.3"),
+			BootScenes.Anim("death", 0.5f, "End@0.5"), BootScenes.Anim("effect", 0.5f, "StartEvent@0.1", "EndEvent@0.2", "End@0.5"));
+	}
+
+	/// <summary>A fighter as the character prefabs hold it: skeleton, body, colliders for range, area and attack, health bar.</summary>
+	internal static GameObject FighterPrefab(string name)
+	{
+		var g = Make(name);
+		Add<SkeletonAnimation>(g).skeletonDataAsset = Fighter();
+		Add<Rigidbody2D>(g);
+		foreach (var part in new[] { "ArrowActive!:SkeletonAnimation", "Status:SkeletonAnimation", "HealthBar/Current/Health:SpriteRenderer" })
+			Tree(name + "/" + part);
+		foreach (var collider in new[] { "BodyCollider", "AreaCollider", "RangeCollider", "AttackCollider" })
+		{
+			// the body where it stands; the reach of its attack and the area it watches ahead of it (its front is -x)
+			var c = Tree(name + "/" + collider + ":BoxCollider2D,CharacterTrigger");
+			c.GetComponent<BoxCollider2D>().size = collider == "BodyCollider" ? new Vector2(0.6f, 1) : collider == "AreaCollider" ? new Vector2(3, 1) : new Vector2(2, 1);
+			c.transform.localPosition = new Vector3(collider == "BodyCollider" ? 0 : collider == "AreaCollider" ? -1.5f : -1, 0, 0);
+		}
+		Add<CharacterGlobal>(g).enabled = false;
+		return Host.Prefab(g);
+	}
+
+	static GameObject CastlePrefab(string name)
+	{
+		var g = Make(name);
+		Add<SkeletonAnimation>(g).skeletonDataAsset = Fighter();
+		Add<Rigidbody2D>(g);
+		Tree(name + "/Castle:SkeletonAnimation", name + "/HealthBar/Current/Health:SpriteRenderer");
+		Tree(name + "/BodyCollider:BoxCollider2D,CharacterTrigger").GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 3);
+		Add<CharacterGlobal>(g).enabled = false;
+		return Host.Prefab(g);
+	}
+
+	/// <summary>The GamePlayOther scene, its prefabs and the stage's characters.</summary>
+	internal static GameplayConstants BattleScene()
+	{
+		GameplayConstants constants = null;
+		Host.LoadLevel("GamePlayOther");
+		Host.Build(() =>
+		{
+			BootScenes.SoundPrefabs();
+			Tree("GameData:GameData");
+			MapTests.Tutorial();
+			foreach (var id in Enumerable.Range(0, PresetDefault.CHARA_PREFABS_ID.Count))
+				Host.Register("Prefab Character/" + PresetDefault.CHARA_PREFABS_ID[id], FighterPrefab(PresetDefault.CHARACTER_PREFABS_NAME[id]));
+			foreach (var other in new[] { "Others/DamageText:TextMesh,GameplayDamage", "Others/HitEffect:SkeletonAnimation,CharacterEffect", "Others/BloodSplatter:SkeletonAnimation,CharacterEffect" })
+			{
+				var g = Tree(other.Split('/')[1]);
+				Host.Register(other.Split(':')[0], Host.Prefab(g));
+			}
+			for (int i = 1; i <= 7; i++) Host.Register("Prefab Bg/" + i, Host.Prefab(Tree("Background" + i + ":SpriteRenderer")));
+
+			var root = Tree("Gameplay");
+			Tree("Gameplay/GamePlay", "Gameplay/SoundUsed", "Gameplay/SoundUnused", "Gameplay/UI/BG:SpriteRenderer,GameplayBackground",
+				"Gameplay/Main Camera:Camera", "Gameplay/Main Camera/CameraStatic", "Gameplay/Main Camera/CameraDynamic",
+				"LeftBoundary", "RightBoundary", "Gameplay/UI/Texts/Level:TextMesh", "Gameplay/UI/Texts/Objective:TextMesh", "Gameplay/UI/Texts/Time:TextMesh");
+			At("Gameplay/Main Camera").tag = "MainCamera";
+			var loading = BootScenes.Curtain().gameObject;
+			loading.transform.parent = At("Gameplay/Main Camera").transform;
+			foreach (var result in new[] { "Win", "Lose" })
+			{
+				foreach (var value in new[] { "Crystal", "Gold", "Experience" }) Tree("Gameplay/UI/Condition/" + result + "/" + value + "/Text:TextMesh");
+				for (int i = 1; i <= 4; i++) Tree("Gameplay/UI/Condition/" + result + "/Border" + i + "/Border!", "Gameplay/UI/Condition/" + result + "/Border" + i + "/BorderContent!:SpriteRenderer");
+				At("Gameplay/UI/Condition/" + result).SetActive(false);
+			}
+			At("Gameplay/UI/Condition").SetActive(false);
+			for (int i = 1; i <= 9; i++)
+			{
+				var unit = Tree("Gameplay/SkillUnit/Unit" + i + ":BoxCollider2D", "Gameplay/SkillUnit/Unit" + i + "/Border", "Gameplay/SkillUnit/Unit" + i + "/BorderContent:SpriteRenderer",
+					"Gameplay/SkillUnit/Unit" + i + "/CooldownBorder", "Gameplay/SkillUnit/Unit" + i + "/CooldownContent", "Gameplay/SkillUnit/Unit" + i + "/BorderActive", "Gameplay/SkillUnit/Unit" + i + "/Key:TextMesh");
+				unit = At("Gameplay/SkillUnit/Unit" + i);
+				var active = Add<CharacterActive>(unit);
+				active.border = unit.transform.FindChild("Border").gameObject;
+				active.borderContent = unit.transform.FindChild("BorderContent").gameObject;
+				active.cooldownBorder = unit.transform.FindChild("CooldownBorder").gameObject;
+				active.cooldownContent = unit.transform.FindChild("CooldownContent").gameObject;
+				active.borderActive = unit.transform.FindChild("BorderActive").gameObject;
+				active.keyText = unit.transform.FindChild("Key").GetComponent<TextMesh>();
+				active.eventBG = Tree("Gameplay/UI/EventBG!/Text:TextMesh").transform.parent.gameObject;
+			}
+			var spawns = new List<GameObject>();
+			foreach (var spawn in new[] { "SpawnLeft", "SpawnCenter", "SpawnRight" })
+			{
+				var s = Tree("Gameplay/GamePlay/" + spawn + "/Group:CharacterGroupSpawn", "Gameplay/GamePlay/" + spawn + "/Conditional:CharacterConditionalSpawn", "Gameplay/GamePlay/" + spawn + "/Continuous:CharacterContinuousSpawn");
+				spawns.Add(s.transform.parent.gameObject);
+			}
+			var dispatcher = Host.Prefab(Tree("Dispatcher:CharacterDispatcher"));
+			foreach (var s in spawns)
+			{
+				s.GetComponentInChildren<CharacterConditionalSpawn>().prefabDispatcher = dispatcher;
+				s.GetComponentInChildren<CharacterGroupSpawn>().prefabsDispatcher = dispatcher;
+			}
+			spawns[0].transform.localPosition = new Vector3(-8, 0, 0);
+			spawns[1].transform.localPosition = new Vector3(0, 0, 0);
+			spawns[2].transform.localPosition = new Vector3(8, 0, 0);
+			constants = Tree("Gameplay/_Constants:GameplayDisaster").AddComponent<GameplayConstants>();
+			constants.spawns = spawns;
+			constants.castle = new[] { CastlePrefab("CastlePlayer"), CastlePrefab("CastleEnemy") };
+			constants.disaster = constants.GetComponent<GameplayDisaster>();
+			constants.levelText = At("Gameplay/UI/Texts/Level").GetComponent<TextMesh>();
+			constants.levelObjective = At("Gameplay/UI/Texts/Objective").GetComponent<TextMesh>();
+			constants.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>();
+			constants.skills = new List<bool>();
+			constants.rallyPoint = Host.Prefab(Tree("RallyPoint:SkeletonAnimation,EffectRallyPoint"));
+			Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
+			constants.gamePlay = At("Gameplay/GamePlay").transform;
+			constants.soundUsed = At("Gameplay/SoundUsed").transform;
+			constants.soundUnused = At("Gameplay/SoundUnused").transform;
+		});
+		return constants;
+	}
+
+	internal static void Stage(int level)
+	{
+		MapTests.Player();
+		TutorialScript.nowTutorial = 45;
+		GameData.levelNow = level;
+		GameData.difficultyNow = 0;
+		GameData.stage = PresetData.GetStagePreset(level, PresetData.STAGE_CAMPAIGN_EASY);
+	}
+
+	[Fact]
+	public void BattleIsSetUpFromTheStage()
+	{
+		Stage(0);
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Assert.Equal("Journey 1.A", constants.levelText.text);
+		Assert.Equal("Objective: Destroy Enemies' Castle.", constants.levelObjective.text);
+		Assert.NotNull(constants.castleCenter);
+		Assert.NotNull(constants.castleRight);
+	}
+
+	static TextMesh TextAt(string path) { return At(path).GetComponent<TextMesh>(); }
+
+	[Fact]
+	public void AssaultDestroysTheEnemyCastleAndTheWinIsRewardedAndSaved()
+	{
+		Stage(0);
+		UnityEngine.Random.seed = 7;
+		GameData.stage = PresetUtils.Copy(GameData.stage);
+		GameData.stage.castleRightHealth = 20;
+		GameData.stage.continuousWave.Clear();
+		GameData.stage.groupWave[0].characterTotal = GameData.stage.groupWave[0].characterTotal.Select(t => 0).ToList();
+		int gold = UserData.goldPoint, crystals = UserData.crystalPoint;
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		int frame = 0;
+		Assert.True(Host.RunUntil(() =>
+		{
+			if (++frame % 60 == 0) Host.PressKey(KeyCode.D); // assault, again as new units come
+			return At("Gameplay/UI/Condition/Win") != null;
+		}, 6000, 1 / 15f));
+
+		Assert.Equal(gold + GameData.stage.goldReward, UserData.goldPoint);
+		Assert.Equal(crystals + GameData.stage.crystalReward, UserData.crystalPoint); // the first clear pays crystals
+		Assert.Equal("" + GameData.stage.goldReward, TextAt("Gameplay/UI/Condition/Win/Gold/Text").text);
+		Assert.Equal("" + GameData.stage.experienceReward, TextAt("Gameplay/UI/Condition/Win/Experience/Text").text);
+		Assert.Equal(2, UserData.gameScoreEasy[0]);
+		Assert.Equal(1, UserData.gameScoreEasy[1]);
+		Assert.Equal(1, UserData.gameWinCountEasy[0]);
+		Assert.Equal(1, UserData.GetUserCharacter(1).level); // 10 EXP: the hero's first level-up
+		Assert.Equal(GameData.stage.lootReward[0], UserData.mainInventory[0]);
+		Assert.Equal(1, UserData.gamePlayWin);
+
+		Host.Reset(); // saved: a new run finds the win
+		new LocalData();
+		Assert.Equal(2, UserData.gameScoreEasy[0]);
+	}
+
+	[Fact]
+	public void TheEnemyWavesWearDownAnUndefendedCastle()
+	{
+		Stage(0);
+		UnityEngine.Random.seed = 3;
+		UserData.characterFormation = new List<int>(new int[9]); // nobody in the formation
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => At("Gameplay/UI/Condition/Lose") != null, 12000, 1 / 15f));
+		Assert.Null(constants.castleCenter);
+		Assert.Equal("0", TextAt("Gameplay/UI/Condition/Lose/Gold/Text").text);
+		Assert.Equal(1, UserData.gamePlayLose);
+		Assert.Equal(1, UserData.gameScoreEasy[0]); // still to be won
+	}
+}
