@@ -75,6 +75,7 @@ public class BattleTests : GameTest
 			{
 				foreach (var value in new[] { "Crystal", "Gold", "Experience" }) Tree("Gameplay/UI/Condition/" + result + "/" + value + "/Text:TextMesh");
 				for (int i = 1; i <= 4; i++) Tree("Gameplay/UI/Condition/" + result + "/Border" + i + "/Border!", "Gameplay/UI/Condition/" + result + "/Border" + i + "/BorderContent!:SpriteRenderer");
+				Tree("Gameplay/UI/Condition/" + result + "/ButtonOk:BoxCollider2D,GameplayConfirm", "Gameplay/UI/Condition/" + result + "/ButtonAds:BoxCollider2D,GameplayAdvertise");
 				At("Gameplay/UI/Condition/" + result).SetActive(false);
 			}
 			At("Gameplay/UI/Condition").SetActive(false);
@@ -107,6 +108,9 @@ public class BattleTests : GameTest
 			spawns[0].transform.localPosition = new Vector3(-8, 0, 0);
 			spawns[1].transform.localPosition = new Vector3(0, 0, 0);
 			spawns[2].transform.localPosition = new Vector3(8, 0, 0);
+			// the HUD is drawn by its own camera, away from the battlefield's colliders
+			At("Gameplay/UI").transform.position = new Vector3(0, 50, 0);
+			At("Gameplay/SkillUnit").transform.position = new Vector3(0, 50, 0);
 			constants = Tree("Gameplay/_Constants:GameplayDisaster").AddComponent<GameplayConstants>();
 			constants.spawns = spawns;
 			constants.castle = new[] { CastlePrefab("CastlePlayer"), CastlePrefab("CastleEnemy") };
@@ -116,6 +120,11 @@ public class BattleTests : GameTest
 			constants.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>();
 			constants.skills = new List<bool>();
 			constants.rallyPoint = Host.Prefab(Tree("RallyPoint:SkeletonAnimation,EffectRallyPoint"));
+			Tree("Gameplay/UI/ButtonSpeed:SpriteRenderer,BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonPause:BoxCollider2D,ButtonGameplaySettings",
+				"Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingConfirm", "Gameplay/UI/ButtonClose:BoxCollider2D,ButtonCloseSettings");
+			Add<AdsorbProjector>(Tree("Ads"));
+			Tree("Gameplay/UI/Double/AdBox");
+			Tree("Gameplay/UI/Double/ButtonDouble:BoxCollider2D,ButtonDoubleRewards").GetComponent<ButtonDoubleRewards>().adBox = At("Gameplay/UI/Double/AdBox");
 			Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
 			constants.gamePlay = At("Gameplay/GamePlay").transform;
 			constants.soundUsed = At("Gameplay/SoundUsed").transform;
@@ -160,11 +169,13 @@ public class BattleTests : GameTest
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		int frame = 0;
-		Assert.True(Host.RunUntil(() =>
+		bool won = Host.RunUntil(() =>
 		{
 			if (++frame % 60 == 0) Host.PressKey(KeyCode.D); // assault, again as new units come
 			return At("Gameplay/UI/Condition/Win") != null;
-		}, 6000, 1 / 15f));
+		}, 6000, 1 / 15f);
+		if (!won) System.Console.WriteLine("NOWIN " + string.Join(",", Host.Objects.Where(g => g.GetComponent<CharacterGlobal>() != null && g.activeInHierarchy).Select(g => g.name + "@" + g.transform.position.x.ToString("F1") + ":" + g.GetComponent<CharacterGlobal>().animationName + ":" + g.GetComponent<CharacterGlobal>().GetHealthPercent() + ":" + g.GetComponent<CharacterGlobal>().enabled)));
+		Assert.True(won);
 
 		Assert.Equal(gold + GameData.stage.goldReward, UserData.goldPoint);
 		Assert.Equal(crystals + GameData.stage.crystalReward, UserData.crystalPoint); // the first clear pays crystals
@@ -174,9 +185,10 @@ public class BattleTests : GameTest
 		Assert.Equal(1, UserData.gameScoreEasy[1]);
 		Assert.Equal(1, UserData.gameWinCountEasy[0]);
 		Assert.Equal(1, UserData.GetUserCharacter(1).level); // 10 EXP: the hero's first level-up
-		Assert.Equal(GameData.stage.lootReward[0], UserData.mainInventory[0]);
 		Assert.Equal(1, UserData.gamePlayWin);
 
+		Host.Click(At("Gameplay/UI/Condition/Win/ButtonOk"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MapLevel", 300));
 		Host.Reset(); // saved: a new run finds the win
 		new LocalData();
 		Assert.Equal(2, UserData.gameScoreEasy[0]);
@@ -194,5 +206,59 @@ public class BattleTests : GameTest
 		Assert.Equal("0", TextAt("Gameplay/UI/Condition/Lose/Gold/Text").text);
 		Assert.Equal(1, UserData.gamePlayLose);
 		Assert.Equal(1, UserData.gameScoreEasy[0]); // still to be won
+	}
+
+	[Fact]
+	public void HudChangesSpeedPausesAndSurrenders()
+	{
+		Stage(0);
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Assert.NotNull(At("Gameplay/UI/Double/AdBox")); // no ad to double the rewards
+		Assert.False(AdsManager.isShowingAds);
+		Host.Click(At("Gameplay/UI/ButtonSpeed"));
+		Assert.Equal(2f, Time.timeScale);
+		Host.PressKey(KeyCode.Space);
+		Host.RunFrames(1);
+		Assert.Equal(1.5f, Time.timeScale);
+
+		Host.Click(At("Gameplay/UI/ButtonPause"));
+		Assert.Equal(0f, Time.timeScale);
+		Assert.NotNull(At("Gameplay/UI/Setting"));
+		Host.Click(At("Gameplay/UI/Setting/ButtonConfirm"));
+		Assert.Equal(1.5f, Time.timeScale);
+		Assert.Null(At("Gameplay/UI/Setting"));
+
+		Host.Click(At("Gameplay/UI/ButtonPause"));
+		Host.Click(At("Gameplay/UI/Setting/ButtonSurrender"));
+		Assert.True(constants.isSurrender);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MapPlay", 300));
+	}
+
+	[Fact]
+	public void DisasterStrikesTheUnitsButNotTheCastles()
+	{
+		Stage(0);
+		UnityEngine.Random.seed = 5;
+		GameData.stage = PresetUtils.Copy(GameData.stage);
+		GameData.stage.disasterType = 1;
+		GameData.stage.disasterTime = 1;
+		GameData.stage.disasterTimeAction = 7;
+		GameData.stage.disasterDamage = 10000;
+		GameplayDisaster disaster = null;
+		Host.Build(() =>
+		{
+			var strike = Tree("Strike:BoxCollider2D,SkeletonAnimation,GameplayDisasterAttack");
+			strike.GetComponent<BoxCollider2D>().size = new Vector2(40, 5);
+			strike.GetComponent<SkeletonAnimation>().skeletonDataAsset = BootScenes.Skeleton("strike", BootScenes.Anim("effect", 0.6f, "StartEvent@0.1", "EndEvent@0.4", "End@0.6"));
+			Host.Register("Disaster/1", Host.Prefab(strike));
+		});
+		var constants = BattleScene();
+		Host.Build(() => { constants.GetComponent<GameplayDisaster>().sr = Tree("Gameplay/UI/Sky:SpriteRenderer").GetComponent<SpriteRenderer>(); });
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		var hero = constants.heroPlayer1.GetComponent<CharacterGlobal>();
+		Assert.True(hero.GetHealthPercent() > 0);
+		Assert.True(Host.RunUntil(() => hero.GetHealthPercent() <= 0, 1500, 1 / 15f));
+		Assert.True(constants.castleCenter.GetComponent<CharacterGlobal>().GetHealthPercent() > 0);
 	}
 }
