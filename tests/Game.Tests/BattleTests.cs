@@ -123,6 +123,10 @@ public class BattleTests : GameTest
 			Tree("Gameplay/UI/ButtonSpeed:SpriteRenderer,BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonPause:BoxCollider2D,ButtonGameplaySettings",
 				"Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingConfirm", "Gameplay/UI/ButtonClose:BoxCollider2D,ButtonCloseSettings");
 			Add<AdsorbProjector>(Tree("Ads"));
+			Tree("Gameplay/UI/Titan/ButtonTitan:BoxCollider2D,GameplayButtonTitan", "Gameplay/UI/Titan/ButtonTitan/TextLocked", "Gameplay/UI/Titan/ButtonTitan/TextCooldown:TextMesh", "Gameplay/UI/Titan/ButtonTitan/TextAvailable",
+				"Gameplay/UI/Titan/Titannium/ArrowPrev:BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/ArrowNext:BoxCollider2D,GameplayButton");
+			for (int i = 1; i <= 3; i++) Tree("Gameplay/UI/Titan/Titannium/Titannium" + i + ":BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/Icon:SpriteRenderer", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/TextCount:TextMesh");
+			Add<GameplayTitan>(At("Gameplay/UI/Titan/Titannium")).icon = Enumerable.Range(1, 10).Select(i => new Sprite { name = "titan" + i }).ToList();
 			Tree("Gameplay/UI/Double/AdBox");
 			Tree("Gameplay/UI/Double/ButtonDouble:BoxCollider2D,ButtonDoubleRewards").GetComponent<ButtonDoubleRewards>().adBox = At("Gameplay/UI/Double/AdBox");
 			Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
@@ -260,5 +264,28 @@ public class BattleTests : GameTest
 		Assert.True(hero.GetHealthPercent() > 0);
 		Assert.True(Host.RunUntil(() => hero.GetHealthPercent() <= 0, 1500, 1 / 15f));
 		Assert.True(constants.castleCenter.GetComponent<CharacterGlobal>().GetHealthPercent() > 0);
+	}
+
+	[Fact]
+	public void TitansInStockAreSummonedFromTheTitanBar()
+	{
+		Stage(0);
+		for (int t = 0; t < 4; t++) UserData.titanStock[t] = 1;
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Assert.NotNull(At("Gameplay/UI/Titan/ButtonTitan/TextAvailable"));
+		Assert.Equal("x1", TextAt("Gameplay/UI/Titan/Titannium/Titannium1/TextCount").text);
+		Host.Click(At("Gameplay/UI/Titan/Titannium/ArrowNext")); // the fourth titan
+		Assert.Equal("titan4", At("Gameplay/UI/Titan/Titannium/Titannium3/Icon").GetComponent<SpriteRenderer>().sprite.name);
+
+		Host.Click(At("Gameplay/UI/Titan/Titannium/Titannium3"));
+		Assert.True(Host.RunUntil(() => Host.Objects.Any(g => g.name.StartsWith("Titan_")), 200));
+		Assert.Equal(0, UserData.titanStock[3]);
+		Assert.NotNull(At("Gameplay/UI/Titan/ButtonTitan/TextCooldown"));
+
+		Host.Click(At("Gameplay/UI/Titan/Titannium/Titannium1")); // the second of the three left
+		Assert.True(Host.RunUntil(() => UserData.titanStock[1] == 0, 200));
+		Assert.Empty(Host.Exceptions);
+		Assert.Equal("x1", TextAt("Gameplay/UI/Titan/Titannium/Titannium1/TextCount").text);
 	}
 }

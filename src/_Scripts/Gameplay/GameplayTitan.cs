@@ -36,7 +36,7 @@ public class GameplayTitan : MonoBehaviour {
 		
 		for (int i=1; i<=3; i++) {
 			Transform tmp = FindTransform(transform,"Titannium"+i);
-			if (i<=referenceStock.Count) {
+			if (i+xNow<=referenceStock.Count) {
 				int id = referenceStock[i-1+xNow];
 				FindTransform (tmp,"Icon").GetComponent<SpriteRenderer>().sprite = icon[id];
 				FindTransform (tmp,"TextCount").GetComponent<TextMesh>().text = "x"+UserData.titanStock[id];
