@@ -1,0 +1,89 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PvpTests : GameTest
+{
+	static TextMesh TextAt(string path) { return At(path).GetComponent<TextMesh>(); }
+
+	/// <summary>The Pvp scene: the player's side, three opponents, energy, refresh and refill, and the alerts.</summary>
+	static void LobbyScene()
+	{
+		Host.LoadLevel("Pvp");
+		Host.Build(() =>
+		{
+			BootScenes.Curtain();
+			Add<AdsorbProjector>(Tree("Ads"));
+			Tree("OtherArea/TextRefillValue:TextMesh", "OtherArea/TextPointValue:TextMesh",
+				"PlayerArea/TextNameValue:TextMesh", "PlayerArea/TextWinValue:TextMesh", "PlayerArea/TextLoseValue:TextMesh",
+				"ButtonRefresh:BoxCollider2D,PvpRefresh", "ButtonRefill:BoxCollider2D,PvpButtonRefill", "ButtonExit:BoxCollider2D,PvpExit");
+			for (int i = 1; i <= 3; i++) Tree("OtherArea/TextEnergyValue/Energy" + i);
+			for (int i = 1; i <= 9; i++) Tree("PlayerArea/Formation/Unit" + i + "/BorderContent:SpriteRenderer");
+			for (int i = 1; i <= 3; i++)
+				Tree("EnemyArea/Bg" + i + "/Unit:BoxCollider2D,PvpUnit", "EnemyArea/Bg" + i + "/Unit/BorderContent:SpriteRenderer",
+					"EnemyArea/Bg" + i + "/TextName:TextMesh", "EnemyArea/Bg" + i + "/TextLevel:TextMesh", "EnemyArea/Bg" + i + "/TextWin:TextMesh");
+			foreach (var alert in new[] { "Alert1", "Alert2" })
+				Tree("Alert/" + alert + "!/Text:TextMesh", "Alert/" + alert + "/ButtonYes:BoxCollider2D,PvpButtonYes", "Alert/" + alert + "/ButtonNo:BoxCollider2D,UnitAlertNo");
+			Tree("Constants:PvpConstants");
+		});
+		Host.RunFrames(2);
+	}
+
+	[Fact]
+	public void LobbyShowsThreeOpponentsAndEnteringCostsEnergy()
+	{
+		MapTests.Player();
+		TutorialScript.nowTutorial = 45;
+		UserData.nickname = "Tester";
+		UnityEngine.Random.seed = 11;
+		LobbyScene();
+		Assert.Equal("Tester (Lv. 1)", TextAt("PlayerArea/TextNameValue").text);
+		var names = new[] { 1, 2, 3 }.Select(i => TextAt("EnemyArea/Bg" + i + "/TextName").text).ToList();
+		Assert.Equal(3, names.Distinct().Count());
+		Assert.All(names, n => Assert.Contains(PresetData.pvp_enemies, e => e.name == n));
+		Assert.NotNull(At("OtherArea/TextEnergyValue/Energy3"));
+
+		int crystals = UserData.crystalPoint;
+		Host.Click(At("ButtonRefresh"));
+		Host.RunFrames(1);
+		Assert.Equal(crystals - 1, UserData.crystalPoint);
+
+		Host.Click(At("EnemyArea/Bg2/Unit"));
+		Assert.Equal("Are you ready to enter?\n(cost 1 energy)", TextAt("Alert/Alert1/Text").text);
+		var opponent = PvpConstants.structPvp[1];
+		Host.Click(At("Alert/Alert1/ButtonYes"));
+		Assert.Equal(2, UserData.pvpEnergy);
+		Assert.Equal(opponent.characterFormation.Select(c => c.id), GameData.enemyPreset.Select(c => c.id));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "GamePlayOtherPvp", 100));
+	}
+
+	[Fact]
+	public void EnergyIsRefilledForFiveCrystalsOnlyWhenNotFull()
+	{
+		MapTests.Player();
+		TutorialScript.nowTutorial = 45;
+		LobbyScene();
+		Host.Click(At("ButtonRefill"));
+		Assert.Equal("Your energy is\nalready at maximum point.", TextAt("Alert/Alert2/Text").text);
+		Host.Click(At("Alert/Alert2/ButtonNo"));
+
+		UserData.pvpEnergy = 0;
+		UserData.crystalPoint = 4;
+		Host.Click(At("ButtonRefill"));
+		Assert.Equal("you don't have\nenough crystal.", TextAt("Alert/Alert2/Text").text);
+		Host.Click(At("Alert/Alert2/ButtonNo"));
+		Host.Click(At("EnemyArea/Bg1/Unit"));
+		Assert.Equal("you don't have\nenough energy to enter.", TextAt("Alert/Alert2/Text").text);
+		Host.Click(At("Alert/Alert2/ButtonNo"));
+
+		UserData.crystalPoint = 6;
+		Host.Click(At("ButtonRefill"));
+		Host.Click(At("Alert/Alert1/ButtonYes"));
+		Assert.Equal(3, UserData.pvpEnergy);
+		Assert.Equal(1, UserData.crystalPoint);
+		Assert.NotNull(At("OtherArea/TextEnergyValue/Energy3"));
+
+		Host.Click(At("ButtonExit"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MapPlay", 100));
+	}
+}
