@@ -86,4 +86,52 @@ public class PvpTests : GameTest
 		Host.Click(At("ButtonExit"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MapPlay", 100));
 	}
+
+	static void RewardScene()
+	{
+		Host.LoadLevel("Pvp");
+		Host.Build(() =>
+		{
+			Tree("Main Camera:Camera", "Pvp/OtherArea/TextPointValue:TextMesh", "Pvp/Reward/Scroll:BoxCollider2D,PvpRewardScroll");
+			foreach (int n in new[] { 1, 2, 14 })
+			{
+				string unit = "Pvp/Reward/Area/Unit" + n + "/";
+				Tree(unit + "TextTittle:TextMesh", unit + "WarIcon", unit + "CrystalIcon", unit + "TextPrice:TextMesh", unit + "TextClaimed", unit + "ButtonOther2:BoxCollider2D,PvpRewardButton");
+			}
+			At("Pvp/Reward/Area").transform.localPosition = new Vector3(0, 10, 0);
+		});
+		Host.RunFrames(1);
+	}
+
+	[Fact]
+	public void RewardMilestonesAreClaimedOnce()
+	{
+		MapTests.Player();
+		UserData.pvpWinCount = 30;
+		UserData.pvpLoseCount = 25;
+		RewardScene();
+		Assert.Equal("Win Pvp 3 Times", TextAt("Pvp/Reward/Area/Unit1/TextTittle").text);
+		Assert.NotNull(At("Pvp/Reward/Area/Unit2/ButtonOther2")); // 10 wins: to claim too
+		int crystals = UserData.crystalPoint;
+		Host.Click(At("Pvp/Reward/Area/Unit1/ButtonOther2"));
+		Assert.Equal(crystals + 1, UserData.crystalPoint);
+		Assert.NotNull(At("Pvp/Reward/Area/Unit1/TextClaimed"));
+		Assert.Null(At("Pvp/Reward/Area/Unit1/ButtonOther2"));
+
+		Host.Click(At("Pvp/Reward/Area/Unit14/ButtonOther2")); // 55 battles: 200 war points
+		Assert.Equal(200, UserData.karmaPoint);
+		Assert.Equal("200", TextAt("Pvp/OtherArea/TextPointValue").text);
+
+		RewardScene();
+		Assert.Null(At("Pvp/Reward/Area/Unit1/ButtonOther2"));
+		Assert.NotNull(At("Pvp/Reward/Area/Unit1/TextClaimed"));
+
+		var area = At("Pvp/Reward/Area").transform;
+		Input.mousePosition = new Vector3(0, Screen.height / 2f, 0);
+		Host.Mouse(At("Pvp/Reward/Scroll"), "OnMouseDown");
+		Input.mousePosition = new Vector3(0, Screen.height / 2f + 72 * 5, 0); // dragged five units up
+		Host.RunFrames(1);
+		Host.Mouse(At("Pvp/Reward/Scroll"), "OnMouseUp");
+		Assert.Equal(15f, area.localPosition.y, 1);
+	}
 }
