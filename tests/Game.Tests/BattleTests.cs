@@ -26,11 +26,12 @@ public class BattleTests : GameTest
 		foreach (var collider in new[] { "BodyCollider", "AreaCollider", "RangeCollider", "AttackCollider" })
 		{
 			// the body where it stands; the reach of its attack and the area it watches ahead of it (its front is -x)
-			var c = Tree(name + "/" + collider + ":BoxCollider2D,CharacterTrigger");
+			var c = Tree(name + "/" + collider + ":BoxCollider2D,CharacterTrigger,CharacterPvpTrigger");
 			c.GetComponent<BoxCollider2D>().size = collider == "BodyCollider" ? new Vector2(0.6f, 1) : collider == "AreaCollider" ? new Vector2(3, 1) : new Vector2(2, 1);
 			c.transform.localPosition = new Vector3(collider == "BodyCollider" ? 0 : collider == "AreaCollider" ? -1.5f : -1, 0, 0);
 		}
 		Add<CharacterGlobal>(g).enabled = false;
+		Add<CharacterPvpGlobal>(g).enabled = false;
 		return Host.Prefab(g);
 	}
 
@@ -40,16 +41,20 @@ public class BattleTests : GameTest
 		Add<SkeletonAnimation>(g).skeletonDataAsset = Fighter();
 		Add<Rigidbody2D>(g);
 		Tree(name + "/Castle:SkeletonAnimation", name + "/HealthBar/Current/Health:SpriteRenderer");
-		Tree(name + "/BodyCollider:BoxCollider2D,CharacterTrigger").GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 3);
+		Tree(name + "/BodyCollider:BoxCollider2D,CharacterTrigger,CharacterPvpTrigger").GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 3);
 		Add<CharacterGlobal>(g).enabled = false;
+		Add<CharacterPvpGlobal>(g).enabled = false;
 		return Host.Prefab(g);
 	}
 
 	/// <summary>The GamePlayOther scene, its prefabs and the stage's characters.</summary>
-	internal static GameplayConstants BattleScene()
+	internal static GameplayConstants BattleScene() { return (GameplayConstants)BattleScene(false); }
+
+	/// <summary>The campaign battle (GamePlayOther) or the PvP battle (GamePlayOtherPvp), which share their layout.</summary>
+	internal static MonoBehaviour BattleScene(bool pvp)
 	{
-		GameplayConstants constants = null;
-		Host.LoadLevel("GamePlayOther");
+		MonoBehaviour constants = null;
+		Host.LoadLevel(pvp ? "GamePlayOtherPvp" : "GamePlayOther");
 		Host.Build(() =>
 		{
 			BootScenes.SoundPrefabs();
@@ -84,14 +89,28 @@ public class BattleTests : GameTest
 				var unit = Tree("Gameplay/SkillUnit/Unit" + i + ":BoxCollider2D", "Gameplay/SkillUnit/Unit" + i + "/Border", "Gameplay/SkillUnit/Unit" + i + "/BorderContent:SpriteRenderer",
 					"Gameplay/SkillUnit/Unit" + i + "/CooldownBorder", "Gameplay/SkillUnit/Unit" + i + "/CooldownContent", "Gameplay/SkillUnit/Unit" + i + "/BorderActive", "Gameplay/SkillUnit/Unit" + i + "/Key:TextMesh");
 				unit = At("Gameplay/SkillUnit/Unit" + i);
-				var active = Add<CharacterActive>(unit);
-				active.border = unit.transform.FindChild("Border").gameObject;
-				active.borderContent = unit.transform.FindChild("BorderContent").gameObject;
-				active.cooldownBorder = unit.transform.FindChild("CooldownBorder").gameObject;
-				active.cooldownContent = unit.transform.FindChild("CooldownContent").gameObject;
-				active.borderActive = unit.transform.FindChild("BorderActive").gameObject;
-				active.keyText = unit.transform.FindChild("Key").GetComponent<TextMesh>();
-				active.eventBG = Tree("Gameplay/UI/EventBG!/Text:TextMesh").transform.parent.gameObject;
+				var eventBG = Tree("Gameplay/UI/EventBG!/Text:TextMesh").transform.parent.gameObject;
+				if (pvp)
+				{
+					var active = Add<CharacterPvpActive>(unit);
+					active.border = unit.transform.FindChild("Border").gameObject;
+					active.borderContent = unit.transform.FindChild("BorderContent").gameObject;
+					active.cooldownBorder = unit.transform.FindChild("CooldownBorder").gameObject;
+					active.cooldownContent = unit.transform.FindChild("CooldownContent").gameObject;
+					active.borderActive = unit.transform.FindChild("BorderActive").gameObject;
+					active.eventBG = eventBG;
+				}
+				else
+				{
+					var active = Add<CharacterActive>(unit);
+					active.border = unit.transform.FindChild("Border").gameObject;
+					active.borderContent = unit.transform.FindChild("BorderContent").gameObject;
+					active.cooldownBorder = unit.transform.FindChild("CooldownBorder").gameObject;
+					active.cooldownContent = unit.transform.FindChild("CooldownContent").gameObject;
+					active.borderActive = unit.transform.FindChild("BorderActive").gameObject;
+					active.keyText = unit.transform.FindChild("Key").GetComponent<TextMesh>();
+					active.eventBG = eventBG;
+				}
 			}
 			var spawns = new List<GameObject>();
 			foreach (var spawn in new[] { "SpawnLeft", "SpawnCenter", "SpawnRight" })
@@ -111,28 +130,39 @@ public class BattleTests : GameTest
 			// the HUD is drawn by its own camera, away from the battlefield's colliders
 			At("Gameplay/UI").transform.position = new Vector3(0, 50, 0);
 			At("Gameplay/SkillUnit").transform.position = new Vector3(0, 50, 0);
-			constants = Tree("Gameplay/_Constants:GameplayDisaster").AddComponent<GameplayConstants>();
-			constants.spawns = spawns;
-			constants.castle = new[] { CastlePrefab("CastlePlayer"), CastlePrefab("CastleEnemy") };
-			constants.disaster = constants.GetComponent<GameplayDisaster>();
-			constants.levelText = At("Gameplay/UI/Texts/Level").GetComponent<TextMesh>();
-			constants.levelObjective = At("Gameplay/UI/Texts/Objective").GetComponent<TextMesh>();
-			constants.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>();
-			constants.skills = new List<bool>();
-			constants.rallyPoint = Host.Prefab(Tree("RallyPoint:SkeletonAnimation,EffectRallyPoint"));
-			Tree("Gameplay/UI/ButtonSpeed:SpriteRenderer,BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonPause:BoxCollider2D,ButtonGameplaySettings",
-				"Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingConfirm", "Gameplay/UI/ButtonClose:BoxCollider2D,ButtonCloseSettings");
+			var holder = Tree("Gameplay/_Constants:GameplayDisaster");
+			var rally = Host.Prefab(Tree("RallyPoint:SkeletonAnimation,EffectRallyPoint"));
+			if (pvp)
+			{
+				var c = holder.AddComponent<GameplayPvpConstants>();
+				c.spawns = spawns; c.castle = new[] { CastlePrefab("CastlePlayer"), CastlePrefab("CastleEnemy") }; c.disaster = holder.GetComponent<GameplayDisaster>();
+				c.levelText = At("Gameplay/UI/Texts/Level").GetComponent<TextMesh>(); c.levelObjective = At("Gameplay/UI/Texts/Objective").GetComponent<TextMesh>();
+				c.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>(); c.skills = new List<bool>(); c.rallyPoint = rally;
+				c.gamePlay = At("Gameplay/GamePlay").transform; c.soundUsed = At("Gameplay/SoundUsed").transform; c.soundUnused = At("Gameplay/SoundUnused").transform;
+				Tree("Gameplay/_Enemy:CharacterPvpEnemy");
+				Tree("Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingPvpConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingPvpConfirm");
+				foreach (var result in new[] { "Win", "Lose" }) Tree("Gameplay/UI/Condition/" + result + "/ButtonPvpOk:BoxCollider2D,GameplayPvpConfirm");
+				constants = c;
+			}
+			else
+			{
+				var c = holder.AddComponent<GameplayConstants>();
+				c.spawns = spawns; c.castle = new[] { CastlePrefab("CastlePlayer"), CastlePrefab("CastleEnemy") }; c.disaster = holder.GetComponent<GameplayDisaster>();
+				c.levelText = At("Gameplay/UI/Texts/Level").GetComponent<TextMesh>(); c.levelObjective = At("Gameplay/UI/Texts/Objective").GetComponent<TextMesh>();
+				c.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>(); c.skills = new List<bool>(); c.rallyPoint = rally;
+				c.gamePlay = At("Gameplay/GamePlay").transform; c.soundUsed = At("Gameplay/SoundUsed").transform; c.soundUnused = At("Gameplay/SoundUnused").transform;
+				Tree("Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingConfirm");
+				Tree("Gameplay/UI/Titan/ButtonTitan:BoxCollider2D,GameplayButtonTitan", "Gameplay/UI/Titan/ButtonTitan/TextLocked", "Gameplay/UI/Titan/ButtonTitan/TextCooldown:TextMesh", "Gameplay/UI/Titan/ButtonTitan/TextAvailable",
+					"Gameplay/UI/Titan/Titannium/ArrowPrev:BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/ArrowNext:BoxCollider2D,GameplayButton");
+				for (int i = 1; i <= 3; i++) Tree("Gameplay/UI/Titan/Titannium/Titannium" + i + ":BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/Icon:SpriteRenderer", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/TextCount:TextMesh");
+				Add<GameplayTitan>(At("Gameplay/UI/Titan/Titannium")).icon = Enumerable.Range(1, 10).Select(i => new Sprite { name = "titan" + i }).ToList();
+				Tree("Gameplay/UI/Double/AdBox");
+				Tree("Gameplay/UI/Double/ButtonDouble:BoxCollider2D,ButtonDoubleRewards").GetComponent<ButtonDoubleRewards>().adBox = At("Gameplay/UI/Double/AdBox");
+				Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
+				constants = c;
+			}
+			Tree("Gameplay/UI/ButtonSpeed:SpriteRenderer,BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonPause:BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonClose:BoxCollider2D,ButtonCloseSettings");
 			Add<AdsorbProjector>(Tree("Ads"));
-			Tree("Gameplay/UI/Titan/ButtonTitan:BoxCollider2D,GameplayButtonTitan", "Gameplay/UI/Titan/ButtonTitan/TextLocked", "Gameplay/UI/Titan/ButtonTitan/TextCooldown:TextMesh", "Gameplay/UI/Titan/ButtonTitan/TextAvailable",
-				"Gameplay/UI/Titan/Titannium/ArrowPrev:BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/ArrowNext:BoxCollider2D,GameplayButton");
-			for (int i = 1; i <= 3; i++) Tree("Gameplay/UI/Titan/Titannium/Titannium" + i + ":BoxCollider2D,GameplayButton", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/Icon:SpriteRenderer", "Gameplay/UI/Titan/Titannium/Titannium" + i + "/TextCount:TextMesh");
-			Add<GameplayTitan>(At("Gameplay/UI/Titan/Titannium")).icon = Enumerable.Range(1, 10).Select(i => new Sprite { name = "titan" + i }).ToList();
-			Tree("Gameplay/UI/Double/AdBox");
-			Tree("Gameplay/UI/Double/ButtonDouble:BoxCollider2D,ButtonDoubleRewards").GetComponent<ButtonDoubleRewards>().adBox = At("Gameplay/UI/Double/AdBox");
-			Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
-			constants.gamePlay = At("Gameplay/GamePlay").transform;
-			constants.soundUsed = At("Gameplay/SoundUsed").transform;
-			constants.soundUnused = At("Gameplay/SoundUnused").transform;
 		});
 		return constants;
 	}

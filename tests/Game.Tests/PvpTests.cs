@@ -135,3 +135,50 @@ public class PvpTests : GameTest
 		Assert.Equal(15f, area.localPosition.y, 1);
 	}
 }
+
+public class PvpBattleTests : GameTest
+{
+	static GameplayPvpConstants PvpBattle(int opponent)
+	{
+		BattleTests.Stage(0);
+		GameData.enemyPreset = PresetData.pvp_enemies[opponent].characterFormation;
+		return (GameplayPvpConstants)BattleTests.BattleScene(true);
+	}
+
+	[Fact]
+	public void TheArmiesFightToAResultAndThePvpRecordIsSaved()
+	{
+		UnityEngine.Random.seed = 13;
+		var constants = PvpBattle(59); // the strongest stored player
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Assert.True(Host.RunUntil(() => At("Gameplay/UI/Condition") != null, 12000, 1 / 15f));
+		bool won = At("Gameplay/UI/Condition/Win") != null;
+		Assert.Equal(won ? 1 : 0, UserData.pvpWinCount);
+		Assert.Equal(won ? 0 : 1, UserData.pvpLoseCount);
+		Assert.Equal(won ? 10 : 0, UserData.karmaPoint);
+		Host.Click(At("Gameplay/UI/Condition/" + (won ? "Win" : "Lose") + "/ButtonPvpOk"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Pvp", 300));
+		Host.Reset();
+		new LocalData();
+		Assert.Equal(won ? 1 : 0, UserData.pvpWinCount);
+	}
+
+	[Fact]
+	public void SurrenderCountsAsALossAndContinueResumes()
+	{
+		UserData.pvpLastWinStreak = 0;
+		var constants = PvpBattle(0);
+		UserData.pvpLastWinStreak = 4;
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Host.Click(At("Gameplay/UI/ButtonSpeed"));
+		Host.Click(At("Gameplay/UI/ButtonPause"));
+		Assert.Equal(0f, Time.timeScale);
+		Host.Click(At("Gameplay/UI/Setting/ButtonConfirm"));
+		Assert.Equal(2f, Time.timeScale);
+		Host.Click(At("Gameplay/UI/ButtonPause"));
+		Host.Click(At("Gameplay/UI/Setting/ButtonSurrender"));
+		Assert.Equal(1, UserData.pvpLoseCount);
+		Assert.Equal(0, UserData.pvpLastWinStreak);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Pvp", 300));
+	}
+}
