@@ -200,6 +200,7 @@ public class BattleTests : GameTest
 		GameData.stage.continuousWave.Clear();
 		GameData.stage.groupWave[0].characterTotal = GameData.stage.groupWave[0].characterTotal.Select(t => 0).ToList();
 		int gold = UserData.goldPoint, crystals = UserData.crystalPoint;
+		UserData.isTutorial = 1; // a player past the tutorial: battles count towards the interstitial ad
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		int frame = 0;
@@ -223,6 +224,7 @@ public class BattleTests : GameTest
 
 		Host.Click(At("Gameplay/UI/Condition/Win/ButtonOk"));
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MapLevel", 300));
+		Assert.Equal(1, PlayerPrefs.GetInt("AdsBattleCounter"));
 		Host.Reset(); // saved: a new run finds the win
 		new LocalData();
 		Assert.Equal(2, UserData.gameScoreEasy[0]);

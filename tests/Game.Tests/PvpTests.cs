@@ -24,7 +24,7 @@ public class PvpTests : GameTest
 					"EnemyArea/Bg" + i + "/TextName:TextMesh", "EnemyArea/Bg" + i + "/TextLevel:TextMesh", "EnemyArea/Bg" + i + "/TextWin:TextMesh");
 			foreach (var alert in new[] { "Alert1", "Alert2" })
 				Tree("Alert/" + alert + "!/Text:TextMesh", "Alert/" + alert + "/ButtonYes:BoxCollider2D,PvpButtonYes", "Alert/" + alert + "/ButtonNo:BoxCollider2D,UnitAlertNo");
-			Tree("Constants:PvpConstants");
+			Tree("Constants:PvpConstants", "Inspector:PVPInspector");
 		});
 		Host.RunFrames(2);
 	}
@@ -40,6 +40,7 @@ public class PvpTests : GameTest
 		Assert.Equal("Tester (Lv. 1)", TextAt("PlayerArea/TextNameValue").text);
 		var names = new[] { 1, 2, 3 }.Select(i => TextAt("EnemyArea/Bg" + i + "/TextName").text).ToList();
 		Assert.Equal(3, names.Distinct().Count());
+		Assert.Equal(names, At("Inspector").GetComponent<PVPInspector>().pvpEnemies.Select(e => e.name));
 		Assert.All(names, n => Assert.Contains(PresetData.pvp_enemies, e => e.name == n));
 		Assert.NotNull(At("OtherArea/TextEnergyValue/Energy3"));
 
