@@ -204,13 +204,11 @@ public class BattleTests : GameTest
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		int frame = 0;
-		bool won = Host.RunUntil(() =>
+		Assert.True(Host.RunUntil(() =>
 		{
 			if (++frame % 60 == 0) Host.PressKey(KeyCode.D); // assault, again as new units come
 			return At("Gameplay/UI/Condition/Win") != null;
-		}, 6000, 1 / 15f);
-		if (!won) System.Console.WriteLine("NOWIN " + string.Join(",", Host.Objects.Where(g => g.GetComponent<CharacterGlobal>() != null && g.activeInHierarchy).Select(g => g.name + "@" + g.transform.position.x.ToString("F1") + ":" + g.GetComponent<CharacterGlobal>().animationName + ":" + g.GetComponent<CharacterGlobal>().GetHealthPercent() + ":" + g.GetComponent<CharacterGlobal>().enabled)));
-		Assert.True(won);
+		}, 6000, 1 / 15f));
 
 		Assert.Equal(gold + GameData.stage.goldReward, UserData.goldPoint);
 		Assert.Equal(crystals + GameData.stage.crystalReward, UserData.crystalPoint); // the first clear pays crystals
