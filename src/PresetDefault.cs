@@ -34,8 +34,9 @@ public static class PresetDefault
 	// only magic users (type 2) throw a magic prefab
 	public static List<string> MAGIC_PREFABS_ID = Each(CHARACTER_NAME_STRING.Count, i => TypeOf(i) == 2 ? "magic" + i : "");
 
-	// each hero has nine skills: three it casts in battle and one passive for each of its six unit kinds
-	public static List<List<int>> UNIT_SKILL = Each(CHARACTER_NAME_STRING.Count, i => CHARA_HERO.Contains(i) ? Range(CHARA_HERO.IndexOf(i) * 9, 9) : new List<int>());
+	// each hero has nine skills: three it casts in battle and one passive for each of its six unit kinds; the others
+	// (and an empty formation slot, id 0) have none: nine times skill 0, which the callers skip
+	public static List<List<int>> UNIT_SKILL = Each(CHARACTER_NAME_STRING.Count, i => CHARA_HERO.Contains(i) ? Range(CHARA_HERO.IndexOf(i) * 9, 9) : Each(9, k => 0));
 	public static List<string> SKILL_NAME_STRING = Each(CHARA_HERO.Count * 9, i => (i % 9 < 3 ? "Skill " : "Squad Bonus ") + (i / 9 + 1) + "-" + (i % 9 + 1));
 	public static List<string> SKILL_ICON_ID = Each(SKILL_NAME_STRING.Count, i => "skill" + i);
 	public static List<string> SKILL_PREFABS_ID = Each(SKILL_NAME_STRING.Count, i => i % 9 < 3 ? "skill" + i : "");

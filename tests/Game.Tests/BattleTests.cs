@@ -159,6 +159,7 @@ public class BattleTests : GameTest
 				Tree("Gameplay/UI/Double/AdBox");
 				Tree("Gameplay/UI/Double/ButtonDouble:BoxCollider2D,ButtonDoubleRewards").GetComponent<ButtonDoubleRewards>().adBox = At("Gameplay/UI/Double/AdBox");
 				Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterSelection", "Gameplay/UI/Command/ButtonFallback:BoxCollider2D,CharacterSelection");
+				Tree("Gameplay/ButtonSkill/Text:TextMesh", "Gameplay/ButtonSkill:BoxCollider2D,GameplaySkillUnit").transform.position = new Vector3(0, 50, 0);
 				constants = c;
 			}
 			Tree("Gameplay/UI/ButtonSpeed:SpriteRenderer,BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonPause:BoxCollider2D,ButtonGameplaySettings", "Gameplay/UI/ButtonClose:BoxCollider2D,ButtonCloseSettings");
@@ -317,5 +318,24 @@ public class BattleTests : GameTest
 		Assert.True(Host.RunUntil(() => UserData.titanStock[1] == 0, 200));
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("x1", TextAt("Gameplay/UI/Titan/Titannium/Titannium1/TextCount").text);
+	}
+
+	[Fact]
+	public void SkillBarSwitchesFromUnitsToTheHeroSkills()
+	{
+		Stage(0);
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Assert.Equal(2, constants.SkillUnit);
+		Host.PressKey(KeyCode.S);
+		Assert.True(Host.RunUntil(() => constants.SkillUnit == 1, 100));
+		Assert.Equal("skill", TextAt("Gameplay/ButtonSkill/Text").text);
+		Assert.True(Host.RunUntil(() => !constants.functionCalled, 100));
+
+		Host.Click(At("Gameplay/SkillUnit/Unit1")); // the hero's first skill
+		Assert.False(constants.skills[0]);
+		Assert.Equal("attack2", constants.heroPlayer1.GetComponent<CharacterGlobal>().animationName);
+		Host.Click(At("Gameplay/SkillUnit/Unit1")); // used: it recharges first
+		Assert.Equal(0.3f, At("Gameplay/SkillUnit/Unit1/BorderContent").GetComponent<SpriteRenderer>().color.r, 2);
 	}
 }
