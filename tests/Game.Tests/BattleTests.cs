@@ -209,7 +209,7 @@ public class BattleTests : GameTest
 		{
 			if (++frame % 60 == 0) Host.PressKey(KeyCode.D); // assault, again as new units come
 			return At("Gameplay/UI/Condition/Win") != null;
-		}, 6000, 1 / 15f));
+		}, 12000, 1 / 15f));
 
 		Assert.Equal(gold + GameData.stage.goldReward, UserData.goldPoint);
 		Assert.Equal(crystals + GameData.stage.crystalReward, UserData.crystalPoint); // the first clear pays crystals

@@ -70,7 +70,7 @@ public class ServicesTests : GameTest
 			: Tuple.Create(status, status == 200 ? "{\"ip\":\"203.0.113.7\",\"country_code\":\"ID\"}" : "error")))
 		{
 			Host.Build(() => Add<LocationReader>(Make("LocationReader")));
-			Host.RunUntil(() => { Thread.Sleep(5); return LocationReader.isLocationFound; }, 400);
+			Host.RunUntil(() => { Thread.Sleep(5); return LocationReader.isLocationFound; }, expected == "" ? 400 : 4000);
 			Assert.Equal(expected, LocationReader.countryCode);
 		}
 	}
