@@ -192,7 +192,7 @@ namespace UnityEngine
 
 		static long Key(Object a, Object b)
 		{
-			long x = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(a), y = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(b);
+			long x = a.id, y = b.id;
 			return x < y ? (x << 32) | y : (y << 32) | x;
 		}
 

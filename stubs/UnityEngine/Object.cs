@@ -9,6 +9,8 @@ namespace UnityEngine
 {
 	public class Object
 	{
+		static int lastId;
+		internal readonly int id = ++lastId;
 		internal bool destroyed;
 		string objectName;
 		public virtual string name { get { return objectName; } set { objectName = value; } }
@@ -22,7 +24,8 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && this == null; }
-		public override int GetHashCode() { return base.GetHashCode(); }
+		public override int GetHashCode() { return id; }
+		public int GetInstanceID() { return id; }
 		public override string ToString() { return name; }
 
 		public static void Destroy(Object o)
