@@ -57,9 +57,6 @@ namespace Spine
 	public class Skeleton
 	{
 		public float r = 1, g = 1, b = 1, a = 1;
-		public float R { get { return r; } set { r = value; } }
-		public float G { get { return g; } set { g = value; } }
-		public float B { get { return b; } set { b = value; } }
 		public float A { get { return a; } set { a = value; } }
 	}
 
@@ -109,7 +106,6 @@ namespace Spine
 		}
 
 		public void ClearTracks() { tracks.Clear(); }
-		public void ClearTrack(int track) { tracks.Remove(track); }
 
 		internal void Update(float delta)
 		{

@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Write(message, LogType.Log); }
 		public static void Log(object message, Object context) { Write(message, LogType.Log); }
-		public static void LogWarning(object message) { Write(message, LogType.Warning); }
 		public static void LogError(object message) { Write(message, LogType.Error); }
 		public static void LogException(Exception e) { Write(e, LogType.Exception); }
 		static void Write(object message, LogType type)
@@ -40,7 +39,6 @@ namespace UnityEngine
 		public static string loadedLevelName { get; internal set; }
 		public static int loadedLevel { get; internal set; }
 		public static bool runInBackground;
-		public static bool isEditor { get { return false; } }
 		public static string dataPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"); } }
 
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
@@ -107,8 +105,6 @@ namespace UnityEngine
 
 		internal static void Reload() { values = null; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int d) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : d; }
 		public static float GetFloat(string key) { return GetFloat(key, 0); }

@@ -36,7 +36,6 @@ namespace UnityEngine
 		public Sprite sprite;
 		public Color color = Color.white;
 	}
-	public class MeshRenderer : Renderer { }
 
 	public class TextMesh : Component
 	{
@@ -55,11 +54,9 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop;
 		float endTime;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; endTime = Time.time + (clip == null ? 0 : clip.length); }
-		public void Stop() { isPlaying = false; }
 		void Update() { if (isPlaying && Time.time >= endTime) isPlaying = false; }
 	}
 
@@ -89,7 +86,6 @@ namespace UnityEngine
 	{
 		public Vector2 size = new Vector2(1, 1);
 		public Vector2 offset;
-		public bool isTrigger;
 		internal float MinX { get { return transform.position.x + offset.x * transform.lossyScale.x - System.Math.Abs(size.x * transform.lossyScale.x) / 2; } }
 		internal float MaxX { get { return transform.position.x + offset.x * transform.lossyScale.x + System.Math.Abs(size.x * transform.lossyScale.x) / 2; } }
 		internal bool Overlaps(BoxCollider2D o)
@@ -103,7 +99,6 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		public bool isKinematic;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public void MovePosition(Vector2 p) { position = p; }
 	}

@@ -105,9 +105,6 @@ namespace UnityEngine
 		/// <summary>The key is down (and held) during the next frame and up the frame after.</summary>
 		public static void PressKey(KeyCode key) { Input.queued.Add(key); }
 
-		/// <summary>Text typed on the keyboard: Input.inputString during the next frame.</summary>
-		public static void TypeKeys(string text) { Input.queuedText += text; }
-
 		/// <summary>Text typed into the named IMGUI control: its next GUI.TextField returns it.</summary>
 		public static void Type(string control, string text) { GUI.typed[control] = text; }
 

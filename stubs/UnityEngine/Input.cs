@@ -10,7 +10,6 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static string queuedText = "";
 		public static Vector3 mousePosition;
 		public static string inputString { get; private set; }
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.LandscapeLeft;
@@ -22,14 +21,11 @@ namespace UnityEngine
 			down.Clear();
 			down.UnionWith(queued);
 			queued.Clear();
-			inputString = queuedText;
-			queuedText = "";
+			inputString = "";
 		}
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}
 
 	public enum EventType { MouseDown = 0, MouseUp = 1, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
@@ -41,7 +37,6 @@ namespace UnityEngine
 		public Vector2 mousePosition;
 		public KeyCode keyCode;
 		public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
-		public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseDrag; } }
 	}
 
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -63,7 +58,7 @@ namespace UnityEngine
 
 	public class GUISkin : Object
 	{
-		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), textField = new GUIStyle(), button = new GUIStyle();
+		public GUIStyle box = new GUIStyle(), label = new GUIStyle(), textField = new GUIStyle();
 		public GUISettings settings = new GUISettings();
 	}
 

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && this == null; }
 		public override int GetHashCode() { return id; }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name; }
 
 		public static void Destroy(Object o)
@@ -83,7 +82,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public T GetComponentInChildren<T>()
 		{
 			foreach (var g in Engine.Hierarchy(this))
@@ -133,8 +131,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 	}
 
 	public class Behaviour : Component
@@ -153,7 +149,6 @@ namespace UnityEngine
 				else if (awoken) Engine.Send(this, "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledFlag && gameObject.activeInHierarchy; } }
 	}
 
 	public class Coroutine : YieldInstruction
@@ -188,7 +183,6 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Vector3 localScale = Vector3.one;
 		public Vector3 localEulerAngles;
-		public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
 
 		public Transform parent
 		{
@@ -202,7 +196,6 @@ namespace UnityEngine
 				position = world;
 			}
 		}
-		public void SetParent(Transform p) { parent = p; }
 
 		public Vector3 lossyScale
 		{
@@ -239,19 +232,15 @@ namespace UnityEngine
 			foreach (var p in parts) { t = t.children.FirstOrDefault(c => c.name == p && !c.gameObject.destroyed); if (t == null) return null; }
 			return t;
 		}
-		public Transform Find(string name) { return FindChild(name); }
 		public IEnumerator GetEnumerator() { return children.Where(c => !c.gameObject.destroyed).ToList().GetEnumerator(); }
 
 		public void Translate(Vector3 translation) { localPosition += translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 		public void Rotate(float x, float y, float z, Space relativeTo) { localEulerAngles += new Vector3(x, y, z); }
-		public void Rotate(float x, float y, float z) { Rotate(x, y, z, Space.Self); }
 	}
 
 	public enum Space { World, Self }
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
