@@ -201,7 +201,6 @@ public class BattleTests : GameTest
 		GameData.stage.continuousWave.Clear();
 		GameData.stage.groupWave[0].characterTotal = GameData.stage.groupWave[0].characterTotal.Select(t => 0).ToList();
 		int gold = UserData.goldPoint, crystals = UserData.crystalPoint;
-		UserData.isTutorial = 1; // a player past the tutorial: battles count towards the interstitial ad
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		int frame = 0;

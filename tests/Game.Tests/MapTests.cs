@@ -108,7 +108,13 @@ public class MapTests : GameTest
 		Host.Click(Child("ButtonAlchemy")); // not yet: the tutorial leads to the formation first
 		Host.RunFrames(60);
 		Assert.True(Loaded("MapPlay"));
-		TutorialScript.nowTutorial = 5;
+		for (int step = 1; step <= 5; step++)
+		{
+			Host.Click(tutorial.gameObject); // a tap goes on to the next step
+			Assert.Equal("Step " + step, tutorial.text.text);
+		}
+		Host.Click(tutorial.gameObject); // step 5 waits for the formation button
+		Assert.Equal(5, TutorialScript.nowTutorial);
 		Host.Click(Child("ButtonFormation"));
 		Assert.Equal(6, TutorialScript.nowTutorial);
 		Assert.True(Host.RunUntil(() => Loaded("Tactic"), 100));
@@ -126,6 +132,7 @@ public class MapTests : GameTest
 		Host.Click(close);
 		Assert.Equal(45, TutorialScript.nowTutorial);
 		Assert.Equal(1, PlayerPrefs.GetInt("UserDataTutorial_2"));
+		Assert.Equal(1, UserData.isTutorial); // the battle counter reads this
 		Assert.True(Host.RunUntil(() => Loaded("MapPlay"), 100));
 	}
 

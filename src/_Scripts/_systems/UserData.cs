@@ -11,7 +11,7 @@ public static class UserData
 	public static bool isInitializedLocal = false;
 	public static string nickname = string.Empty;
 	public static bool tutorial = false;
-	public static int isTutorial = 0;
+	public static int isTutorial { get { return tutorial ? 1 : 0; } set { tutorial = value > 0; } } // the same end of the tutorial
 
 	public static int goldPoint;
 	public static int crystalPoint;
