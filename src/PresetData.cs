@@ -400,7 +400,7 @@ public class PresetData
                     characters[i].levelUpExperience[j] = UnitExp[0][j];
                 }
             }
-            else if(IsBasicUnit(i)) 
+            else if(IsGeneralUnit(i)) 
             {
                 int heroSeq = GetUnitLeaderHeroSequence(i);
                 int upgradeSeq = PresetDefault.CHARA_HERO_MEMBER[heroSeq].IndexOf(i) + 1;

@@ -42,10 +42,13 @@ public static class PresetDefault
 	public static List<string> SKILL_PREFABS_ID = Each(SKILL_NAME_STRING.Count, i => i % 9 < 3 ? "skill" + i : "");
 	public static List<int> SKILL_LEVEL_SEQUENCE = Range(0, SKILL_NAME_STRING.Count);
 
-	public static List<string> EQUIPMENT_POSITION_STRING = new List<string> { "Weapon", "Armor", "Helmet", "Boots", "Ring" };
+	// a hero's slots 1-5 take positions 0, 1, 2, 2 and 3 (UnitItemMain.CheckEquiped)
+	public static List<string> EQUIPMENT_POSITION_STRING = new List<string> { "Weapon", "Armor", "Helmet", "Boots" };
+	static List<int> EQUIPMENT_KIND_POSITION = new List<int> { 2, 0, 1, 3 };
 	public static List<string> EQUIPMENT_NAME_STRING = EquipmentNames();
-	// id 0 is the empty slot; then tiers 0, 1 and 2 for each of the five positions
-	public static List<int> EQUIPMENT_TIER = Each(EQUIPMENT_NAME_STRING.Count, i => i == 0 ? 0 : (i - 1) / 5);
+	// id 0 is the empty slot; then each kind's tiers 0, 1 and 2 side by side (a +10 tier-0 item becomes the next id),
+	// helmets first (the tutorial puts item 1 in slot 3 or 4)
+	public static List<int> EQUIPMENT_TIER = Each(EQUIPMENT_NAME_STRING.Count, i => i == 0 ? 0 : (i - 1) % 3);
 
 	public static List<string> STAGE_MODE_STRING = new List<string> { "Destroy the castle", "Defeat the boss", "Survive until time is over", "Defend the castle" };
 	public static List<int> TITAN_BUFF = new List<int> { 0, 10, 20, 30, 40 };
@@ -121,6 +124,7 @@ public static class PresetDefault
 		c.maxPopulation = hero || titan ? 1 : 5;
 		c.cooldown = titan ? 30 : hero ? 20 : 5 + tier;
 		c.cooldownMax = titan ? 15 : hero ? 10 : 2;
+		if (member >= 0) c.maxLevel = 10; // a unit's population and EXP tables (PresetData) have ten levels
 		for (int l = 0; l < c.levelUpValue.Length; l++) c.levelUpValue[l] = 5 * l;
 		return c;
 	}
@@ -144,7 +148,7 @@ public static class PresetDefault
 	static List<string> EquipmentNames()
 	{
 		string[] tiers = { "Iron", "Steel", "Mythril" };
-		return Each(16, i => i == 0 ? "Empty" : tiers[(i - 1) / 5] + " " + EQUIPMENT_POSITION_STRING[(i - 1) % 5]);
+		return Each(13, i => i == 0 ? "Empty" : tiers[(i - 1) % 3] + " " + EQUIPMENT_POSITION_STRING[EQUIPMENT_KIND_POSITION[(i - 1) / 3]]);
 	}
 
 	static PresetEquipment Equipment(int id)
@@ -152,12 +156,11 @@ public static class PresetDefault
 		PresetEquipment e = new PresetEquipment();
 		e.id = id;
 		if (id == 0) return e;
-		int tier = (id - 1) / 5;
-		e.position = (id - 1) % 5;
+		int tier = (id - 1) % 3;
+		e.position = EQUIPMENT_KIND_POSITION[(id - 1) / 3];
 		e.attack = e.position == 0 ? 5 * (tier + 1) : 0;
 		e.health = e.position == 1 ? 50 * (tier + 1) : 0;
 		e.defense = e.position == 2 || e.position == 3 ? 2 * (tier + 1) : 0;
-		e.magicResist = e.position == 4 ? 5 * (tier + 1) : 0;
 		for (int l = 0; l < e.levelUpPrice.Length; l++)
 		{
 			e.levelUpPrice[l] = 100 * (tier + 1) * (l + 1);
@@ -192,7 +195,7 @@ public static class PresetDefault
 		if (s.gameMode == 1) s.heroRight = Character(CHARA_HERO[i / 10 % 6]);
 		for (int w = 1; w <= 15; w++)
 		{
-			s.lootReward.Add(1 + (i + w) % 15);
+			s.lootReward.Add(1 + (i + w) % 12);
 			s.lootRewardChance.Add(w % 5 == 0 ? 100 : 20);
 		}
 		return s;

@@ -38,7 +38,7 @@ public class UnitHeroBuy : MonoBehaviour
         InfoTabDisplay2a();
     }
 
-    private void InfoTabDisplay2a()
+    public static void InfoTabDisplay2a()
     {
         Transform parent = FindTransform(GameObject.Find("UnitArea").transform, "UnitArea2");
 
@@ -53,7 +53,7 @@ public class UnitHeroBuy : MonoBehaviour
         text_content.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Icon Unit/" + PresetDefault.CHARA_ICON_ID[id_son]);
     }
 
-    private void CheckLockedHero()
+    public static void CheckLockedHero()
     {
         int id_hero = PresetData.GetHeroIdAt(UnitConstants.xNow);
         GameObject obj_locked_hero = GameObject.Find("LockedHero");
@@ -78,7 +78,7 @@ public class UnitHeroBuy : MonoBehaviour
         }
     }
 
-    private Transform FindTransform(Transform parent, string name)
+    private static Transform FindTransform(Transform parent, string name)
     {
         if (parent.name.Equals(name))
         {

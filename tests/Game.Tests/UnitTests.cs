@@ -83,6 +83,8 @@ public class UnitTests : GameTest
 		MapTests.Player();
 		TutorialScript.nowTutorial = 45;
 		UserData.SetUserCharacter(new PresetCharacter { id = 1, level = 2, experience = 10 });
+		UserData.SetUserCharacter(new PresetCharacter { id = 17, level = 9 }); // the Swordman at his last level
+		UserData.characterLock[19] = UserData.characterLock[20] = 1; // the Archer and his elite form
 		UnitScene();
 		Assert.Equal("Level 3", TextAt("StatArea/StatArea1/Value/TextLevelValue").text);
 		Assert.Equal("10/80", TextAt("StatArea/StatArea1/Value/TextExpValue").text);
@@ -93,8 +95,15 @@ public class UnitTests : GameTest
 		Host.Click(At("Tab/Tab2"));
 		Assert.Equal("History of hero 1", TextAt("UnitArea/UnitArea1/TextArea1").text);
 		Assert.Null(At("UnitArea/UnitArea2/Unit1/BorderUnlock")); // hired
-		Assert.NotNull(At("UnitArea/UnitArea2/Unit2/BorderUnlock")); // not yet
+		Assert.NotNull(At("UnitArea/UnitArea2/Unit3/BorderUnlock")); // not yet
 		Assert.Null(At("StatArea/StatArea1"));
+		Host.Click(At("UnitArea/UnitArea2/Unit1/Border"));
+		Assert.Equal("Level 10", TextAt("UnitDetailPopup/Level").text);
+		Assert.Equal("Exp. Maxed", TextAt("UnitDetailPopup/Experience").text);
+		Host.Click(At("UnitDetailPopup/ButtonClose"));
+		Host.Click(At("UnitArea/UnitArea2/Unit2/Border"));
+		Assert.Equal("Exp. 0/220", TextAt("UnitDetailPopup/Experience").text); // the Elite Archer's own table
+		Host.Click(At("UnitDetailPopup/ButtonClose"));
 
 		Host.Click(At("ArrowNext"));
 		Host.RunFrames(15);
@@ -102,6 +111,13 @@ public class UnitTests : GameTest
 		Assert.Null(At("HeroList/Hero1"));
 		Assert.Equal("Locked", TextAt("LockedHero/Text").text);
 		Assert.Equal("" + PresetData.characters[2].price, TextAt("LockedHero/ButtonBuy/TextPrice").text);
+
+		UnitScene(); // a second visit starts at the first hero again, model and stats alike
+		Assert.NotNull(At("HeroList/Hero1"));
+		Assert.Equal("Level 3", TextAt("StatArea/StatArea1/Value/TextLevelValue").text);
+		Host.Click(At("ArrowNext"));
+		Host.RunFrames(15);
+		Assert.Equal(PresetDefault.CHARACTER_NAME_STRING[2], TextAt("HeroName").text);
 	}
 
 	static void Hero1Owner(int crystals)
@@ -140,7 +156,7 @@ public class UnitTests : GameTest
 	}
 
 	[Fact]
-	public void StoreHeroPurchaseEndsUnpaid()
+	public void StoreHeroIsUnlockedOnlyWhenPaid()
 	{
 		Hero1Owner(100);
 		UnitScene();
@@ -150,6 +166,33 @@ public class UnitTests : GameTest
 		Assert.True(Host.RunUntil(() => At("ShopListener/Alert/Text") != null && TextAt("ShopListener/Alert/Text").text.StartsWith("-Purchase Failed-"), 30));
 		Assert.Equal(0, UserData.characterLock[3]);
 		Assert.Equal(100, UserData.crystalPoint);
+
+		OnePF.OpenIAB.RecordPurchaseForTest(StoreWrapper.SKU_CHARA_3);
+		Host.Click(At("ShopListener/Alert/ButtonConfirm"));
+		Host.Click(At("UnitDetailPopup/ButtonBuy"));
+		Assert.True(Host.RunUntil(() => UserData.characterLock[3] == 1, 30));
+		int skill = PresetDefault.UNIT_SKILL[3][0];
+		Assert.Equal(1, UserData.characterLock[PresetDefault.CHARA_HERO_MEMBER[2][0]]); // his first unit and skill, as a hero bought with crystals
+		Assert.Equal(1, UserData.characterSkillLock[skill]);
+		Assert.Equal(1, UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skill]]);
+	}
+
+	[Fact]
+	public void BuyingAHeroWithCrystalsUnlocksHimOnceAndRefreshesTheBox()
+	{
+		Hero1Owner(65);
+		UnitScene();
+		Host.Click(At("ArrowNext"));
+		Host.RunFrames(15);
+		Host.Click(At("Tab/Tab2"));
+		Host.Click(At("LockedHero/ButtonBuy"));
+		Host.Click(At("AlertBuy/ButtonYes"));
+		Assert.Equal(1, UserData.characterLock[2]);
+		Assert.Equal(1, UserData.characterLock[PresetDefault.CHARA_HERO_MEMBER[1][0]]);
+		Assert.Equal(65 - PresetData.characters[2].price, UserData.crystalPoint);
+		Assert.Null(At("LockedHero/Text"));
+		Assert.Null(At("LockedHero/ButtonBuy")); // no second charge
+		Assert.Null(At("UnitArea/UnitArea2/Unit1/BorderUnlock"));
 	}
 
 	[Fact]
@@ -216,28 +259,37 @@ public class UnitTests : GameTest
 	public void EquipmentIsDraggedOntoTheHeroAndSoldInTheTrash()
 	{
 		Hero1Owner(0);
-		UserData.mainInventory[0] = 1; // an iron weapon
-		UserData.mainInventory[1] = 2; // iron armor
+		UserData.characterLock[2] = 1; // the second hero, Brynhild (slots 5-9)
+		UserData.mainInventory[0] = 4; // an iron weapon
+		UserData.mainInventory[1] = 7; // iron armor
+		UserData.mainInventory[2] = 1; // an iron helmet
 		UnitScene();
 		Host.Build(LayOutItems);
 		Host.RunFrames(1);
+		Host.Click(At("ArrowNext"));
+		Host.RunFrames(15);
 		Host.Click(At("Tab/Tab3"));
-		Assert.Equal("Icon Equipment/1", At("ItemArea/ItemArea2/Item1/Border/BorderContent").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("Icon Equipment/4", At("ItemArea/ItemArea2/Item1/Border/BorderContent").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Null(At("ItemArea/ItemArea1/Item1/Border"));
 
 		Drag("ItemArea/ItemArea2/Item2/Border", new Vector3(-5, 2, 0)); // armor does not fit the weapon slot
-		Assert.Equal(0, UserData.equippedInventory[0]);
-		Assert.Equal(2, UserData.mainInventory[1]);
+		Assert.Equal(0, UserData.equippedInventory[5]);
+		Assert.Equal(7, UserData.mainInventory[1]);
 
 		Drag("ItemArea/ItemArea2/Item1/Border", new Vector3(-5, 2, 0));
-		Assert.Equal(1, UserData.equippedInventory[0]);
+		Assert.Equal(4, UserData.equippedInventory[5]);
 		Assert.Equal(0, UserData.mainInventory[0]);
 		Assert.NotNull(At("ItemArea/ItemArea1/Item1/Border"));
 
+		Drag("ItemArea/ItemArea2/Item3/Border", new Vector3(-5, -2, 0)); // the helmet in slot 3, then moved to slot 4
+		Drag("ItemArea/ItemArea1/Item3/Border", new Vector3(-5, -4, 0));
+		Assert.Equal(0, UserData.equippedInventory[7]);
+		Assert.Equal(1, UserData.equippedInventory[8]);
+
 		int gold = UserData.goldPoint;
 		Drag("ItemArea/ItemArea1/Item1/Border", new Vector3(0, -4, 0));
-		Assert.Equal(0, UserData.equippedInventory[0]);
-		Assert.Equal(gold + PresetData.equipments[1].levelUpPrice[0] / 2, UserData.goldPoint);
+		Assert.Equal(0, UserData.equippedInventory[5]);
+		Assert.Equal(gold + PresetData.equipments[4].levelUpPrice[0] / 2, UserData.goldPoint);
 		Assert.Equal("" + UserData.goldPoint, TextAt("CoinValue/Text").text);
 	}
 
@@ -283,5 +335,11 @@ public class UnitTests : GameTest
 		Host.Click(upgrade);
 		Assert.Equal(50, UserData.goldPoint);
 		Assert.NotNull(At("AlertMoney"));
+
+		UserData.goldPoint = 5000;
+		UserData.upgradedInventoryContent[0] = 9; // +10: the next tier of the same kind
+		Host.Click(upgrade);
+		Assert.Equal(2, UserData.upgradedInventory[0]);
+		Assert.Equal(PresetData.equipments[1].position, PresetData.equipments[2].position);
 	}
 }

@@ -11,7 +11,7 @@ public class StoreWrapper : MonoBehaviour
 
 	public bool isInitialized;
 
-	public bool isBillingEnabled;
+	public static bool isBillingEnabled;
 
 	public bool isPurchasing;
 
@@ -741,9 +741,21 @@ public class StoreWrapper : MonoBehaviour
 		{
 			UserData.characterLevel[charaId] = 1;
 		}
-		if (UserData.characterLock[charaId] <= 1)
+		if (PresetData.IsTitan(charaId))
+		{
+			UserData.titanLocked[PresetDefault.CHARA_TITAN.IndexOf(charaId)] = 1;
+		}
+		else if (UserData.characterLock[charaId] <= 1)
 		{
 			UserData.characterLock[charaId] = 1;
+		}
+		if (PresetData.IsHero(charaId))
+		{
+			// with his first unit and first skill, as a hero bought with crystals (UnitHeroBuy)
+			int skillId = PresetDefault.UNIT_SKILL[charaId][0];
+			UserData.characterLock[PresetDefault.CHARA_HERO_MEMBER[PresetDefault.CHARA_HERO.IndexOf(charaId)][0]] = 1;
+			UserData.characterSkillLock[skillId] = 1;
+			UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]] = 1;
 		}
 	}
 

@@ -57,6 +57,8 @@ public class UnitAlertYes : MonoBehaviour {
 			int skillId = PresetDefault.UNIT_SKILL[heroId][0];
 			UserData.characterSkillLock[skillId] = 1;
 			UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]] = 1;
+			UnitHeroBuy.CheckLockedHero();
+			UnitHeroBuy.InfoTabDisplay2a();
 			UnitConstants.isUnlockNewUnit = true;
 			AdsManager.ReportEvent("Button Unit Buy Hero " + heroId);
 		}

@@ -14,6 +14,7 @@ public class UnitConstants : MonoBehaviour {
 	public bool pressedNow;
 	// Use this for initialization
 	void Start () {
+		UnitConstants.xNow = 0;
 		if (TutorialScript.nowTutorial == 30) {
 			GameObject.Find("Tutorial").GetComponent<TutorialScript> ().Show ();
 		}
@@ -34,7 +35,6 @@ public class UnitConstants : MonoBehaviour {
 		bg.transform.parent = pHeroClone.transform;
 		bg.name = "bg";
 		InitDefault ();
-		UnitConstants.xNow = 0;
 		SetActiveTab ();
 		CheckLockedHero ();
 		

@@ -77,7 +77,7 @@ public class AchievementConstants : MonoBehaviour {
         for (int i = 7; i < 17; i++)
         {
             if (count == 3) { break; }
-            if (UserData.characterLock[i] != 0)
+            if (UserData.titanLocked[i - 7] != 0)
                 count++;
         }
         FindTransform(FindTransform(transform, "Unit3"), "TextProgress").GetComponent<TextMesh>().text = count + " of 3.";

@@ -70,7 +70,7 @@ public class UnitItemMain : MonoBehaviour
         }
         else
         {
-            idf = UserData.equippedInventory[indexf - 1];
+            idf = UserData.equippedInventory[(UnitConstants.xNow * 5) + (indexf - 1)];
         }
         PresetEquipment pef = PresetData.equipments[idf];
 
