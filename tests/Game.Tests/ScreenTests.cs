@@ -82,9 +82,9 @@ public class ScreenTests : GameTest
 		Assert.Equal(unit, At("TacticUnit3").GetComponent<TacticTactics>().objectValue);
 		Host.Click(At("ButtonReset"));
 		Assert.True(new[] { "TacticHero1", "TacticHero2", "TacticUnit3" }.All(s => At(s).GetComponent<TacticTactics>().objectValue == 0));
-		Host.PressKey(KeyCode.Escape); // leaving with no hero keeps the first one
+		Host.PressKey(KeyCode.Escape); // leaving with no hero keeps the first one, alone
 		Host.RunFrames(2);
-		Assert.Equal(1, UserData.characterFormation[0]);
+		Assert.Equal(new[] { 1, 0, 0, 0, 0, 0, 0, 0, 0 }, UserData.characterFormation);
 		Assert.True(Host.RunUntil(() => Loaded("MapPlay"), 60));
 	}
 
@@ -233,9 +233,11 @@ public class ScreenTests : GameTest
 		foreach (int unit in PresetDefault.CHARA_HERO_MEMBER[0].Take(10)) UserData.characterLock[unit] = 1;
 		UserData.gameScoreEasy[0] = UserData.gameScoreEasy[1] = 2;
 		UserData.gamePlayKills = 42;
+		UserData.titanLocked[0] = UserData.titanLocked[1] = UserData.titanLocked[4] = 1; // as the Titan screen unlocks them
 		AchievementScene();
 		Assert.Equal("Recruited 10 Unit.", TextAt("Achievements/Unit1/TextProgress").text);
 		Assert.Equal("2 of 30.", TextAt("Achievements/Unit2/TextProgress").text);
+		Assert.Equal("3 of 3.", TextAt("Achievements/Unit3/TextProgress").text);
 		Assert.Equal("42 unit killed.", TextAt("Achievements/Unit4/TextProgress").text);
 		Assert.Null(At("Achievements/Unit2/Unlock/ButtonBuy")); // not earned yet
 
@@ -301,6 +303,12 @@ public class ScreenTests : GameTest
 
 		Host.Click(At("ButtonClose"));
 		Assert.True(Host.RunUntil(() => Loaded("MapPlay"), 60));
+		ShopScene(); // a second visit: billing still answers; the titan pack unlocks every titan and leaves the shop
+		OnePF.OpenIAB.RecordPurchaseForTest(StoreWrapper.ProductSKUString[10]);
+		Host.Click(At("Item/Item1/ButtonBuy"));
+		Assert.True(Host.RunUntil(() => TextAt("Item/Alert/Text").text.StartsWith("-Purchase Success-"), 30));
+		Assert.True(UserData.IsAllTitanUnlocked());
+		Assert.Equal("10\nCrystals", TextAt("Item/Item1/TextValue").text);
 	}
 
 	[Fact]

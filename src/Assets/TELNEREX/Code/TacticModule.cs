@@ -46,6 +46,7 @@ public class TacticModule : MonoBehaviour {
 			if(tacticsHero[0].GetComponent<TacticTactics>().objectValue==0 &&
 				tacticsHero[1].GetComponent<TacticTactics>().objectValue==0 &&
 				tacticsHero[2].GetComponent<TacticTactics>().objectValue==0){
+					Save();
 					UserData.characterFormation[0] = 1;
 			}else{
 				GameObject.Find("_Module").GetComponent<TacticModule>().Save();
