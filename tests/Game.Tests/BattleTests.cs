@@ -72,7 +72,7 @@ public class BattleTests : GameTest
 			var root = Tree("Gameplay");
 			Tree("Gameplay/GamePlay", "Gameplay/SoundUsed", "Gameplay/SoundUnused", "Gameplay/UI/BG:SpriteRenderer,GameplayBackground",
 				"Gameplay/Main Camera:Camera", "Gameplay/Main Camera/CameraStatic", "Gameplay/Main Camera/CameraDynamic",
-				"LeftBoundary", "RightBoundary", "Gameplay/UI/Texts/Level:TextMesh", "Gameplay/UI/Texts/Objective:TextMesh", "Gameplay/UI/Texts/Time:TextMesh");
+				"Gameplay/GamePlay/LeftBoundary", "Gameplay/GamePlay/RightBoundary", "Gameplay/UI/Texts/Level:TextMesh", "Gameplay/UI/Texts/Objective:TextMesh", "Gameplay/UI/Texts/Time:TextMesh");
 			At("Gameplay/Main Camera").tag = "MainCamera";
 			var loading = BootScenes.Curtain().gameObject;
 			loading.transform.parent = At("Gameplay/Main Camera").transform;
@@ -139,7 +139,8 @@ public class BattleTests : GameTest
 				c.levelText = At("Gameplay/UI/Texts/Level").GetComponent<TextMesh>(); c.levelObjective = At("Gameplay/UI/Texts/Objective").GetComponent<TextMesh>();
 				c.levelTime = At("Gameplay/UI/Texts/Time").GetComponent<TextMesh>(); c.skills = new List<bool>(); c.rallyPoint = rally;
 				c.gamePlay = At("Gameplay/GamePlay").transform; c.soundUsed = At("Gameplay/SoundUsed").transform; c.soundUnused = At("Gameplay/SoundUnused").transform;
-				Tree("Gameplay/_Enemy:CharacterPvpEnemy");
+				Tree("Gameplay/_Enemy:CharacterPvpEnemy", "Gameplay/UI/EventBg!", "Gameplay/Main Camera/Place:CharacterPvpPlace");
+				Tree("Gameplay/ButtonSkill/Text:TextMesh", "Gameplay/ButtonSkill:BoxCollider2D,GameplayPvpSkillUnit").transform.position = new Vector3(0, 50, 0);
 				Tree("Gameplay/UI/Setting/ButtonConfirm:BoxCollider2D,SettingPvpConfirm", "Gameplay/UI/Setting/ButtonSurrender:BoxCollider2D,SettingPvpConfirm");
 				foreach (var result in new[] { "Win", "Lose" }) Tree("Gameplay/UI/Condition/" + result + "/ButtonPvpOk:BoxCollider2D,GameplayPvpConfirm");
 				constants = c;

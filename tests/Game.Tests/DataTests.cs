@@ -29,7 +29,7 @@ public class DataTests : GameTest
 		Assert.Equal(PresetDefault.EQUIPMENT_NAME_STRING.Count, inspector.equipments.Count);
 		Assert.Equal(new[] { 30, 30, 30, 12 }, new[] { inspector.stage_campaign_easy.Count, inspector.stage_campaign_medium.Count, inspector.stage_campaign_hard.Count, inspector.stage_trial.Count });
 		Assert.Equal(1200, inspector.stage_trial[11].experienceReward);
-		Assert.Equal(60, PresetData.pvp_enemies.Count);
+		Assert.Equal(100, PresetData.pvp_enemies.Count); // ten a PvP level, levels 1-10
 		Assert.Equal("Ragnar", PresetData.pvp_enemies[0].name);
 		Assert.Equal(9, PresetData.pvp_enemies[0].characterFormation.Count);
 		Assert.Equal(1, PresetData.pvp_enemies[0].characterSkillLevel[0]);

@@ -35,6 +35,8 @@ public class PvpTests : GameTest
 		MapTests.Player();
 		TutorialScript.nowTutorial = 45;
 		UserData.nickname = "Tester";
+		UserData.pvpWinCount = 7; // PvP level 2: the stored players must cover its window
+		UserData.pvpLevel = 2;
 		UnityEngine.Random.seed = 11;
 		LobbyScene();
 		Assert.Equal("Tester (Lv. 1)", TextAt("PlayerArea/TextNameValue").text);
@@ -142,6 +144,7 @@ public class PvpBattleTests : GameTest
 	static GameplayPvpConstants PvpBattle(int opponent)
 	{
 		BattleTests.Stage(0);
+		UserData.characterSkillLevel[1] = 1; // Arthur's second skill: cast at a target point
 		GameData.enemyPreset = PresetData.pvp_enemies[opponent].characterFormation;
 		return (GameplayPvpConstants)BattleTests.BattleScene(true);
 	}
@@ -150,8 +153,41 @@ public class PvpBattleTests : GameTest
 	public void TheArmiesFightToAResultAndThePvpRecordIsSaved()
 	{
 		UnityEngine.Random.seed = 13;
-		var constants = PvpBattle(59); // the strongest stored player
+		Host.Build(() =>
+		{
+			var skill = Tree("Skill1:BoxCollider2D,SkeletonAnimation,CharacterSkill,CharacterPvpSkill");
+			skill.GetComponent<BoxCollider2D>().size = new Vector2(40, 5);
+			skill.GetComponent<SkeletonAnimation>().skeletonDataAsset = BootScenes.Skeleton("skill", BootScenes.Anim("effect", 0.6f, "StartEvent@0.1", "EndEvent@0.4", "End@0.6"));
+			Host.Register("Prefab Skill/skill1", Host.Prefab(skill));
+		});
+		var constants = PvpBattle(11); // Nadia: Faruk's Archers (id 79) at Lv. 2 among her army
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+
+		CharacterPvpGlobal archer = null;
+		Assert.True(Host.RunUntil(() => (archer = Host.Objects.Where(g => g.name == "Character79Enemy").Select(g => g.GetComponent<CharacterPvpGlobal>()).FirstOrDefault(c => c.GetHealthCharacter() > 0)) != null, 3000));
+		Assert.Equal(149, archer.GetHealthCharacter()); // from the stored record at its level, not a default character
+		Assert.Equal(14, archer.GetAttackCharacter());
+		Assert.Equal(1, archer.GetPresetCharacter().type);
+
+		var unit = At("Gameplay/SkillUnit/Unit2"); // the Swordmen: a rally point by tap
+		Host.Click(unit);
+		Assert.True(Host.RunUntil(() => constants.countCharacter[17].Any(g => g.GetComponent<CharacterPvpGlobal>().updateOn), 600));
+		Input.mousePosition = new Vector3(Screen.width / 2f + 100, Screen.height / 2f, 0);
+		Host.PressKey(KeyCode.Mouse0);
+		Host.RunFrames(3);
+		Assert.False(unit.GetComponent<CharacterPvpActive>().buttonActive);
+		Assert.Contains(Host.Objects, g => g.name == "RallyPoint(Clone)");
+
+		Assert.True(Host.RunUntil(() => constants.heroPlayer1 != null && constants.heroPlayer1.GetComponent<CharacterPvpGlobal>().updateOn, 1200));
+		Host.PressKey(KeyCode.S); // the hero skills, then the target skill at a point
+		Assert.True(Host.RunUntil(() => constants.SkillUnit == 1 && !constants.functionCalled, 100));
+		Host.Click(unit);
+		Host.PressKey(KeyCode.Mouse0);
+		Host.RunFrames(3);
+		Assert.False(constants.skills[1]);
+		Assert.True(Host.RunUntil(() => Host.Objects.Any(g => g.name == "Skill1(Clone)" && g.GetComponent<CharacterSkill>() == null), 30)); // the PvP skill takes over
+		Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("Place") || e.StackTrace.Contains("Skill")); // (archers' arrows are not built here)
+
 		Assert.True(Host.RunUntil(() => At("Gameplay/UI/Condition") != null, 12000, 1 / 15f));
 		bool won = At("Gameplay/UI/Condition/Win") != null;
 		Assert.Equal(won ? 1 : 0, UserData.pvpWinCount);

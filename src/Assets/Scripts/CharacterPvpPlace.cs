@@ -273,9 +273,9 @@ public class CharacterPvpPlace : MonoBehaviour
 							
 							for(int a = 0; a < charas.Count; a++)
 							{
-								CharacterGlobal cg = charas[a].GetComponent<CharacterGlobal>();
+								CharacterPvpGlobal cg = charas[a].GetComponent<CharacterPvpGlobal>();
 								cg.ForcedMove(wp.x - charas[a].transform.position.x);
-								cg.GetArrowActive().SetActive(false);
+								cg.arrowActiveGO.SetActive(false);
 							}
 						}
 					}
@@ -336,8 +336,8 @@ public class CharacterPvpPlace : MonoBehaviour
 
 	private IEnumerator SkillCoroutine(GameObject chara, PresetSkill preskill, float positionSkill)
 	{
-		PresetCharacter preChara = chara.GetComponent<CharacterGlobal>().GetPresetCharacter();
-		string[] audios = chara.GetComponent<CharacterGlobal>().audios;
+		PresetCharacter preChara = chara.GetComponent<CharacterPvpGlobal>().GetPresetCharacter();
+		string[] audios = chara.GetComponent<CharacterPvpGlobal>().audios;
 
 		int audioNumber = 3;
 
@@ -357,7 +357,7 @@ public class CharacterPvpPlace : MonoBehaviour
 			}
 
 			GameObject obj = Instantiate(script.resourceSkill[preskill.id] , new Vector3(positionSkill , spawnCenter.transform.position.y ,  - 10), Quaternion.identity) as GameObject; /** -10 agar berada di belakang serangan **/
-			obj.GetComponent<CharacterSkill>().Init(preskill, chara);
+			obj.GetComponent<CharacterPvpSkill>().Init(preskill, chara);
 			
 			yield return new WaitForEndOfFrame();
 		}
