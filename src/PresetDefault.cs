@@ -50,7 +50,7 @@ public static class PresetDefault
 	// helmets first (the tutorial puts item 1 in slot 3 or 4)
 	public static List<int> EQUIPMENT_TIER = Each(EQUIPMENT_NAME_STRING.Count, i => i == 0 ? 0 : (i - 1) % 3);
 
-	public static List<string> STAGE_MODE_STRING = new List<string> { "Destroy the castle", "Defeat the boss", "Survive until time is over", "Defend the castle" };
+	public static List<string> STAGE_MODE_STRING = new List<string> { "Destroy the castle", "Defeat the boss", "Destroy the castle in time", "Defend your castle until time is over" };
 	public static List<int> TITAN_BUFF = new List<int> { 0, 10, 20, 30, 40 };
 	public static List<int> CASTLE_HEALTH = new List<int> { 1000, 1200, 1400, 1600, 1800 };
 	public static List<int> PVP_LEVEL = new List<int> { 0, 5, 15, 30, 50, 75, 105, 140, 180, 225 };
@@ -170,12 +170,16 @@ public static class PresetDefault
 	}
 
 	// stage i of a difficulty (3 = trial): the enemy castle on the right (wave position 0) sends the first units of the
-	// heroes' squads, one by one and in groups
+	// heroes' squads, one by one and in groups. Of ten stages the fifth is a time attack, the eighth a defence and the
+	// tenth a boss; every third one sends elite reinforcements when the castle (or the boss) is half down or the enemy
+	// holds under a third of the field's health, and every fourth one has storms (disaster 1) striking both armies.
 	static PresetStage Stage(int i, int difficulty)
 	{
 		PresetStage s = new PresetStage();
 		int strength = i + difficulty * 10;
-		s.gameMode = i % 10 == 9 ? 1 : 0;
+		s.gameMode = i % 10 == 9 ? 1 : i % 10 == 4 ? 2 : i % 10 == 7 ? 3 : 0;
+		if (s.gameMode == 2) s.gameTime = 240;
+		if (s.gameMode == 3) s.gameTime = 90;
 		s.castleRightHealth = 500 + 100 * strength;
 		s.goldReward = 100 + 20 * strength;
 		s.crystalReward = 1 + strength / 10;
@@ -193,6 +197,25 @@ public static class PresetDefault
 		group.dispatchDelay = 10;
 		s.groupWave.Add(group);
 		if (s.gameMode == 1) s.heroRight = Character(CHARA_HERO[i / 10 % 6]);
+		if (i % 3 == 2)
+		{
+			PresetWave reinforcement = new PresetWave();
+			reinforcement.dispatchMode = s.gameMode == 1 ? 1 : i % 2 == 0 ? 0 : 2;
+			reinforcement.dispatchValue = reinforcement.dispatchMode == 2 ? 30 : 50;
+			PresetCharacter elite = Character(CHARA_HERO_MEMBER[i % 6][1]);
+			elite.level = strength / 3;
+			reinforcement.characterPreset.Add(elite);
+			reinforcement.characterTotal.Add(3 + strength / 5);
+			reinforcement.characterInterval.Add(2);
+			s.conditionalWave.Add(reinforcement);
+		}
+		if (i % 4 == 3)
+		{
+			s.disasterType = 1;
+			s.disasterTime = 5; // calm seconds before each storm
+			s.disasterTimeAction = 9; // a storm's seconds: a strike every three
+			s.disasterDamage = 100 + 20 * strength;
+		}
 		for (int w = 1; w <= 15; w++)
 		{
 			s.lootReward.Add(1 + (i + w) % 12);

@@ -27,7 +27,7 @@ public class GameplayBackground : MonoBehaviour
 					target2 = 1;
 				}
 			}
-			else if (target1 % 5 > 2)
+			else if (GameData.levelNow % 5 > 2)
 			{
 				target2 = 1;
 			}

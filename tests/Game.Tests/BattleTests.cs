@@ -181,13 +181,37 @@ public class BattleTests : GameTest
 	[Fact]
 	public void BattleIsSetUpFromTheStage()
 	{
-		Stage(0);
+		Stage(8);
+		UserData.characterLock[2] = 1;
+		UserData.characterFormation = new List<int> { 2, 29, 0, 0, 0, 0, 0, 0, 0 }; // Brynhild leads
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
-		Assert.Equal("Journey 1.A", constants.levelText.text);
+		Assert.Equal("Journey 9.A", constants.levelText.text);
 		Assert.Equal("Objective: Destroy Enemies' Castle.", constants.levelObjective.text);
+		Assert.Equal("Image Bg/4", At("Gameplay/UI/BG").GetComponent<SpriteRenderer>().sprite.name); // the chapter's second image
 		Assert.NotNull(constants.castleCenter);
 		Assert.NotNull(constants.castleRight);
+		Assert.Equal(2, constants.heroPlayer1.GetComponent<CharacterGlobal>().GetPresetCharacter().id);
+	}
+
+	[Fact]
+	public void ReinforcementsComeOnceTheEnemyHoldsUnderAThirdOfTheField()
+	{
+		Stage(5); // as shipped: elite reinforcements (id 78) when the enemy's share of the field's health is 30% or less
+		UnityEngine.Random.seed = 9;
+		UserData.SetUserCharacter(new PresetCharacter { id = 17, level = 9 }); // a full squad of Swordmen
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		bool enemyHeldMore = false;
+		int frames = 0;
+		Assert.True(Host.RunUntil(() =>
+		{
+			if (++frames > 30 && constants.nonPlayerPowerPercentage > 30) enemyHeldMore = true; // once the field is counted (every second)
+			return Host.Objects.Any(g => g.name == "Character78Enemy");
+		}, 12000, 1 / 15f));
+		Assert.True(enemyHeldMore); // a percentage, and no reinforcements while the enemy held more
+		Host.RunFrames(120, 1 / 15f);
+		Assert.True(Host.Objects.Count(g => g.name == "Character78Enemy") <= GameData.stage.conditionalWave[0].characterTotal[0]); // sent once
 	}
 
 	static TextMesh TextAt(string path) { return At(path).GetComponent<TextMesh>(); }
@@ -202,6 +226,7 @@ public class BattleTests : GameTest
 		GameData.stage.continuousWave.Clear();
 		GameData.stage.groupWave[0].characterTotal = GameData.stage.groupWave[0].characterTotal.Select(t => 0).ToList();
 		int gold = UserData.goldPoint, crystals = UserData.crystalPoint;
+		PlayRecorder.isEnabled = true; // the play is recorded too (PageLoader.recordPlayToServer)
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		int frame = 0;
@@ -273,14 +298,8 @@ public class BattleTests : GameTest
 	[Fact]
 	public void DisasterStrikesTheUnitsButNotTheCastles()
 	{
-		Stage(0);
-		UnityEngine.Random.seed = 5;
-		GameData.stage = PresetUtils.Copy(GameData.stage);
-		GameData.stage.disasterType = 1;
-		GameData.stage.disasterTime = 1;
-		GameData.stage.disasterTimeAction = 7;
-		GameData.stage.disasterDamage = 10000;
-		GameplayDisaster disaster = null;
+		Stage(11); // as shipped: storms (disaster 1) after 5 s, a strike every three seconds
+		UnityEngine.Random.seed = 1;
 		Host.Build(() =>
 		{
 			var strike = Tree("Strike:BoxCollider2D,SkeletonAnimation,GameplayDisasterAttack");
@@ -291,10 +310,16 @@ public class BattleTests : GameTest
 		var constants = BattleScene();
 		Host.Build(() => { constants.GetComponent<GameplayDisaster>().sr = Tree("Gameplay/UI/Sky:SpriteRenderer").GetComponent<SpriteRenderer>(); });
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
-		var hero = constants.heroPlayer1.GetComponent<CharacterGlobal>();
-		Assert.True(hero.GetHealthPercent() > 0);
-		Assert.True(Host.RunUntil(() => hero.GetHealthPercent() <= 0, 1500, 1 / 15f));
-		Assert.True(constants.castleCenter.GetComponent<CharacterGlobal>().GetHealthPercent() > 0);
+		System.Func<Dictionary<CharacterGlobal, int>> health = () => Host.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<CharacterGlobal>())
+			.Where(c => c != null && c.enabled && c.GetHealthCharacter() > 0).ToDictionary(c => c, c => c.GetHealthCharacter());
+		Assert.True(Host.RunUntil(() => Host.Objects.Any(g => g.name == "Strike(Clone)"), 3000, 1 / 15f));
+		var before = health();
+		Assert.True(Host.RunUntil(() => !Host.Objects.Any(g => g.name == "Strike(Clone)"), 100));
+		var after = health();
+		foreach (var c in before.Keys.Where(after.ContainsKey))
+			Assert.True(c.name.Contains("Castle") || after[c] < before[c], c.name);
+		Assert.True(Host.RunUntil(() => At("Gameplay/UI/Condition") != null, 6000, 1 / 15f));
+		Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("ApplyDamage")); // units struck as they are summoned too
 	}
 
 	[Fact]

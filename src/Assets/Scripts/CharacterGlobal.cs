@@ -3323,7 +3323,7 @@ public class CharacterGlobal : MonoBehaviour
 
         ReduceHealth(d);
         SummonTextDamage((int)d);
-        script.ShakeCameraOnce();
+        GameplayConstants.gc.ShakeCameraOnce(); // also on a unit struck before its Init set script
 
         if (poisonPersen >= Random.Range(1, 11) && sa == 2)
         {

@@ -283,14 +283,9 @@ public static class UserData
 		pvpEnergy = s.pvpEnergy;
 	}
 
-	// a finished battle counts into the player's totals
+	// a recorded battle adds its summons and kills by character (WinSet and LoseSet count the totals)
 	public static void AddPlay(PlayData play)
 	{
-		gamePlayCount++;
-		if (play.result == 1) gamePlayWin++;
-		else gamePlayLose++;
-		gamePlayKills += play.kills;
-		gamePlayCasualties += play.casualties;
 		for (int i = 0; i < play.summoned.Count && i < characterSummons.Count; i++)
 		{
 			characterSummons[i] += play.summoned[i];

@@ -155,6 +155,7 @@ public class CharacterConditionalSpawn : MonoBehaviour
 					if(GameplayConstants.gc.nonPlayerPowerPercentage <= pw[a].dispatchValue)
 					{
 						Dispatch(pw[a],a);
+						indexWave[a] = 1;
 					}
 				}
 				yield return new WaitForEndOfFrame();

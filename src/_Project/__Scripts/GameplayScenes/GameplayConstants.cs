@@ -540,7 +540,7 @@ public class GameplayConstants : MonoBehaviour
 	IEnumerator InitHeroPlayer(OnFinishedEvent finishedEvent)
 	{
 		bool isDoneProcess = false;
-		if(playerLining[0] == 1)
+		if(playerLining[0] > 0)
 		{
 			StartCoroutine(SummonCharacter("SpawnCenter", LocalData.GetUserCharacter(playerLining[0]), delegate(Transform result) 
 			{
@@ -559,7 +559,7 @@ public class GameplayConstants : MonoBehaviour
 		}
 
 		isDoneProcess = false;
-		if(playerLining[3] == 1)
+		if(playerLining[3] > 0)
 		{
 			StartCoroutine(SummonCharacter("SpawnCenter", LocalData.GetUserCharacter(playerLining[3]), delegate(Transform result) 
 			{
@@ -578,7 +578,7 @@ public class GameplayConstants : MonoBehaviour
 		}
 
 		isDoneProcess = false;
-		if(playerLining[6] == 1)
+		if(playerLining[6] > 0)
 		{
 			StartCoroutine(SummonCharacter("SpawnCenter", LocalData.GetUserCharacter(playerLining[6]), delegate(Transform result) 
 			{
@@ -1314,7 +1314,7 @@ public class GameplayConstants : MonoBehaviour
 				}
 			}
 		}
-		nonPlayerPowerPercentage = Mathf.FloorToInt(hpNonPlayer / (hpPlayer + hpNonPlayer));
+		nonPlayerPowerPercentage = Mathf.FloorToInt(100f * hpNonPlayer / (hpPlayer + hpNonPlayer));
 	}
 	
 	public void ShakeCameraOnce()
