@@ -296,7 +296,7 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
-	public void DisasterStrikesTheUnitsButNotTheCastles()
+	public void StormsOfAShippedStageStrikeTheUnits()
 	{
 		Stage(11); // as shipped: storms (disaster 1) after 5 s, a strike every three seconds
 		UnityEngine.Random.seed = 1;
