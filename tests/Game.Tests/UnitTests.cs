@@ -88,6 +88,7 @@ public class UnitTests : GameTest
 		UnitScene();
 		Assert.Equal("Level 3", TextAt("StatArea/StatArea1/Value/TextLevelValue").text);
 		Assert.Equal("10/80", TextAt("StatArea/StatArea1/Value/TextExpValue").text);
+		Assert.Equal("747", TextAt("StatArea/StatArea1/Value/TextHealthValue").text); // 650 with his level's 10% buff ×1.5
 		Assert.Equal("" + UserData.goldPoint, TextAt("CoinValue/Text").text);
 		Assert.Null(At("LockedHero/Text")); // the first hero is the player's
 		Assert.NotNull(At("HeroList/Hero1/bg"));
