@@ -793,7 +793,7 @@ public class CharacterGlobal : MonoBehaviour
 
                         attackPoint += attackPoint * (equipment.attack * percentValue) / 100f;
                         defensePoint += defensePoint * (equipment.defense * percentValue) / 100f;
-                        meleeResistant += meleeResistant * (equipment.magicResist * percentValue) / 100f;
+                        meleeResistant += meleeResistant * (equipment.meleeResist * percentValue) / 100f;
                         rangeResistant += rangeResistant * (equipment.rangeResist * percentValue) / 100f;
                         magicResistant += magicResistant * (equipment.magicResist * percentValue) / 100f;
 
@@ -805,7 +805,10 @@ public class CharacterGlobal : MonoBehaviour
             }
             else if (PresetData.IsTitan(preChara.id))
             {
-                healthPoint = preChara.health * (1 + (PresetDefault.TITAN_BUFF[UserData.templeLevel[2]] * 0.01f));
+                if (res == 0)
+                {
+                    healthPoint = preChara.health * (1 + (PresetDefault.TITAN_BUFF[UserData.templeLevel[2]] * 0.01f));
+                }
                 attackPoint = preChara.attack * (1 + (PresetDefault.TITAN_BUFF[UserData.templeLevel[2]] * 0.01f));
             }
         }
@@ -1085,7 +1088,7 @@ public class CharacterGlobal : MonoBehaviour
                     this.xGlobal = castleRight.transform.localPosition.x - this.transform.localPosition.x;
                 }
             }
-            else
+            else if (castleLeft != null)
             {
                 this.objCastle = castleLeft;
                 this.cgCastle = objCastle.GetComponent<CharacterGlobal>();
@@ -2574,15 +2577,15 @@ public class CharacterGlobal : MonoBehaviour
 
         if(!passWoi)
         {
-            if (characterType == 1)
+            if (cg.characterType == 1)
             {
                 val = meleeResistant;
             }
-            else if (characterType == 2)
+            else if (cg.characterType == 2)
             {
                 val = rangeResistant;
             }
-            else if (characterType == 3)
+            else if (cg.characterType == 3)
             {
                 val = magicResistant;
             }
@@ -2822,15 +2825,15 @@ public class CharacterGlobal : MonoBehaviour
 
         if (!passWoi)
         {
-            if (characterType == 1)
+            if (cg.characterType == 1)
             {
                 val = meleeResistant;
             }
-            else if (characterType == 2)
+            else if (cg.characterType == 2)
             {
                 val = rangeResistant;
             }
-            else if (characterType == 3)
+            else if (cg.characterType == 3)
             {
                 val = magicResistant;
             }
@@ -3109,7 +3112,7 @@ public class CharacterGlobal : MonoBehaviour
 
         if (poisonPersen >= Random.Range(1, 11) && sa == 2)
         {
-            float baseVal = (ps.attack[ps.level] - (ps.attack[ps.level] * defensePoint / 100f)) * (1f - val);
+            float baseVal = (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] * defensePoint / 100f)) * (1f - val);
             float dps = baseVal * enemy.GetComponent<CharacterGlobal>().poisonPower * (1 - poisonValue);
             SetDps("Poison", dps);
 
@@ -3124,7 +3127,7 @@ public class CharacterGlobal : MonoBehaviour
         }
         else if (burnPersen >= Random.Range(1, 11) && sa == 4)
         {
-            float baseVal = (ps.attack[ps.level] - (ps.attack[ps.level] * defensePoint / 100f)) * (1f - val);
+            float baseVal = (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] * defensePoint / 100f)) * (1f - val);
             float dps = baseVal * enemy.GetComponent<CharacterGlobal>().burnPower * (1 - burnValue);
             SetDps("Burn", dps);
 
@@ -3203,7 +3206,7 @@ public class CharacterGlobal : MonoBehaviour
             {
                 if (fatalityPersen >= Random.Range(1, 11))
                 {
-                    ReduceHealth((ps.attack[ps.level] - (ps.attack[ps.level] * defensePoint / 100f)) * (1f - val));
+                    ReduceHealth((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] * defensePoint / 100f)) * (1f - val));
                 }
             }
             else if (sa == 6 && !isNoFly)

@@ -224,7 +224,7 @@ public class GameplaySkillUnit : MonoBehaviour {
 						heroPlayer = script.heroPlayer3;
 					}
 					
-					if (heroPlayer==null) {
+					if (heroPlayer==null || !heroPlayer.activeInHierarchy) {
 						skillUnit.FindChild("Unit"+(cc+1)).FindChild("BorderContent").GetComponent<SpriteRenderer>().color = new Color(0.3f,0.3f,0.3f,1f);
 					} else if (heroPlayer.activeInHierarchy) {
 						if (!script.skills[cc]) {

@@ -38,6 +38,7 @@ public class GameplayTitan : MonoBehaviour {
 			Transform tmp = FindTransform(transform,"Titannium"+i);
 			if (i+xNow<=referenceStock.Count) {
 				int id = referenceStock[i-1+xNow];
+				tmp.gameObject.SetActive(true);
 				FindTransform (tmp,"Icon").GetComponent<SpriteRenderer>().sprite = icon[id];
 				FindTransform (tmp,"TextCount").GetComponent<TextMesh>().text = "x"+UserData.titanStock[id];
 				if (i==1&&xNow>0) {

@@ -45,10 +45,6 @@ public class CharacterConditionalSpawn : MonoBehaviour
 		}
         
         time = 0;
-		if (pw.Count > 0)
-		{
-        	spawn = true;
-		}
 		nextMode3Dispatch = 10;
 
 		if (count==0)
@@ -68,6 +64,10 @@ public class CharacterConditionalSpawn : MonoBehaviour
 
 			pw.Add(tempWave);
 			indexWave.Add(0);
+		}
+		if (pw.Count > 0)
+		{
+        	spawn = true;
 		}
 	}
 

@@ -305,7 +305,7 @@ public class CharacterActive : MonoBehaviour {
 		string text = string.Empty;
 		if(script.SkillUnit == 2 && lining[index - 1] != 0) {
 			PresetCharacter character = UserData.GetUserCharacter(lining[index - 1]);
-			text = script.countCharacter[lining[index - 1]].Count + "/" + PresetData.population[character.id][character.level];
+			text = script.countCharacter[lining[index - 1]].Count + "/" + PresetData.population[character.id][Mathf.Min(character.level, PresetData.population[character.id].Length - 1)];
 		}
 		return text;
 	}

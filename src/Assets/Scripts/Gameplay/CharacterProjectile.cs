@@ -47,7 +47,7 @@ public class CharacterProjectile : MonoBehaviour
         xNow = cacheFromTransform.position.x;
         yNow = cacheFromTransform.position.y;
 
-        float x = Mathf.Abs(target.x - xNow);
+        float x = Mathf.Max(Mathf.Abs(target.x - xNow), 0.01f);
         float y = target.y - yNow;
         timeGround = 0;
         angle = 5f;
@@ -60,7 +60,7 @@ public class CharacterProjectile : MonoBehaviour
         tNow = 0;
 		do {
 			angle += 1;
-			float theta = angle * 3.14f / 180f;
+			float theta = angle * 3.1415927f / 180f;
 			v0 = Mathf.Sqrt((gravity * x * x) / (2 * Mathf.Cos(theta) * Mathf.Cos(theta) * ((Mathf.Tan(theta) * x) - y)));
 		} while (float.IsNaN (v0));
         angleBefore = cacheFromTransform.parent.localScale.x * angle * -1;
@@ -150,7 +150,7 @@ public class CharacterProjectile : MonoBehaviour
     {
         bc.enabled = false;
         isGround = true;
-        timeGround = 60;
+        timeGround = 0;
         projectileStart = false;
         // pengecekan jarak agar hit object tidak terlalu jauh jaraknya
         if (Mathf.Abs(cg.transform.position.x - cacheFromTransform.position.x) < 15)

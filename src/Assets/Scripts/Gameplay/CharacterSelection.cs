@@ -145,7 +145,7 @@ public class CharacterSelection : MonoBehaviour
         }
         else if (name == "ButtonAssault")
         {
-            if (cameraDynamic.position.x >= script.castleCenter.transform.position.x)
+            if (script.castleCenter == null || cameraDynamic.position.x >= script.castleCenter.transform.position.x)
             {
                 if (script.castleRight != null)
                 {

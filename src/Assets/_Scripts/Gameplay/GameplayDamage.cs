@@ -42,7 +42,7 @@ public class GameplayDamage : MonoBehaviour {
 		type = 1;
 		incrementalY = 1f;
 		
-		script.color += new Color (0f,0f,0f,1f);
+		script.color = new Color (script.color.r,script.color.g,script.color.b,1f);
 		
 		isInit = true;
 		

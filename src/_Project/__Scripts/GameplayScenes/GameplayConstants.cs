@@ -847,6 +847,7 @@ public class GameplayConstants : MonoBehaviour
 		bool isNewCleared = false;//add_achv
 		if(GameData.difficultyNow == 0)//Easy
 		{
+			stageNameTracker += "_Easy";
 			if(UserData.gameScoreEasy[GameData.levelNow] == 0)
 			{
 				UserData.gameScoreEasy[GameData.levelNow] = 1;//first clear
@@ -1116,7 +1117,7 @@ public class GameplayConstants : MonoBehaviour
 		TrackMgr.Track(stageNameTracker, "Count", "Win", countWin);
 		TrackMgr.Track(stageNameTracker, "Reward", "Crystal", crystalReward);
 		TrackMgr.Track(stageNameTracker, "Reward", "Gold", goldReward);
-		TrackMgr.Track(stageNameTracker, "Reward", "Items", itemCounter);
+		TrackMgr.Track(stageNameTracker, "Reward", "Items", itemCounter - 1);
 		TrackMgr.Track(stageNameTracker,"Reward","Experience",experienceReward);
 
 		TrackMgr.Track(stageNameTracker, "Stat", "Kills", GameStat.unitKilled);

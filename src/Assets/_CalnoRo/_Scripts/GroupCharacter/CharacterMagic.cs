@@ -130,7 +130,7 @@ public class CharacterMagic : MonoBehaviour {
 
     IEnumerator EndCoroutine(OnFinishedEvent finishedEvent)
     {
-        while (attackCountNow / 2 == attackCount)
+        while (attackCountNow / 2 < attackCount)
         {
             yield return new WaitForEndOfFrame();
         }

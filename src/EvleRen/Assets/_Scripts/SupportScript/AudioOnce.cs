@@ -26,7 +26,7 @@ public class AudioOnce : MonoBehaviour {
 		isInit = true;
 	}
 	public void Init (AudioClip s, float v, bool isDestroy) {
-		isDestroy = true;
+		this.isDestroy = isDestroy;
 		sound = s;
 		volume = v;
 		if (sound != null) {

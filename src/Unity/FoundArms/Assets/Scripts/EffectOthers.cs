@@ -60,7 +60,7 @@ public class EffectOthers : MonoBehaviour {
 			go.GetComponent<AudioOnce>().Init(GameplayConstants.gc.audioEffect[indeks],0.3f);
 		}
 
-		if (GameplayPvpConstants.gc != null && GameplayConstants.gc != null) {
+		else if (GameplayPvpConstants.gc != null) {
 			if(GameplayPvpConstants.gc.audioEffect[indeks] == null) {
 				GameplayPvpConstants.gc.audioEffect[indeks] = Resources.Load<AudioClip>("Audio/"+s);
 			}
