@@ -162,7 +162,7 @@ public class CharacterPvpMagic : MonoBehaviour
 	
 	private System.Collections.IEnumerator EndCoroutine(OnFinishedEvent finishedEvent)
     {
-		while(attackCountNow/2 == attackCount) // jumlah serangan = 2x attack count
+		while(attackCountNow/2 < attackCount) // jumlah serangan = 2x attack count
 		{
 			yield return new WaitForEndOfFrame();
 		}

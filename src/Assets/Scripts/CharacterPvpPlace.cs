@@ -120,10 +120,6 @@ public class CharacterPvpPlace : MonoBehaviour
 			isClicked = false;
 			
 			wp = camcam.ScreenToWorldPoint(Input.mousePosition);
-			if(wp.y > -1.6f)
-			{
-				isMoved = false;
-			}
 			
 			ClickFunction();
 		}

@@ -128,7 +128,7 @@ public class CharacterPvpSelection : MonoBehaviour
 		}
 		else if (gameObject.name == "ButtonAssault")
 		{
-			if (cameraDynamic.position.x >= GameplayPvpConstants.gc.castleCenter.transform.position.x)
+			if (GameplayPvpConstants.gc.castleCenter == null || cameraDynamic.position.x >= GameplayPvpConstants.gc.castleCenter.transform.position.x)
 			{
 				if (GameplayPvpConstants.gc.castleRight != null)
 				{

@@ -48,7 +48,7 @@ public class ServerPVPData : MonoBehaviour
             if (endIndex >= PresetData.pvp_enemies.Count)
             {
                 endIndex = PresetData.pvp_enemies.Count - 1;
-                startIndex -= 20;
+                startIndex = System.Math.Max(startIndex - 20, 0);
             }
 			for (int idx = startIndex; idx <= endIndex; idx++) {
 				pvpPool.Add( PresetData.pvp_enemies[idx] );
@@ -64,8 +64,8 @@ public class ServerPVPData : MonoBehaviour
 				CheckAndBuildPVPPool();
 			}
 			
-            int nx = UnityEngine.Random.Range(0, pvpPool.Count - 1);
-            if (nx > 0 && nx < pvpPool.Count)
+            int nx = UnityEngine.Random.Range(0, pvpPool.Count);
+            if (nx >= 0 && nx < pvpPool.Count)
             {
                 AddPVPEnemy(pvpPool[nx]);
             }

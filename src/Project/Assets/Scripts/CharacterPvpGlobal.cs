@@ -600,7 +600,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 						}
 						attackPoint += attackPoint * ( equipment.attack * percentValue ) / 100f;
 						defensePoint += defensePoint * ( equipment.defense * percentValue ) / 100f; 
-						meleeResistant += meleeResistant * ( equipment.magicResist * percentValue ) / 100f;
+						meleeResistant += meleeResistant * ( equipment.meleeResist * percentValue ) / 100f;
 						rangeResistant += rangeResistant * ( equipment.rangeResist * percentValue ) / 100f;
 						magicResistant += magicResistant * ( equipment.magicResist * percentValue ) / 100f;
 						yield return new WaitForEndOfFrame ();
@@ -1369,7 +1369,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 				}
 				currentHealthBar.transform.localScale = new Vector3 (healthInScale, 1, 1);
 			
-				if (typeAI == 2 && isCharacterEnemy () == true && ((healthPoint / maxHealthPoint) * 100) >= margin + 30) {
+				if (typeAI == 2 && isCharacterEnemy () == true && script.castleCenter != null && objCastle != null && ((healthPoint / maxHealthPoint) * 100) >= margin + 30) {
 					margin -= 30;
 					ForcedMove (script.castleCenter.transform.localPosition.x - objCastle.transform.localPosition.x);
 				}
@@ -1639,11 +1639,11 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		}
 
 		if (perfectImmune == false) {
-			if (characterType == 1) {
+			if (cg.characterType == 1) {
 				resistantInPercent = meleeResistant;
-			} else if (characterType == 2) {
+			} else if (cg.characterType == 2) {
 				resistantInPercent = rangeResistant;
-			} else if (characterType == 3) {
+			} else if (cg.characterType == 3) {
 				resistantInPercent = magicResistant;
 			}
 			hit = (cg.attackPoint - ((cg.attackPoint) * (defensePoint / 100))) * (1 - resistantInPercent);
@@ -1791,11 +1791,11 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		}
 		
 		if (perfectImmune == false) {
-			if (characterType == 1) {
+			if (cg.characterType == 1) {
 				resistantInPercent = meleeResistant;
-			}else if (characterType == 2) {
+			}else if (cg.characterType == 2) {
 				resistantInPercent = rangeResistant;
-			}else if (characterType == 3) {
+			}else if (cg.characterType == 3) {
 				resistantInPercent = magicResistant;
 			}
 			hit = (cg.attackPoint - ((cg.attackPoint) * (defensePoint / 100))) * (1 - resistantInPercent);
@@ -1966,16 +1966,12 @@ public class CharacterPvpGlobal : MonoBehaviour {
 					hit1 += (hit1 * ps.attack[ps.attack.Count - 1])/100.0f;
 				}
 			}
-
-			if (PresetData.IsHero (pc.id) == true && ps != null) {
-				hit1 += (hit1 * ps.attack[ps.level])/100.0f;
-			}
 		}
 
 		ReduceHealth (hit1);
 		SummonTextDamage((int)hit1);
 		if (c2 >= UnityEngine.Random.Range (1,11) && sa == PresetDefault.STATUS_AILMENT_POISON) {
-			float hitPoison = (ps.attack[ps.level] - ((ps.attack[ps.level])	* (defensePoint / 100))) * (1 - resistantInPercent);
+			float hitPoison = (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - ((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)])	* (defensePoint / 100))) * (1 - resistantInPercent);
 			float newValueDps = hitPoison * enemy.GetComponent<CharacterPvpGlobal>().poisonPower * (1 - poisonValue);
 			SetDps ("Poison", newValueDps);
 			if(statusGO != null){
@@ -1985,7 +1981,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 				sa1.state.AddAnimation (0, "poison", true, 0);
 			}
 		} else if (c4 >= UnityEngine.Random.Range (1,11) && sa == PresetDefault.STATUS_AILMENT_BURN) {
-			float hitBurn = (ps.attack[ps.level] - ((ps.attack[ps.level])	* (defensePoint / 100))) * (1 - resistantInPercent);
+			float hitBurn = (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - ((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)])	* (defensePoint / 100))) * (1 - resistantInPercent);
 			float newValueDps = hitBurn * enemy.GetComponent<CharacterPvpGlobal>().burnPower * (1 - burnValue);
 			SetDps ("Burn", newValueDps);
 			if(statusGO != null){
@@ -2037,7 +2033,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 				}
 			}else if (sa == PresetDefault.STATUS_AILMENT_FATALITY && isNoFatality == false) {
 				if (c5 >= UnityEngine.Random.Range (1,11)) {
-					ReduceHealth ((ps.attack[ps.level] - ((ps.attack[ps.level]) * (defensePoint / 100))) * (1 - resistantInPercent));
+					ReduceHealth ((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - ((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)]) * (defensePoint / 100))) * (1 - resistantInPercent));
 				}
 			}else if (sa == PresetDefault.STATUS_AILMENT_FLY && isNoFly == false) {
 				//Jatuh

@@ -39,7 +39,7 @@ public class SettingPvpConfirm : MonoBehaviour {
 	void Update () {
 		if (Input.GetKeyUp(KeyCode.Escape)) {
 			transform.parent.gameObject.SetActive (false);
-			Time.timeScale = 1.25f;
+			Time.timeScale = ButtonGameplaySettings.time;
 		}
 	}
 

@@ -498,6 +498,7 @@ public class CharacterPvpActive : MonoBehaviour {
 		}
 		if (spawns[fromCastle] == null) {
 			finishEvent(null);
+			yield break;
 		} else {
 			sp = spawns[fromCastle].transform;
 		}
