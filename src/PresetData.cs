@@ -297,7 +297,7 @@ public class PresetData
 
             // prepare
             int MAX_SAMPLE = characters[i].maxLevel;
-            int INCREMENTOR = (characters[i].cooldownMax - characters[i].cooldown);
+            int INCREMENTOR = (characters[i].cooldown - characters[i].cooldownMax);
             double STEP_DATA = ((double)MAX_SAMPLE / (double)(INCREMENTOR));
             int STEP = (int)Math.Ceiling((double)(characters[i].cooldown - characters[i].cooldownMax) / (double)MAX_SAMPLE);
             double step_iterator = STEP_DATA;

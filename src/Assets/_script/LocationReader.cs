@@ -35,7 +35,8 @@ public class LocationReader : MonoBehaviour {
 					if (!String.IsNullOrEmpty(connection.error)) {
 						Debug.Log("LocationReader: IP Location read response fault: " + connection.error);
 					} else {
-						locationIPData = JsonMapper.ToObject<LocationIPData>(connection.text);
+						connection = null;
+						locationIPData = JsonMapper.ToObject<LocationIPData>(done.text);
 						
 						Debug.Log("LocationReader: IP: [" + ipAddress + "], Country code: " + locationIPData.country_code);
 						

@@ -95,6 +95,7 @@ public class ServerData
         timeOutCounter++;
         if (timeOutCounter == 30)
         {
+            timeOutCounter = 0;
             isTimeOut = true;
             Logger.Log("ServerData: time out reached for " + initState);
                         

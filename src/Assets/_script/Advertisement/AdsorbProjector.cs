@@ -77,7 +77,6 @@ public class AdsorbProjector : MonoBehaviour {
 						Debug.Log("AdsorbProjector :: Loading success rewarded ad");
 						if (!LoadSuccessAd(lastSuccessAdMessage, lastSuccessAdReward, null)) loadingAdType ++;
 					} else loadingAdType ++;
-					loadingAdType ++;
 					break;
 
 				case 1:
@@ -94,7 +93,6 @@ public class AdsorbProjector : MonoBehaviour {
 						
 						if (!LoadNeutralAd(lastNeutralAdMessage, lastNeutralAdReward, null)) loadingAdType ++;
 					} else loadingAdType ++;
-					loadingAdType ++;
 					break;
 				
 				default:

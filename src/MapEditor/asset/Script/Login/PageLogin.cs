@@ -312,7 +312,7 @@ public class PageLogin : MonoBehaviour {
 		
 		if(isGameDataLoaded)
 		{
-			closeTimer -= Time.deltaTime;
+			if (Event.current.type == EventType.Repaint) closeTimer -= Time.deltaTime;
 			if(closeTimer <= 0f)
 			{
 				targetPage = "complete";
@@ -688,7 +688,7 @@ public class PageLogin : MonoBehaviour {
 		GUI.skin.label.fontSize = Mathf.CeilToInt(24 * textScale);
 		GUI.skin.label.alignment = TextAnchor.MiddleCenter;
 		GUI.Label(new Rect(Screen.width*0.2f, Screen.height*0.4f, Screen.width*0.6f, Screen.height*1f), "Reset password failed");
-		GUI.Label(new Rect(Screen.width*0.2f, Screen.height*0.5f, Screen.width*0.6f, Screen.height*1f), "");
+		GUI.Label(new Rect(Screen.width*0.2f, Screen.height*0.5f, Screen.width*0.6f, Screen.height*1f), infoString);
 		
 		CheckButtons(new List<string>(){"btnResetCancel"});
 		GUI.skin.label.fontSize = Mathf.CeilToInt(20 * textScale);
@@ -879,7 +879,7 @@ public class PageLogin : MonoBehaviour {
 		boxtop = 0;
 		
 		string failInfo = string.Empty;
-		failInfo = "Connection to server failed";
+		failInfo = string.IsNullOrEmpty(infoString) ? "Connection to server failed" : infoString;
 		
 		GUI.DrawTexture(new Rect(Screen.width * 0.2f, Screen.height * 0.28f, Screen.width * 0.6f, Screen.height * 0.44f), panelbox);
 		GUI.skin.label.font = fontType;
