@@ -48,6 +48,7 @@ public class UnitNextPrev : MonoBehaviour {
 
 			if (timeDone >= DONE_THRESHOLD) {
 				isDone = false;
+				timeDone = 0;
 
 				Destroy(from);
 			}
@@ -275,7 +276,7 @@ public class UnitNextPrev : MonoBehaviour {
 			health += (health * (ee.health + ee.health * m) / 100);
 			attack += (attack * (ee.attack + ee.attack * m) / 100);
 			defense += (defense * (ee.defense + ee.defense * m) / 100);
-			meleeResist += (meleeResist * (ee.magicResist + ee.magicResist * m) / 100);
+			meleeResist += (meleeResist * (ee.meleeResist + ee.meleeResist * m) / 100);
 			rangeResist += (rangeResist * (ee.rangeResist + ee.rangeResist * m) / 100);
 			magicResist += (magicResist * (ee.magicResist + ee.magicResist * m) / 100);			
 		}

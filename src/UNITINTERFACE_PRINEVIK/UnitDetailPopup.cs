@@ -307,7 +307,7 @@ public class UnitDetailPopup : MonoBehaviour
                         DisableBuyButton();
                         txtEvolveLabel.text = "Not Enough Crystal";
                     }
-                    else if (UserData.crystalPoint < baseChar.price)
+                    else if (!isUnlocked && UserData.crystalPoint < baseChar.price)
                     {
                         DisableBuyButton();
                         txtEvolveLabel.text = "Not Enough Crystal";

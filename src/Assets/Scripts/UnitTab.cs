@@ -66,6 +66,8 @@ public class UnitTab : MonoBehaviour {
 			
 			UnitConstants.back = 0;
 			InfoTabDisplay3 ();
+		} else {
+			return;
 		}
 
 		SetActiveTab ();
@@ -164,11 +166,11 @@ public class UnitTab : MonoBehaviour {
 			
 			health += health * (equip.health + equip.health * itemLevelUpValue) / 100;
 			attack += attack * (equip.attack + equip.attack * itemLevelUpValue) / 100;
-			defense += defense * (equip.defense + equip.defense * itemLevelUpValue) / 100;
+			defense = Mathf.Min(defense + defense * (equip.defense + equip.defense * itemLevelUpValue) / 100, 90);
 			
-			meleeResist += meleeResist * (equip.meleeResist + equip.meleeResist * itemLevelUpValue) / 100;
-			rangeResist += rangeResist * (equip.rangeResist + equip.rangeResist * itemLevelUpValue) / 100;
-			magicResist += magicResist * (equip.magicResist + equip.magicResist * itemLevelUpValue) / 100;
+			meleeResist = Mathf.Min(meleeResist + meleeResist * (equip.meleeResist + equip.meleeResist * itemLevelUpValue) / 100, 75);
+			rangeResist = Mathf.Min(rangeResist + rangeResist * (equip.rangeResist + equip.rangeResist * itemLevelUpValue) / 100, 75);
+			magicResist = Mathf.Min(magicResist + magicResist * (equip.magicResist + equip.magicResist * itemLevelUpValue) / 100, 75);
 		}
         
         FindTransform(go1.transform, "TextLevelValue").GetComponent<TextMesh>().text = "Level " + (temp.level + 1);

@@ -121,6 +121,7 @@ public class TacticModule : MonoBehaviour {
 				healthPoint += healthPoint*((float)eq.health + eq.health*la)/100;
 				attackPoint += attackPoint*((float)eq.attack + eq.attack*la)/100;
 				defensePoint += defensePoint*((float)eq.defense + eq.defense*la)/100;
+				if(defensePoint>90)defensePoint=90;
 
 			}
 		}
@@ -135,8 +136,8 @@ public class TacticModule : MonoBehaviour {
 		GameObject.Find("TextInfoLevel").GetComponent<TextMesh>().text = "Lv. "+(unit.level+1);
 		GameObject.Find("TextInfoName").GetComponent<TextMesh>().text = ""+PresetDefault.CHARACTER_NAME_STRING[unit.id];
 		GameObject.Find("TextInfoHealth").GetComponent<TextMesh>().text = ""+(int)healthPoint;
-		GameObject.Find("TextInfoAttack").GetComponent<TextMesh>().text = ""+((int)attackPoint*10/10f);
-		GameObject.Find("TextInfoDefense").GetComponent<TextMesh>().text = ""+((int)defensePoint*10/10f);
+		GameObject.Find("TextInfoAttack").GetComponent<TextMesh>().text = ""+((int)(attackPoint*10)/10f);
+		GameObject.Find("TextInfoDefense").GetComponent<TextMesh>().text = ""+((int)(defensePoint*10)/10f);
 		GameObject.Find("TextInfoPopulation").GetComponent<TextMesh>().text = ""+PresetData.population[unit.id][unit.level];
 		GameObject.Find("TextInfoCooldown").GetComponent<TextMesh>().text = ""+PresetData.cooldown[unit.id][unit.level]+" s";
 	}

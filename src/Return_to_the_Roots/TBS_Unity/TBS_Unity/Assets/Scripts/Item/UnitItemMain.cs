@@ -212,8 +212,8 @@ public class UnitItemMain : MonoBehaviour
                 {
                     pem = PresetData.equipments[UserData.upgradedInventory[1]];
                 }
-                if (PresetDefault.EQUIPMENT_TIER[UserData.mainInventory[indexNow - 1]] == 0 ||
-                    UserData.mainInventoryContent[indexNow - 1] < 9)
+                if (PresetDefault.EQUIPMENT_TIER[(indexParent == 4 ? UserData.upgradedInventory : UserData.mainInventory)[indexNow - 1]] == 0 ||
+                    (indexParent == 4 ? UserData.upgradedInventoryContent : UserData.mainInventoryContent)[indexNow - 1] < 9)
                 {
                     if (peu != null)
                     {
@@ -281,7 +281,7 @@ public class UnitItemMain : MonoBehaviour
             int totalChild = diyu.childCount;
             for (int i = 1; i <= totalChild; i++)
             {
-                GameObject item = FindTransform(diyu, "Item" + i).gameObject;
+                GameObject item = FindTransform(diyu, "Item" + i) == null ? null : FindTransform(diyu, "Item" + i).gameObject;
 
                 if (item == null)
                 {
