@@ -272,9 +272,12 @@ public class BattleTests : GameTest
 	public void HudChangesSpeedPausesAndSurrenders()
 	{
 		Stage(0);
+		var log = new List<string>();
+		Application.RegisterLogCallback((message, stack, type) => log.Add(message));
 		var constants = BattleScene();
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
 		Assert.NotNull(At("Gameplay/UI/Double/AdBox")); // no ad to double the rewards
+		Assert.Contains("AdsorbProjector :: Loading helper rewarded ad", log); // each kind of ad is tried in turn
 		Assert.False(AdsManager.isShowingAds);
 		Host.Click(At("Gameplay/UI/ButtonSpeed"));
 		Assert.Equal(2f, Time.timeScale);

@@ -54,6 +54,7 @@ public class DataTests : GameTest
 		Assert.Equal(c.cooldown, cooldown[0]);
 		Assert.Equal(c.cooldownMax, cooldown[cooldown.Length - 1]);
 		for (int i = 1; i < cooldown.Length; i++) Assert.True(cooldown[i] <= cooldown[i - 1]);
+		Assert.Equal(new[] { 5, 5, 5, 5, 4, 4, 4, 3, 3, 2 }, cooldown); // 5 s down to 2 s, a step every third level
 	}
 
 	[Fact]
