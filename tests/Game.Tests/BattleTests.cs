@@ -184,8 +184,12 @@ public class BattleTests : GameTest
 		Stage(8);
 		UserData.characterLock[2] = 1;
 		UserData.characterFormation = new List<int> { 2, 29, 0, 0, 0, 0, 0, 0, 0 }; // Brynhild leads
+		UserData.SetUserCharacter(new PresetCharacter { id = 29, level = PresetData.characters[29].maxLevel }); // levelled past his table
 		var constants = BattleScene();
+		TextAt("Gameplay/SkillUnit/Unit2/Key").text = "2";
 		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		Host.RunFrames(2);
+		Assert.EndsWith("/" + PresetData.population[29][9], TextAt("Gameplay/SkillUnit/Unit2/Key").text); // his squad counted against his last level's size
 		Assert.Equal("Journey 9.A", constants.levelText.text);
 		Assert.Equal("Objective: Destroy Enemies' Castle.", constants.levelObjective.text);
 		Assert.Equal("Image Bg/4", At("Gameplay/UI/BG").GetComponent<SpriteRenderer>().sprite.name); // the chapter's second image
@@ -269,6 +273,30 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void AStageWithNoReinforcementsSendsItsFirstWaveAgainWhenTheEnemyIsFew()
+	{
+		Stage(0); // as shipped: no conditional waves
+		GameData.stage = PresetUtils.Copy(GameData.stage);
+		GameData.stage.continuousWave.Clear();
+		GameData.stage.groupWave[0].characterTotal = new List<int> { 1 };
+		UserData.characterFormation = new List<int>(new int[9]);
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => Host.Objects.Any(g => g.name == "Dispatcher(Clone)"), 1200, 1 / 15f)); // the castle and one unit: under three after ten seconds
+	}
+
+	[Fact]
+	public void AssaultWithTheCenterCastleFallenStillMovesTheUnits()
+	{
+		Stage(0);
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		constants.castleCenter = null; // as the castle's death leaves it, before the battle sees the loss
+		Host.Click(At("Gameplay/UI/Command/ButtonAssault"));
+		Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("ButtonFallbackAssault"));
+		Assert.Contains(Host.Objects, g => g.name == "RallyPoint(Clone)");
+	}
+
+	[Fact]
 	public void HudChangesSpeedPausesAndSurrenders()
 	{
 		Stage(0);
@@ -346,6 +374,16 @@ public class BattleTests : GameTest
 		Assert.True(Host.RunUntil(() => UserData.titanStock[1] == 0, 200));
 		Assert.Empty(Host.Exceptions);
 		Assert.Equal("x1", TextAt("Gameplay/UI/Titan/Titannium/Titannium1/TextCount").text);
+		Assert.Null(At("Gameplay/UI/Titan/Titannium/Titannium3"));
+		UserData.titanStock[1] = 1; // the stock grows again: back on the first page, its three titans are all shown
+		Host.Click(At("Gameplay/UI/Titan/Titannium/ArrowPrev"));
+		Assert.NotNull(At("Gameplay/UI/Titan/Titannium/Titannium3"));
+
+		constants.castleRight = null; // the enemy castle falls as a titan is called: he goes where the center castle stands
+		Host.Click(At("Gameplay/UI/Titan/Titannium/Titannium2"));
+		Host.RunFrames(30);
+		Assert.Equal(0, UserData.titanStock[1]);
+		Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("InitTitan"));
 	}
 
 	[Fact]
