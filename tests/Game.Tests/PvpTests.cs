@@ -61,6 +61,17 @@ public class PvpTests : GameTest
 	}
 
 	[Fact]
+	public void OpponentsAreFoundInAShortListOfStoredPlayers()
+	{
+		MapTests.Player();
+		TutorialScript.nowTutorial = 45;
+		PresetData.pvp_enemies = PresetData.pvp_enemies.GetRange(0, 3); // fewer than a level's window: all three, first and last too
+		LobbyScene();
+		var names = new[] { 1, 2, 3 }.Select(i => TextAt("EnemyArea/Bg" + i + "/TextName").text).OrderBy(n => n);
+		Assert.Equal(PresetData.pvp_enemies.Select(e => e.name).OrderBy(n => n), names);
+	}
+
+	[Fact]
 	public void EnergyIsRefilledForFiveCrystalsOnlyWhenNotFull()
 	{
 		MapTests.Player();
@@ -198,6 +209,18 @@ public class PvpBattleTests : GameTest
 		Host.Reset();
 		new LocalData();
 		Assert.Equal(won ? 1 : 0, UserData.pvpWinCount);
+	}
+
+	[Fact]
+	public void AssaultWithTheCenterCastleFallenStillMovesThePvpUnits()
+	{
+		var constants = PvpBattle(0);
+		Host.Build(() => Tree("Gameplay/UI/Command/EventBg!", "Gameplay/UI/Command/ButtonAssault:BoxCollider2D,CharacterPvpSelection"));
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		constants.castleCenter = null; // as the castle's death leaves it, before the battle sees the loss
+		Host.Click(At("Gameplay/UI/Command/ButtonAssault"));
+		Assert.DoesNotContain(Host.Exceptions, e => e.StackTrace.Contains("ButtonFallbackAssault"));
+		Assert.Contains(Host.Objects, g => g.name == "RallyPoint(Clone)");
 	}
 
 	[Fact]
