@@ -85,7 +85,11 @@ public class UnitTests : GameTest
 		UserData.SetUserCharacter(new PresetCharacter { id = 1, level = 2, experience = 10 });
 		UserData.SetUserCharacter(new PresetCharacter { id = 17, level = 9 }); // the Swordman at his last level
 		UserData.characterLock[19] = UserData.characterLock[20] = 1; // the Archer and his elite form
+		UserData.characterSet[1].meleeResist = 20;
+		PresetData.equipments[1].meleeResist = 50; // his helmet: +50% melee resistance
+		UserData.equippedInventory[0] = 1;
 		UnitScene();
+		Assert.StartsWith("Mel 30% ", TextAt("StatArea/StatArea1/Value/TextResistValue").text);
 		Assert.Equal("Level 3", TextAt("StatArea/StatArea1/Value/TextLevelValue").text);
 		Assert.Equal("10/80", TextAt("StatArea/StatArea1/Value/TextExpValue").text);
 		Assert.Equal("747", TextAt("StatArea/StatArea1/Value/TextHealthValue").text); // 650 with his level's 10% buff ×1.5
@@ -119,6 +123,9 @@ public class UnitTests : GameTest
 		Host.Click(At("ArrowNext"));
 		Host.RunFrames(15);
 		Assert.Equal(PresetDefault.CHARACTER_NAME_STRING[2], TextAt("HeroName").text);
+		Host.Click(At("ArrowPrev"));
+		Host.RunFrames(15);
+		Assert.StartsWith("Mel 30% ", TextAt("StatArea/StatArea1/Value/TextResistValue").text); // the helmet counts on his way back too
 	}
 
 	static void Hero1Owner(int crystals)
