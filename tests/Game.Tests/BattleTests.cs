@@ -296,6 +296,32 @@ public class BattleTests : GameTest
 		Assert.Contains(Host.Objects, g => g.name == "RallyPoint(Clone)");
 	}
 
+	internal static float Field(object character, string name)
+	{
+		return (float)character.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(character);
+	}
+
+	[Fact]
+	public void AHitIsResistedByTheKindOfItsAttackAndTheHerosItems()
+	{
+		Stage(1); // as shipped: archers (id 43) among the enemy
+		UserData.characterSet[1].meleeResist = 20;
+		UserData.characterSet[1].rangeResist = 60;
+		PresetData.equipments[1].meleeResist = 50; // his helmet: +50% melee resistance
+		UserData.equippedInventory[0] = 1;
+		var constants = BattleScene();
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		var hero = constants.heroPlayer1.GetComponent<CharacterGlobal>();
+		CharacterGlobal archer = null;
+		Assert.True(Host.RunUntil(() => (archer = Host.Objects.Where(g => g.name == "Character43Enemy").Select(g => g.GetComponent<CharacterGlobal>()).FirstOrDefault(c => c.updateOn)) != null, 3000, 1 / 15f));
+		Assert.Equal(0.3f, Field(hero, "meleeResistant"), 3);
+
+		float before = hero.GetHealthCharacter(), attack = Field(archer, "attackPoint"), defense = Field(hero, "defensePoint");
+		hero.ApplyDamage(archer, false, false);
+		float expected = (attack - attack * defense / 100f) * (1 - 0.6f); // an arrow meets his range resistance
+		Assert.InRange(before - hero.GetHealthCharacter(), expected - 1, expected + 1);
+	}
+
 	[Fact]
 	public void HudChangesSpeedPausesAndSurrenders()
 	{
