@@ -212,6 +212,27 @@ public class PvpBattleTests : GameTest
 	}
 
 	[Fact]
+	public void APvpHitIsResistedByTheKindOfItsAttackAndTheHerosItems()
+	{
+		var constants = PvpBattle(11); // Nadia: Faruk's Archers (id 79)
+		UserData.characterSet[1].meleeResist = 20;
+		UserData.characterSet[1].rangeResist = 60;
+		PresetData.equipments[1].meleeResist = 50; // his helmet: +50% melee resistance
+		UserData.equippedInventory[0] = 1;
+		Assert.True(Host.RunUntil(() => constants.isStart, 600));
+		CharacterPvpGlobal archer = null;
+		Assert.True(Host.RunUntil(() => (archer = Host.Objects.Where(g => g.name == "Character79Enemy").Select(g => g.GetComponent<CharacterPvpGlobal>()).FirstOrDefault(c => c.updateOn)) != null, 3000));
+		Assert.True(Host.RunUntil(() => constants.heroPlayer1 != null && constants.heroPlayer1.GetComponent<CharacterPvpGlobal>().updateOn, 1200));
+		var hero = constants.heroPlayer1.GetComponent<CharacterPvpGlobal>();
+		Assert.Equal(0.3f, BattleTests.Field(hero, "meleeResistant"), 3);
+
+		float before = hero.GetHealthCharacter(), attack = BattleTests.Field(archer, "attackPoint"), defense = BattleTests.Field(hero, "defensePoint");
+		hero.ApplyDamage(archer, false, false);
+		float expected = (attack - attack * defense / 100f) * (1 - 0.6f); // an arrow meets his range resistance
+		Assert.InRange(before - hero.GetHealthCharacter(), expected - 1, expected + 1);
+	}
+
+	[Fact]
 	public void AssaultWithTheCenterCastleFallenStillMovesThePvpUnits()
 	{
 		var constants = PvpBattle(0);
