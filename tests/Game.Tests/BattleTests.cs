@@ -320,6 +320,14 @@ public class BattleTests : GameTest
 		hero.ApplyDamage(archer, false, false);
 		float expected = (attack - attack * defense / 100f) * (1 - 0.6f); // an arrow meets his range resistance
 		Assert.InRange(before - hero.GetHealthCharacter(), expected - 1, expected + 1);
+
+		var skill = PresetUtils.GetUserCharacterSkill(1, 0); // his poisoned blade, learnt past its table: its last level's bonus, once
+		skill.level = skill.attack.Count;
+		before = archer.GetHealthCharacter(); attack = Field(hero, "attackPoint"); defense = Field(archer, "defensePoint");
+		expected = (attack - attack * defense / 100f) * (1 - Field(archer, "rangeResistant"));
+		expected += expected * skill.attack[skill.attack.Count - 1] / 100f;
+		archer.ApplyDamage(skill, hero.gameObject, 2);
+		Assert.InRange(before - archer.GetHealthCharacter(), expected - 1, expected + 1);
 	}
 
 	[Fact]
