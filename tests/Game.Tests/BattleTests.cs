@@ -331,6 +331,29 @@ public class BattleTests : GameTest
 	}
 
 	[Fact]
+	public void AMagesSpellReturnsToItsPoolOnceItsEffectsAreDone()
+	{
+		Stage(2); // as shipped: mages (id 69) among the enemy
+		UnityEngine.Random.seed = 5;
+		UserData.SetUserCharacter(new PresetCharacter { id = 17, level = 9 }); // a full squad of Swordmen for them to strike
+		Host.Build(() =>
+		{
+			var magic = Tree("Magic69:BoxCollider2D,SkeletonAnimation,CharacterMagic,CharacterPvpMagic");
+			magic.GetComponent<SkeletonAnimation>().skeletonDataAsset = Fighter(); // one hit: StartEvent, EndEvent, End
+			Host.Register("Prefab Magic/magic69", Host.Prefab(magic));
+		});
+		var constants = BattleScene();
+		int frame = 0;
+		Assert.True(Host.RunUntil(() =>
+		{
+			if (++frame % 60 == 0) Host.PressKey(KeyCode.D); // assault, to meet them
+			return Host.Objects.Any(g => g.name == "Magic69(Clone)");
+		}, 6000, 1 / 15f));
+		Assert.True(Host.RunUntil(() => constants.graveyardMagic[69].Count > 0, 300));
+		Assert.False(constants.graveyardMagic[69][0].activeSelf);
+	}
+
+	[Fact]
 	public void HudChangesSpeedPausesAndSurrenders()
 	{
 		Stage(0);
