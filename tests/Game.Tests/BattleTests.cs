@@ -301,6 +301,11 @@ public class BattleTests : GameTest
 		return (float)character.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(character);
 	}
 
+	internal static void Field(object character, string name, float value)
+	{
+		character.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(character, value);
+	}
+
 	[Fact]
 	public void AHitIsResistedByTheKindOfItsAttackAndTheHerosItems()
 	{
@@ -316,6 +321,7 @@ public class BattleTests : GameTest
 		Assert.True(Host.RunUntil(() => (archer = Host.Objects.Where(g => g.name == "Character43Enemy").Select(g => g.GetComponent<CharacterGlobal>()).FirstOrDefault(c => c.updateOn)) != null, 3000, 1 / 15f));
 		Assert.Equal(0.3f, Field(hero, "meleeResistant"), 3);
 
+		Field(hero, "healthPoint", 1000);
 		float before = hero.GetHealthCharacter(), attack = Field(archer, "attackPoint"), defense = Field(hero, "defensePoint");
 		hero.ApplyDamage(archer, false, false);
 		float expected = (attack - attack * defense / 100f) * (1 - 0.6f); // an arrow meets his range resistance
@@ -323,6 +329,7 @@ public class BattleTests : GameTest
 
 		var skill = PresetUtils.GetUserCharacterSkill(1, 0); // his poisoned blade, learnt past its table: its last level's bonus, once
 		skill.level = skill.attack.Count;
+		Field(archer, "healthPoint", 1000); // a sturdy archer, to take the whole blow
 		before = archer.GetHealthCharacter(); attack = Field(hero, "attackPoint"); defense = Field(archer, "defensePoint");
 		expected = (attack - attack * defense / 100f) * (1 - Field(archer, "rangeResistant"));
 		expected += expected * skill.attack[skill.attack.Count - 1] / 100f;

@@ -226,6 +226,7 @@ public class PvpBattleTests : GameTest
 		var hero = constants.heroPlayer1.GetComponent<CharacterPvpGlobal>();
 		Assert.Equal(0.3f, BattleTests.Field(hero, "meleeResistant"), 3);
 
+		BattleTests.Field(hero, "healthPoint", 1000);
 		float before = hero.GetHealthCharacter(), attack = BattleTests.Field(archer, "attackPoint"), defense = BattleTests.Field(hero, "defensePoint");
 		hero.ApplyDamage(archer, false, false);
 		float expected = (attack - attack * defense / 100f) * (1 - 0.6f); // an arrow meets his range resistance
@@ -233,6 +234,7 @@ public class PvpBattleTests : GameTest
 
 		var skill = PresetUtils.GetUserCharacterSkill(1, 0); // his poisoned blade, learnt past its table: its last level's bonus, once
 		skill.level = skill.attack.Count;
+		BattleTests.Field(archer, "healthPoint", 1000); // a sturdy archer, to take the whole blow
 		before = archer.GetHealthCharacter(); attack = BattleTests.Field(hero, "attackPoint"); defense = BattleTests.Field(archer, "defensePoint");
 		expected = (attack - attack * defense / 100f) * (1 - BattleTests.Field(archer, "rangeResistant"));
 		expected += expected * skill.attack[skill.attack.Count - 1] / 100f;
