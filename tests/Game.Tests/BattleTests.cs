@@ -460,11 +460,12 @@ public class BattleTests : GameTest
 		Host.Click(At("Gameplay/UI/Titan/Titannium/Titannium1"));
 		CharacterGlobal titan = null;
 		Assert.True(Host.RunUntil(() => (titan = Host.Objects.Where(g => g.name.StartsWith("Titan_")).Select(g => g.GetComponent<CharacterGlobal>()).FirstOrDefault(c => c.updateOn)) != null, 300));
-		titan.ApplyDamage(300f, 0); // struck by a storm
+		Host.RunFrames(30); // his stats set up
+		titan.ApplyDamage(1000f, 0); // struck by a storm
 		var raise = PresetUtils.Copy(PresetData.skills[2]); // a hero's defense raise on him, for its seconds
 		titan.ApplyBuff(raise, titan.gameObject);
 		Host.RunFrames((int)((raise.duration[0] + 2) / (1 / 30f)));
-		Assert.True(titan.GetHealthCharacter() < Field(titan, "maxHealthPoint") - 200);
+		Assert.True(titan.GetHealthCharacter() < Field(titan, "maxHealthPoint") - 500); // (a titan heals a little by himself)
 	}
 
 	[Fact]
