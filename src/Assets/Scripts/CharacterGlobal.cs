@@ -2432,9 +2432,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 if (enemyInArea.Count != 0)
                 {
-                    int ax = Random.Range(0, enemyInArea.Count);
+                    int enemyIndex = Random.Range(0, enemyInArea.Count);
 
-                    Transform tf = enemyInArea[ax].GetComponent<CharacterGlobal>().GetBodyCollider().transform;
+                    Transform tf = enemyInArea[enemyIndex].GetComponent<CharacterGlobal>().GetBodyCollider().transform;
 
                     if (isAnimateAttack2() && cacheGameObject.name == "Popo")
                     {
@@ -2567,15 +2567,15 @@ public class CharacterGlobal : MonoBehaviour
 
         float d = 0;
 
-        bool passWoi = false;
+        bool isPerfectlyResisted = false;
         if ((pc.type == (int)Constants.PresetCharacterType.Melee && isPerfectMeleeResists)
             || (pc.type == (int)Constants.PresetCharacterType.Range && isPerfectRangeResists)
             || ((pc.type == (int)Constants.PresetCharacterType.Magic || special) && isPerfectMagicResists))
         {
-            passWoi = true;
+            isPerfectlyResisted = true;
         }
 
-        if(!passWoi)
+        if(!isPerfectlyResisted)
         {
             if (cg.characterType == 1)
             {
@@ -2595,7 +2595,7 @@ public class CharacterGlobal : MonoBehaviour
             {
                 if (special)
                 {
-                    PresetSkill ps = PresetUtils.GetUserCharacterSkill((cg.GetPresetCharacter()).id, 0);
+                    PresetSkill ps = PresetUtils.GetUserCharacterSkill(cg.GetPresetCharacter().id, 0);
                     if (ps != null)
                     {
                         if (ps.level < ps.attack.Count)
@@ -2815,15 +2815,15 @@ public class CharacterGlobal : MonoBehaviour
 
         float d = 0;
 
-        bool passWoi = false;
+        bool isPerfectlyResisted = false;
         if ((pc.type == (int)Constants.PresetCharacterType.Melee && isPerfectMeleeResists)
             || (pc.type == (int)Constants.PresetCharacterType.Range && isPerfectRangeResists)
             || ((pc.type == (int)Constants.PresetCharacterType.Magic || special) && isPerfectMagicResists))
         {
-            passWoi = true;
+            isPerfectlyResisted = true;
         }
 
-        if (!passWoi)
+        if (!isPerfectlyResisted)
         {
             if (cg.characterType == 1)
             {
@@ -2843,7 +2843,7 @@ public class CharacterGlobal : MonoBehaviour
             {
                 if (special)
                 {
-                    PresetSkill ps = PresetUtils.GetUserCharacterSkill((cg.GetPresetCharacter()).id, 0);
+                    PresetSkill ps = PresetUtils.GetUserCharacterSkill(cg.GetPresetCharacter().id, 0);
                     if (ps != null)
                     {
                         if (ps.level < ps.attack.Count)
@@ -3069,13 +3069,13 @@ public class CharacterGlobal : MonoBehaviour
 
         float d = 0;
 
-        bool passWoi = false;
+        bool isPerfectlyResisted = false;
         if ((pc.type == (int)Constants.PresetCharacterType.Magic && isPerfectMagicResists))
         {
-            passWoi = true;
+            isPerfectlyResisted = true;
         }
 
-        if (!passWoi)
+        if (!isPerfectlyResisted)
         {
             if (characterType == 1)
             {
@@ -3120,9 +3120,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "poison", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "poison", true, 0);
             }
         }
         else if (burnPersen >= Random.Range(1, 11) && sa == 4)
@@ -3135,9 +3135,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "burn", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "burn", true, 0);
             }
         }
 
@@ -3161,9 +3161,9 @@ public class CharacterGlobal : MonoBehaviour
                     {
                         statusGO.SetActive(true);
 
-                        SkeletonAnimation stss = statusGO.GetComponent<SkeletonAnimation>();
-                        stss.state.ClearTracks();
-                        stss.state.AddAnimation(0, "stun", true, 0);
+                        SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                        statusAnimation.state.ClearTracks();
+                        statusAnimation.state.AddAnimation(0, "stun", true, 0);
                     }
 
                     firstFly = false;
@@ -3196,9 +3196,9 @@ public class CharacterGlobal : MonoBehaviour
                     {
                         statusGO.SetActive(true);
 
-                        SkeletonAnimation stss = statusGO.GetComponent<SkeletonAnimation>();
-                        stss.state.ClearTracks();
-                        stss.state.AddAnimation(0, "frost", true, 0);
+                        SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                        statusAnimation.state.ClearTracks();
+                        statusAnimation.state.AddAnimation(0, "frost", true, 0);
                     }
                 }
             }
@@ -3301,13 +3301,13 @@ public class CharacterGlobal : MonoBehaviour
 
         float d = 0;
 
-        bool passWoi = false;
+        bool isPerfectlyResisted = false;
         if ((isPerfectMagicResists))
         {
-            passWoi = true;
+            isPerfectlyResisted = true;
         }
 
-        if (!passWoi)
+        if (!isPerfectlyResisted)
         {
             if (characterType == 1)
             {
@@ -3338,9 +3338,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "poison", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "poison", true, 0);
             }
         }
         else if (burnPersen >= Random.Range(1, 11) && sa == 4)
@@ -3353,9 +3353,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "burn", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "burn", true, 0);
             }
         }
 
@@ -3378,9 +3378,9 @@ public class CharacterGlobal : MonoBehaviour
                     {
                         statusGO.SetActive(true);
 
-                        SkeletonAnimation stss = statusGO.GetComponent<SkeletonAnimation>();
-                        stss.state.ClearTracks();
-                        stss.state.AddAnimation(0, "stun", true, 0);
+                        SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                        statusAnimation.state.ClearTracks();
+                        statusAnimation.state.AddAnimation(0, "stun", true, 0);
                     }
 
                     firstFly = false;
@@ -3413,9 +3413,9 @@ public class CharacterGlobal : MonoBehaviour
                     {
                         statusGO.SetActive(true);
 
-                        SkeletonAnimation stss = statusGO.GetComponent<SkeletonAnimation>();
-                        stss.state.ClearTracks();
-                        stss.state.AddAnimation(0, "frost", true, 0);
+                        SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                        statusAnimation.state.ClearTracks();
+                        statusAnimation.state.AddAnimation(0, "frost", true, 0);
                     }
                 }
             }
@@ -3550,9 +3550,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "defense_raise", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "defense_raise", true, 0);
             }
 
             SetBuff("Defense", ps.duration[ps.level]);
@@ -3567,13 +3567,13 @@ public class CharacterGlobal : MonoBehaviour
 
             float d = 0;
 
-            bool passWoi = false;
+            bool isPerfectlyResisted = false;
             if ((isPerfectMagicResists))
             {
-                passWoi = true;
+                isPerfectlyResisted = true;
             }
 
-            if (!passWoi)
+            if (!isPerfectlyResisted)
             {
                 if (characterType == 1)
                 {
@@ -3615,9 +3615,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "defense_decrease", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "defense_decrease", true, 0);
             }
 
             SetBuff("Defense", ps.duration[ps.level]);
@@ -3628,9 +3628,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "regen", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "regen", true, 0);
             }
 
             SetBuff("Health", ps.duration[ps.level]);
@@ -3643,9 +3643,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "attack_raise", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "attack_raise", true, 0);
             }
 
             SetBuff("Attack", ps.duration[ps.level]);
@@ -3658,9 +3658,9 @@ public class CharacterGlobal : MonoBehaviour
             {
                 statusGO.SetActive(true);
 
-                SkeletonAnimation ska = statusGO.GetComponent<SkeletonAnimation>();
-                ska.state.ClearTracks();
-                ska.state.AddAnimation(0, "attack_decrease", true, 0);
+                SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+                statusAnimation.state.ClearTracks();
+                statusAnimation.state.AddAnimation(0, "attack_decrease", true, 0);
             }
 
             SetBuff("Attack", ps.duration[ps.level]);

@@ -76,11 +76,11 @@ public class GameplaySkillUnit : MonoBehaviour {
 		
 		for (int i=0; i<total; i++) {
 			int chara = UserData.characterFormation[i];
-			bool really = true; 
+			bool isAvailable = true; 
 			if (chara==0) {
-				really = false;
+				isAvailable = false;
 			}
-			if (really) {
+			if (isAvailable) {
 				spriteUnit.Add(Resources.Load<Sprite>("Icon Unit/"+PresetDefault.CHARA_ICON_ID[chara]));
 			}
 		}
@@ -95,16 +95,16 @@ public class GameplaySkillUnit : MonoBehaviour {
 				//	Find chara
 				int chara = UserData.characterFormation[i*3];
 				int skillId = PresetDefault.UNIT_SKILL[chara][j-1];
-				bool really = true;
+				bool isAvailable = true;
 				if (chara==0) {
-					really = false;
+					isAvailable = false;
 				}
-				if (really) {
+				if (isAvailable) {
 					if (UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]]==0) {
-						really = false;
+						isAvailable = false;
 					}
 				}
-				if (really) {
+				if (isAvailable) {
 					spriteSkill.Add(Resources.Load<Sprite>("Icon Skill/"+PresetDefault.SKILL_ICON_ID[skillId]));
 					c++;
 				}
@@ -155,17 +155,17 @@ public class GameplaySkillUnit : MonoBehaviour {
 			
 			int chara = UserData.characterFormation[i];
 			
-			bool really = true;
+			bool isAvailable = true;
 			if (chara==0) {
-				really = false;
+				isAvailable = false;
 			}
 			
-			unitsBorder[i].SetActive(really);
-			unitsBorderContent[i].SetActive(really);
-			unitsCooldownBorder[i].SetActive(really);
-			unitsCooldownContent[i].SetActive(really);
+			unitsBorder[i].SetActive(isAvailable);
+			unitsBorderContent[i].SetActive(isAvailable);
+			unitsCooldownBorder[i].SetActive(isAvailable);
+			unitsCooldownContent[i].SetActive(isAvailable);
 			
-			if (really) {
+			if (isAvailable) {
 				if (i==0||i==3||i==6) {
 					GameObject heroPlayer = null;
 					if (i==0) {
@@ -198,22 +198,22 @@ public class GameplaySkillUnit : MonoBehaviour {
 				//	Find chara
 				int chara = UserData.characterFormation[i*3];
 				int skillId = PresetDefault.UNIT_SKILL[chara][j-1];
-				bool really = true;
+				bool isAvailable = true;
 				if (chara==0) {
-					really = false;
+					isAvailable = false;
 				}
-				if (really) {
+				if (isAvailable) {
 					if (UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]]==0) {
-						really = false;
+						isAvailable = false;
 					}
 				}
 				int cc = i*3+j-1;
-				unitsBorder[cc].SetActive(really);
-				unitsBorderContent[cc].SetActive(really);
-				unitsCooldownBorder[cc].SetActive(really);
-				unitsCooldownContent[cc].SetActive(really);
+				unitsBorder[cc].SetActive(isAvailable);
+				unitsBorderContent[cc].SetActive(isAvailable);
+				unitsCooldownBorder[cc].SetActive(isAvailable);
+				unitsCooldownContent[cc].SetActive(isAvailable);
 				
-				if (really) {
+				if (isAvailable) {
 					
 					GameObject heroPlayer = null;
 					if (cc<3) {

@@ -44,7 +44,7 @@ public class CharacterActive : MonoBehaviour {
 	private Transform gamePlay;
 	private Transform cacheTransform;
 
-	public static List<int> queueSpawn = default(List<int>);
+	public static List<int> queueSpawn;
 	public void Init(OnFinishedEvent finishedEvent) {
 		if(queueSpawn == null || queueSpawn.Count != 0) {
 			queueSpawn = new List<int>();

@@ -16,7 +16,7 @@ public class CharacterPlace : MonoBehaviour
     private Transform leftBoundary;
     private Transform rightBoundary;
 
-    private Camera camcam;
+    private Camera cameraComponent;
 
 
     private GameObject spawnCenter;
@@ -54,7 +54,7 @@ public class CharacterPlace : MonoBehaviour
     void Start()
     {
         cam = transform.parent;
-        camcam = cam.GetComponent<Camera>();
+        cameraComponent = cam.GetComponent<Camera>();
 
         script = GameplayConstants.gc;
 
@@ -94,7 +94,7 @@ public class CharacterPlace : MonoBehaviour
             {
                 isTutorial = true;
             }
-            wp = camcam.ScreenToWorldPoint(Input.mousePosition);
+            wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition);
             if (wp.y > -1.6f)
             {
                 isMoved = false;
@@ -120,7 +120,7 @@ public class CharacterPlace : MonoBehaviour
 
             if (TutorialScript.nowTutorial == 18)
             {
-                wp = camcam.ScreenToWorldPoint(Input.mousePosition);
+                wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition);
                 if (wp.y > -1.6f)
                 {
                     isMoved = false;
@@ -150,7 +150,7 @@ public class CharacterPlace : MonoBehaviour
             }
             else
             {
-                wp = camcam.ScreenToWorldPoint(Input.mousePosition);
+                wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition);
                 float te = cam.position.x - wp.x;
                 cam.Translate(new Vector3(-1f * (wp.x - touchX0), 0f, 0f));
                 touchX0 = wp.x - (wp.x - touchX0);

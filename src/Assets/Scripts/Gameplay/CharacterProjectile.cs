@@ -164,11 +164,9 @@ public class CharacterProjectile : MonoBehaviour
     {
         float derivX, derivY;
 
-        float kcp = 10f;
+        float flightSpeed = (1 / v0) * 10;
 
-        kcp = (1 / v0) * 10;
-
-        tNow += kcp * Time.deltaTime;
+        tNow += flightSpeed * Time.deltaTime;
 
         derivX = v0 * Mathf.Cos(angle * 3.1415927f / 180) * tNow;
         derivY = v0 * Mathf.Sin(angle * 3.1415927f / 180) * tNow - 0.5f * gravity * tNow * tNow;

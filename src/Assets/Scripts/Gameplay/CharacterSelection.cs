@@ -62,10 +62,10 @@ public class CharacterSelection : MonoBehaviour
 
         lining = UserData.characterFormation;
 
-        GameObject raop = GameObject.Find("SkillUnit");
+        GameObject skillUnit = GameObject.Find("SkillUnit");
         for (int i = 1; i <= 9; i++)
         {
-            units.Add(FindTransform(raop.transform, "Unit" + i).gameObject);
+            units.Add(FindTransform(skillUnit.transform, "Unit" + i).gameObject);
             borderActive.Add(FindTransform(units[i - 1].transform, "BorderActive").gameObject);
 
         }
