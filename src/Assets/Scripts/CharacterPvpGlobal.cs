@@ -191,7 +191,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		if (isCharacterPlayer () && preChara.size != 4 ) {
 			for( int a = 0; a < 9 ; a++ ){
 				CharacterPvpActive cpa = script.activeUnit[a].GetComponent<CharacterPvpActive>();
-				if( cpa.prefabs != null && (cpa.prefabs).name == cacheGameObject.name ){
+				if( cpa.prefabs != null && cpa.prefabs.name == cacheGameObject.name ){
 					xGlobal = cpa.xGlobal;
 					if( xGlobal == 0 ){
 						if( script.castleLeft != null ){ xGlobal = -4.0f + (UnityEngine.Random.Range(-20, 20)/10.0f); }
@@ -1049,11 +1049,11 @@ public class CharacterPvpGlobal : MonoBehaviour {
 
 	private void AnimateDead() {//Dipanggil dari Fixed Update untuk menjalankan animasi mati
 		rigidbody2D.MovePosition (rigidbody2D.position);
-		if ((cacheGameObject).name.Contains ("Left")) {
+		if (cacheGameObject.name.Contains ("Left")) {
 			Destroy(script.spawns[0]);
-		}else if ((cacheGameObject).name.Contains ("Center")) {
+		}else if (cacheGameObject.name.Contains ("Center")) {
 			Destroy(script.spawns[1]);
-		}else if ((cacheGameObject).name.Contains ("Right")) {
+		}else if (cacheGameObject.name.Contains ("Right")) {
 			Destroy(script.spawns[2]);
 		}else {
 			ForceAnimation ("death");
@@ -1066,7 +1066,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		if (isCharacterPlayer () == true) {
 			for (int a = 0; a < 9; a++) {
 				CharacterPvpActive cpa = script.activeUnit[a].GetComponent<CharacterPvpActive>();
-				if (cpa.prefabs != null && (cacheGameObject).name.Contains (cpa.prefabs.name)) {
+				if (cpa.prefabs != null && cacheGameObject.name.Contains (cpa.prefabs.name)) {
 					if (script.SkillUnit == 1) {
 						for (int b = a; b < a+3 ; b++) {
 							cpa = script.activeUnit[b].GetComponent<CharacterPvpActive>();
@@ -1408,12 +1408,12 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			ForceAnimation ("move");
 		} else if (isAnimateAttack1 () || isAnimateAttack2 ()) {
 			if (characterType != 4) {
-				bool shactive = false;
+				bool isRetreating = false;
 				if (typeAI == 2 && isCharacterEnemy () == true && ((healthPoint / maxHealthPoint) * 100) <= margin) {
-					shactive = true;
+					isRetreating = true;
 					ForcedMove (spawnPoint);
 				}
-				if (shactive == false) {
+				if (isRetreating == false) {
 					if (isCharacterEnemy () == true) {
 						ForceAnimation ("move");
 						forcedMove = false;
@@ -1443,11 +1443,11 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		} else if (isAnimateHit()) {
 			hitAnimation = true;
 		} else if (animationName == "standby3") {
-			if ((cacheGameObject).name.Contains("Left")) {
+			if (cacheGameObject.name.Contains("Left")) {
 				script.castleLeft = null;
-			} else if ((cacheGameObject).name.Contains("Center")) {
+			} else if (cacheGameObject.name.Contains("Center")) {
 				script.castleCenter = null;
-			} else if ((cacheGameObject).name.Contains("Right")) {
+			} else if (cacheGameObject.name.Contains("Right")) {
 				script.castleRight = null;
 			}
 			removeAllChild ();
@@ -1474,11 +1474,11 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			if (isCharacterEnemy () == true) { script.countCharacter2 [preChara.id].Remove (cacheGameObject); }
 			if (characterSize == 3) { DeleteHero (); }
 		} else {
-			if ((cacheGameObject).name.Contains ("Left")) {
+			if (cacheGameObject.name.Contains ("Left")) {
 				script.castleLeft = null;
-			} else if ((cacheGameObject).name.Contains ("Center")) {
+			} else if (cacheGameObject.name.Contains ("Center")) {
 				script.castleCenter = null;
-			} else if ((cacheGameObject).name.Contains ("Right")) {
+			} else if (cacheGameObject.name.Contains ("Right")) {
 				script.castleRight = null;
 			}
 			removeAllChild ();
@@ -1533,7 +1533,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 				}
 			}
 			
-			if (characterType == 1 || (isAnimateAttack2 () == true && (cacheGameObject).name == "Popo")) {
+			if (characterType == 1 || (isAnimateAttack2 () == true && cacheGameObject.name == "Popo")) {
 				hitActived = true;
 			} else if (characterType == 2) {
 				StartCoroutine(ProjectileCoroutine ());
@@ -1541,7 +1541,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 				if (enemyInArea.Count != 0) {
 					int randomEnemy = UnityEngine.Random.Range (0, enemyInArea.Count);
 					Transform body = enemyInArea [randomEnemy].GetComponent<CharacterPvpGlobal> ().GetBodyCollider ().transform;
-					if (isAnimateAttack2 () == true && (cacheGameObject).name == "Popo") {
+					if (isAnimateAttack2 () == true && cacheGameObject.name == "Popo") {
 						hitActived = true;
 					} else if (isMagicAsMeleeAttack == true) {
 						hitActived = true;
@@ -1649,12 +1649,12 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			hit = (cg.attackPoint - ((cg.attackPoint) * (defensePoint / 100))) * (1 - resistantInPercent);
 
 			if (PresetData.IsHero (pc.id) == true && special == true) {
-				PresetSkill pssh = PresetUtils.GetUserCharacterSkill (cg.GetPresetCharacter ().id, 0);
-				if (pssh != null) {
-					if (pssh.level < pssh.attack.Count) {
-						hit += hit * pssh.attack [pssh.level] / 100f;
+				PresetSkill ps = PresetUtils.GetUserCharacterSkill (cg.GetPresetCharacter ().id, 0);
+				if (ps != null) {
+					if (ps.level < ps.attack.Count) {
+						hit += hit * ps.attack [ps.level] / 100f;
 					} else {
-						hit += hit * pssh.attack [pssh.attack.Count - 1] / 100f;
+						hit += hit * ps.attack [ps.attack.Count - 1] / 100f;
 					}
 				}
 			}
@@ -1743,7 +1743,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		
 		//health Litte Bar
 		if (characterType == 4) {
-			if((cacheGameObject).name.Contains("Upgrade")) {
+			if(cacheGameObject.name.Contains("Upgrade")) {
 				ForceAnimation ("attack2");
 			}else{
 				ForceAnimation ("attack1");
@@ -1801,12 +1801,12 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			hit = (cg.attackPoint - ((cg.attackPoint) * (defensePoint / 100))) * (1 - resistantInPercent);
 
 			if (PresetData.IsHero(pc.id) == true && special == true) {
-				PresetSkill pssh = PresetUtils.GetUserCharacterSkill (cg.GetPresetCharacter ().id, 0);
-				if (pssh != null) {
-					if (pssh.level < pssh.attack.Count) {
-						hit += hit * pssh.attack [pssh.level] / 100f;
+				PresetSkill ps = PresetUtils.GetUserCharacterSkill (cg.GetPresetCharacter ().id, 0);
+				if (ps != null) {
+					if (ps.level < ps.attack.Count) {
+						hit += hit * ps.attack [ps.level] / 100f;
 					} else {
-						hit += hit * pssh.attack [pssh.attack.Count - 1] / 100f;
+						hit += hit * ps.attack [ps.attack.Count - 1] / 100f;
 					}
 				}
 			}
@@ -1895,7 +1895,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		
 		//health Litte Bar
 		if (characterType == 4) {
-			if((cacheGameObject).name.Contains("Upgrade")) {
+			if(cacheGameObject.name.Contains("Upgrade")) {
 				ForceAnimation ("attack2");
 			}else{
 				ForceAnimation ("attack1");
@@ -1976,9 +1976,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			SetDps ("Poison", newValueDps);
 			if(statusGO != null){
 				statusGO.SetActive(true);
-				SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-				sa1.state.ClearTracks ();
-				sa1.state.AddAnimation (0, "poison", true, 0);
+				SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+				statusAnimation.state.ClearTracks ();
+				statusAnimation.state.AddAnimation (0, "poison", true, 0);
 			}
 		} else if (c4 >= UnityEngine.Random.Range (1,11) && sa == PresetDefault.STATUS_AILMENT_BURN) {
 			float hitBurn = (ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)] - ((ps.attack[Mathf.Min(ps.level, ps.attack.Count - 1)])	* (defensePoint / 100))) * (1 - resistantInPercent);
@@ -1986,9 +1986,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			SetDps ("Burn", newValueDps);
 			if(statusGO != null){
 				statusGO.SetActive(true);
-				SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-				sa1.state.ClearTracks ();
-				sa1.state.AddAnimation (0, "burn", true, 0);
+				SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+				statusAnimation.state.ClearTracks ();
+				statusAnimation.state.AddAnimation (0, "burn", true, 0);
 			}
 		}
 
@@ -2004,9 +2004,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 					SetCurse ("Stun", newValueCurse);
 					if(statusGO != null){
 						statusGO.SetActive(true);
-						SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-						sa1.state.ClearTracks ();
-						sa1.state.AddAnimation (0, "stun", true, 0);
+						SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+						statusAnimation.state.ClearTracks ();
+						statusAnimation.state.AddAnimation (0, "stun", true, 0);
 					}
 					//Jatuh
 					firstFly = false;
@@ -2026,9 +2026,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 					SetCurse ("Freeze", newValueCurse);
 					if(statusGO != null){
 						statusGO.SetActive(true);
-						SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-						sa1.state.ClearTracks ();
-						sa1.state.AddAnimation (0, "frost", true, 0);
+						SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+						statusAnimation.state.ClearTracks ();
+						statusAnimation.state.AddAnimation (0, "frost", true, 0);
 					}
 				}
 			}else if (sa == PresetDefault.STATUS_AILMENT_FATALITY && isNoFatality == false) {
@@ -2058,7 +2058,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		
 		//health Litte Bar
 		if (characterType == 4 && !isAnimateAttack1 () && !isAnimateAttack2 () && !isAnimateDeath () && !isAnimateFly () && !isAnimateRecover () && !isAnimateHit ()) {
-			if((cacheGameObject).name.Contains("Upgrade")) {
+			if(cacheGameObject.name.Contains("Upgrade")) {
 				ForceAnimation ("attack2");
 			}else{
 				ForceAnimation ("attack1");
@@ -2128,9 +2128,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			SetDps ("Poison", newValueDps);
 			if(statusGO != null){
 				statusGO.SetActive(true);
-				SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-				sa1.state.ClearTracks ();
-				sa1.state.AddAnimation (0, "poison", true, 0);
+				SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+				statusAnimation.state.ClearTracks ();
+				statusAnimation.state.AddAnimation (0, "poison", true, 0);
 			}
 		} else if (c4 >= UnityEngine.Random.Range (1,11) && sa == PresetDefault.STATUS_AILMENT_BURN) {
 			float hitBurn = (20 - ((20) * (defensePoint / 100))) * (1 - resistantInPercent);
@@ -2138,9 +2138,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			SetDps ("Burn", newValueDps);
 			if(statusGO != null){
 				statusGO.SetActive(true);
-				SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-				sa1.state.ClearTracks ();
-				sa1.state.AddAnimation (0, "burn", true, 0);
+				SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+				statusAnimation.state.ClearTracks ();
+				statusAnimation.state.AddAnimation (0, "burn", true, 0);
 			}
 		}
 
@@ -2156,9 +2156,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 					SetCurse ("Stun", newValueCurse);
 					if(statusGO != null){
 						statusGO.SetActive(true);
-						SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-						sa1.state.ClearTracks ();
-						sa1.state.AddAnimation (0, "stun", true, 0);
+						SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+						statusAnimation.state.ClearTracks ();
+						statusAnimation.state.AddAnimation (0, "stun", true, 0);
 					}
 					//Jatuh
 					firstFly = false;
@@ -2178,9 +2178,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 					SetCurse ("Freeze", newValueCurse);
 					if(statusGO != null){
 						statusGO.SetActive(true);
-						SkeletonAnimation sa1 = statusGO.GetComponent<SkeletonAnimation>();
-						sa1.state.ClearTracks ();
-						sa1.state.AddAnimation (0, "frost", true, 0);
+						SkeletonAnimation statusAnimation = statusGO.GetComponent<SkeletonAnimation>();
+						statusAnimation.state.ClearTracks ();
+						statusAnimation.state.AddAnimation (0, "frost", true, 0);
 					}
 				}
 			}else if (sa == PresetDefault.STATUS_AILMENT_FATALITY && isNoFatality == false) {
@@ -2211,7 +2211,7 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		
 		//health Litte Bar
 		if (characterType == 4 && !isAnimateAttack1 () && !isAnimateAttack2 () && !isAnimateDeath () && !isAnimateFly () && !isAnimateRecover () && !isAnimateHit ()) {
-			if((cacheGameObject).name.Contains("Upgrade")) {
+			if(cacheGameObject.name.Contains("Upgrade")) {
 				ForceAnimation ("attack2");
 			}else{
 				ForceAnimation ("attack1");
@@ -2534,9 +2534,9 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		GameObject gamePlay = GameObject.Find ("GamePlay");
 		if (preChara.id == 2 && isAnimateAttack2 () == true) {
 			foreach(Transform enemy in gamePlay.transform) {
-				if (((enemy.gameObject).name).Contains ("Enemy")) {
-					Vector3 vcApsis = (enemy.position) - (transform.position);
-					if (Mathf.Pow (vcApsis.x, 2) < 255f) {
+				if (enemy.gameObject.name.Contains ("Enemy")) {
+					Vector3 offset = enemy.position - transform.position;
+					if (Mathf.Pow (offset.x, 2) < 255f) {
 						enemyInArea.Add (enemy.gameObject);
 					}
 				}

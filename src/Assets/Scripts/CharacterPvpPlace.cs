@@ -26,7 +26,7 @@ public class CharacterPvpPlace : MonoBehaviour
 	private List<GameObject> units = new List<GameObject>();
 	private List<int> lining = new List<int>();
 	
-	private Camera camcam;
+	private Camera cameraComponent;
 
 	private GameObject spawnCenter;
 	private GameObject eventBg;
@@ -63,7 +63,7 @@ public class CharacterPvpPlace : MonoBehaviour
 	private void Start()
 	{
 		cam = base.transform.parent; // dapatkan game object darimana shader ini diassign = camera
-		camcam =cam.GetComponent<Camera>();
+		cameraComponent =cam.GetComponent<Camera>();
 		script = GameplayPvpConstants.gc;
 		
 		eventBg = FindTransform(GameObject.Find("UI").transform, "EventBg").gameObject;
@@ -97,7 +97,7 @@ public class CharacterPvpPlace : MonoBehaviour
 		/** SENTUH LAYAR SAAT MULAI **/
 		if(Input.GetKeyDown(KeyCode.Mouse0)) // ketika tombol mouse kiri ditekan
 		{
-			wp = camcam.ScreenToWorldPoint(Input.mousePosition); // ambil koordinat /**DIAMBIL DARI KAMERA**/
+			wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition); // ambil koordinat /**DIAMBIL DARI KAMERA**/
 			
 			if(wp.y > -1.6f)
 			{
@@ -119,7 +119,7 @@ public class CharacterPvpPlace : MonoBehaviour
 		{
 			isClicked = false;
 			
-			wp = camcam.ScreenToWorldPoint(Input.mousePosition);
+			wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition);
 			
 			ClickFunction();
 		}
@@ -141,7 +141,7 @@ public class CharacterPvpPlace : MonoBehaviour
 			}
 			else
 			{
-				wp = camcam.ScreenToWorldPoint(Input.mousePosition);
+				wp = cameraComponent.ScreenToWorldPoint(Input.mousePosition);
 
 				float offsetTouch = cam.position.x - wp.x;
 				cam.Translate(new Vector3(-1 * (wp.x - touchX0), 0, 0)); // lakukan scroll

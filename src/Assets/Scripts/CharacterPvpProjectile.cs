@@ -187,10 +187,8 @@ public class CharacterPvpProjectile : MonoBehaviour
 	{
 		float x, y;
 		
-		float tGlob = 10f;
-
-		tGlob = (1 / v0)*10f; // kecepatan terbang panah agar lebih cepat disesuaikan berdasarkan v0 (kecepatan awal yang ada pada script panah)
-		tNow += tGlob*Time.deltaTime;
+		float flightSpeed = (1 / v0)*10f; // kecepatan terbang panah agar lebih cepat disesuaikan berdasarkan v0 (kecepatan awal yang ada pada script panah)
+		tNow += flightSpeed*Time.deltaTime;
 
 		x = v0 * Mathf.Cos(angle * 3.14159265f/180) * tNow;
 		y = v0 * Mathf.Sin(angle * 3.14159265f/180) * tNow - (0.5f) * gravity * tNow * tNow;
