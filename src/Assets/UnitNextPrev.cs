@@ -235,10 +235,10 @@ public class UnitNextPrev : MonoBehaviour {
 		}
 
 		for (int i = 4; i <= 9; i += 1) {
-			int bk = PresetDefault.UNIT_SKILL[heroId][i-1];
-			int bl = UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[bk]];
+			int skillId = PresetDefault.UNIT_SKILL[heroId][i-1];
+			int skillLevel = UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]];
 
-			if (bl == 0) {
+			if (skillLevel == 0) {
 				continue ;
 			}
 
@@ -248,7 +248,7 @@ public class UnitNextPrev : MonoBehaviour {
 				continue ;
 			}
 			
-			ResetBuff(d.buff_type, d.buff_value[bl-1]);
+			ResetBuff(d.buff_type, d.buff_value[skillLevel-1]);
 		}
 
 		// EQUIPMENTS
@@ -257,7 +257,7 @@ public class UnitNextPrev : MonoBehaviour {
 			int e = UserData.equippedInventory[i + UnitConstants.xNow * 5];
 			int el = UserData.equippedInventoryContent[i + UnitConstants.xNow * 5];
 			
-			PresetEquipment ee = PresetData.equipments[e];
+			PresetEquipment equipment = PresetData.equipments[e];
 			
 			if (e == 0) {
 				continue ;
@@ -270,15 +270,15 @@ public class UnitNextPrev : MonoBehaviour {
 			float m = 0;
 			
 			if (el > 0) {
-				m = ee.levelUpValue[el] / 100f;
+				m = equipment.levelUpValue[el] / 100f;
 			}
 			
-			health += (health * (ee.health + ee.health * m) / 100);
-			attack += (attack * (ee.attack + ee.attack * m) / 100);
-			defense += (defense * (ee.defense + ee.defense * m) / 100);
-			meleeResist += (meleeResist * (ee.meleeResist + ee.meleeResist * m) / 100);
-			rangeResist += (rangeResist * (ee.rangeResist + ee.rangeResist * m) / 100);
-			magicResist += (magicResist * (ee.magicResist + ee.magicResist * m) / 100);			
+			health += (health * (equipment.health + equipment.health * m) / 100);
+			attack += (attack * (equipment.attack + equipment.attack * m) / 100);
+			defense += (defense * (equipment.defense + equipment.defense * m) / 100);
+			meleeResist += (meleeResist * (equipment.meleeResist + equipment.meleeResist * m) / 100);
+			rangeResist += (rangeResist * (equipment.rangeResist + equipment.rangeResist * m) / 100);
+			magicResist += (magicResist * (equipment.magicResist + equipment.magicResist * m) / 100);			
 		}
 
 		FindTransform(p.transform, "TextLevelValue").GetComponent<TextMesh>().text = "Level " + (c.level + 1);

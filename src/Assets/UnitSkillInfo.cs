@@ -64,11 +64,10 @@ public class UnitSkillInfo : MonoBehaviour {
 		if (UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skillId]] != 3 && !FindTransform(GameObject.Find("LockedHero").transform, "Text").gameObject.activeInHierarchy) {
 			q.gameObject.SetActive(true);
 
-			int ia = PresetData.GetHeroIdAt(UnitConstants.xNow);
-			PresetSkill ib = PresetUtils.GetUserCharacterSkill(ia, index-1);
-			FindTransform(q, "TextPrice").GetComponent<TextMesh>().text = "" + ib.crystal[UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[ib.id]]];
+			PresetSkill skill = PresetUtils.GetUserCharacterSkill(heroId, index-1);
+			FindTransform(q, "TextPrice").GetComponent<TextMesh>().text = "" + skill.crystal[UserData.characterSkillLevel[PresetDefault.SKILL_LEVEL_SEQUENCE[skill.id]]];
 			
-			LockData lockData = UnitAndSkillLocker.GetSkillLockData(ib.id);
+			LockData lockData = UnitAndSkillLocker.GetSkillLockData(skill.id);
 			Transform btnLearn = FindTransform(q, "ButtonLearn");
 			
 			if (!lockData.available) {

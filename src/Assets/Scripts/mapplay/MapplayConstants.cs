@@ -38,7 +38,7 @@ public class MapplayConstants : MonoBehaviour
     void CheckTutorial()
     {
         Debug.Log("TutorialScript.nowTutorial:" + TutorialScript.nowTutorial);
-        TutorialScript teScript = GameObject.Find("Tutorial").GetComponent<TutorialScript>();
+        TutorialScript tutorial = GameObject.Find("Tutorial").GetComponent<TutorialScript>();
         
         if (UserData.tutorial || UserData.isTutorial > 0)
         {
@@ -66,17 +66,17 @@ public class MapplayConstants : MonoBehaviour
             UserData.mainInventory[1] = 1;
             UserData.mainInventoryContent[1] = 0;
             UserData.characterLock[19] = 0;
-            teScript.Show();
+            tutorial.Show();
         }
 
         else if (TutorialScript.nowTutorial == 11)
         {
-            teScript.Show();
+            tutorial.Show();
         }
 
         else if (TutorialScript.nowTutorial == 29)
         {
-            teScript.Show();
+            tutorial.Show();
         }
     }
     

@@ -61,38 +61,28 @@ public class UnitItemMain : MonoBehaviour
 
     private bool CheckEquiped(GameObject f, GameObject t)
     {
-        int indexf = int.Parse("" + f.name.Substring(4));
-        int indext = int.Parse("" + t.name.Substring(4));
-        int idf;
+        int indexFrom = int.Parse("" + f.name.Substring(4));
+        int indexTo = int.Parse("" + t.name.Substring(4));
+        int equipmentId;
         if (f.transform.parent.gameObject.name.Equals("ItemArea2"))
         {
-            idf = UserData.mainInventory[indexf - 1];
+            equipmentId = UserData.mainInventory[indexFrom - 1];
         }
         else
         {
-            idf = UserData.equippedInventory[(UnitConstants.xNow * 5) + (indexf - 1)];
+            equipmentId = UserData.equippedInventory[(UnitConstants.xNow * 5) + (indexFrom - 1)];
         }
-        PresetEquipment pef = PresetData.equipments[idf];
+        PresetEquipment equipment = PresetData.equipments[equipmentId];
 
-        if (indext == 1 && pef.position == 0)
+        if (indexTo == 1 && equipment.position == 0)
         {
             return true;
         }
-        if (indext == 2 && pef.position == 1)
+        if (indexTo == 2 && equipment.position == 1)
         {
             return true;
         }
-        if (indext == 3 && pef.position == 2)
-        {
-            if (TutorialScript.nowTutorial == 42)
-            {
-                GameObject.Find("Tutorial").GetComponent<TutorialScript>().ArrowQuit();
-                TutorialScript.nowTutorial++;
-                GameObject.Find("Tutorial").GetComponent<TutorialScript>().Show();
-            }
-            return true;
-        }
-        if (indext == 4 && pef.position == 2)
+        if (indexTo == 3 && equipment.position == 2)
         {
             if (TutorialScript.nowTutorial == 42)
             {
@@ -102,7 +92,17 @@ public class UnitItemMain : MonoBehaviour
             }
             return true;
         }
-        if (indext == 5 && pef.position == 3)
+        if (indexTo == 4 && equipment.position == 2)
+        {
+            if (TutorialScript.nowTutorial == 42)
+            {
+                GameObject.Find("Tutorial").GetComponent<TutorialScript>().ArrowQuit();
+                TutorialScript.nowTutorial++;
+                GameObject.Find("Tutorial").GetComponent<TutorialScript>().Show();
+            }
+            return true;
+        }
+        if (indexTo == 5 && equipment.position == 3)
         {
             return true;
         }
@@ -118,21 +118,21 @@ public class UnitItemMain : MonoBehaviour
         GameObject target = null;
 
         GameObject itemArea = GameObject.Find("ItemArea");
-        GameObject diyu1 = FindTransform(itemArea.transform, "ItemArea1").gameObject;
-        GameObject diyu2 = FindTransform(itemArea.transform, "ItemArea2").gameObject;
-        GameObject diyu3 = FindTransform(itemArea.transform, "ItemArea3").gameObject;
-        GameObject diyu4 = FindTransform(itemArea.transform, "ItemArea4").gameObject;
-        Transform diyu = null;
-        if (diyu1.activeInHierarchy &&
-            CircleCollision(this.gameObject, diyu1)) //Dalam wilayah diyu1
+        GameObject itemArea1 = FindTransform(itemArea.transform, "ItemArea1").gameObject;
+        GameObject itemArea2 = FindTransform(itemArea.transform, "ItemArea2").gameObject;
+        GameObject itemArea3 = FindTransform(itemArea.transform, "ItemArea3").gameObject;
+        GameObject itemArea4 = FindTransform(itemArea.transform, "ItemArea4").gameObject;
+        Transform dropArea = null;
+        if (itemArea1.activeInHierarchy &&
+            CircleCollision(this.gameObject, itemArea1)) //Dalam wilayah itemArea1
         {
             int hid = PresetData.GetHeroIdAt(UnitConstants.xNow);
-            diyu = diyu1.transform;
+            dropArea = itemArea1.transform;
             if (UserData.characterLock[hid] != 0)
             {
                 for (int i = 1; i <= 5; i++)
                 {
-                    GameObject tmp = FindTransform(diyu, "Item" + i).gameObject;
+                    GameObject tmp = FindTransform(dropArea, "Item" + i).gameObject;
                     if (CircleCollision(this.gameObject, tmp))
                     {
                         isEquip = CheckEquiped(transform.parent.gameObject, tmp);
@@ -141,18 +141,18 @@ public class UnitItemMain : MonoBehaviour
                 }
             }
         }
-        if (diyu2.activeInHierarchy)
+        if (itemArea2.activeInHierarchy)
         {
-            GameObject arent = transform.parent.parent.gameObject;
-            if (CircleCollision(this.gameObject, diyu2)) //Dalam wilayah diyu
+            GameObject grandParent = transform.parent.parent.gameObject;
+            if (CircleCollision(this.gameObject, itemArea2)) //Dalam wilayah itemArea2
             {
-                diyu = diyu2.transform;
-                if (arent.name == "ItemArea1")
+                dropArea = itemArea2.transform;
+                if (grandParent.name == "ItemArea1")
                 {
-                    int totalChild = diyu.childCount;
+                    int totalChild = dropArea.childCount;
                     for (int i = 1; i <= totalChild; i++)
                     {
-                        Transform item = FindTransform(diyu, "Item"  + i);
+                        Transform item = FindTransform(dropArea, "Item"  + i);
                         if (item == null)
                         {
                             continue;
@@ -178,17 +178,17 @@ public class UnitItemMain : MonoBehaviour
                 }
             }
         }
-        if (diyu3.activeInHierarchy &&
-            CircleCollision(this.gameObject, diyu3)) //Dalam wilayah diyu
+        if (itemArea3.activeInHierarchy &&
+            CircleCollision(this.gameObject, itemArea3)) //Dalam wilayah itemArea3
         {
-            diyu = diyu3.transform;
+            dropArea = itemArea3.transform;
             isEquip = true;
         }
-        if (diyu4.activeInHierarchy &&
-            CircleCollision(this.gameObject, diyu4)) //Dalam wilayah diyu
+        if (itemArea4.activeInHierarchy &&
+            CircleCollision(this.gameObject, itemArea4)) //Dalam wilayah itemArea4
         {
-            diyu = diyu4.transform;
-            GameObject border = FindTransform(diyu, "Item1").gameObject;
+            dropArea = itemArea4.transform;
+            GameObject border = FindTransform(dropArea, "Item1").gameObject;
             if (CircleCollision(this.gameObject, border))
             {
                 if (TutorialScript.nowTutorial == 38)
@@ -198,40 +198,40 @@ public class UnitItemMain : MonoBehaviour
                     GameObject.Find("Tutorial").GetComponent<TutorialScript>().Show();
                 }
                 int cost = 0;
-                PresetEquipment peu = null; //Equipment yang mau di-upgrade
-                PresetEquipment pem = null; //Material upgrade
+                PresetEquipment upgradedEquipment = null; //Equipment yang mau di-upgrade
+                PresetEquipment materialEquipment = null; //Material upgrade
                 if (indexParent == 2)
                 {
-                    peu = PresetData.equipments[UserData.mainInventory[indexNow - 1]];
+                    upgradedEquipment = PresetData.equipments[UserData.mainInventory[indexNow - 1]];
                 }
                 else if (indexParent == 4)
                 {
-                    peu = PresetData.equipments[UserData.upgradedInventory[indexNow - 1]];
+                    upgradedEquipment = PresetData.equipments[UserData.upgradedInventory[indexNow - 1]];
                 }
                 if (UserData.upgradedInventory[1] != 0)
                 {
-                    pem = PresetData.equipments[UserData.upgradedInventory[1]];
+                    materialEquipment = PresetData.equipments[UserData.upgradedInventory[1]];
                 }
                 if (PresetDefault.EQUIPMENT_TIER[(indexParent == 4 ? UserData.upgradedInventory : UserData.mainInventory)[indexNow - 1]] == 0 ||
                     (indexParent == 4 ? UserData.upgradedInventoryContent : UserData.mainInventoryContent)[indexNow - 1] < 9)
                 {
-                    if (peu != null)
+                    if (upgradedEquipment != null)
                     {
                         if (indexParent == 2)
                         {
-                            cost = peu.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]];
+                            cost = upgradedEquipment.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]];
                         }
                         else if (indexParent == 4)
                         {
-                            cost = peu.levelUpPrice[UserData.upgradedInventoryContent[indexNow - 1]];
+                            cost = upgradedEquipment.levelUpPrice[UserData.upgradedInventoryContent[indexNow - 1]];
                         }
                     }
-                    if (pem != null && 
-                        pem.levelUpPrice[UserData.upgradedInventoryContent[1]] > cost)
+                    if (materialEquipment != null && 
+                        materialEquipment.levelUpPrice[UserData.upgradedInventoryContent[1]] > cost)
                     {
-                        cost = pem.levelUpPrice[UserData.upgradedInventoryContent[1]];
+                        cost = materialEquipment.levelUpPrice[UserData.upgradedInventoryContent[1]];
                     }
-                    FindTransform(diyu4.transform, "TextCost").GetComponent<TextMesh>().text =
+                    FindTransform(itemArea4.transform, "TextCost").GetComponent<TextMesh>().text =
                         "" + cost;
                     isEquip = true;
                 }
@@ -240,7 +240,7 @@ public class UnitItemMain : MonoBehaviour
                     isEquip = false;
                 }
             }
-            border = FindTransform(diyu, "Item2").gameObject;
+            border = FindTransform(dropArea, "Item2").gameObject;
             //Material upgrade
             if (CircleCollision(this.gameObject, border) &&
                 indexParent != 4 &&
@@ -255,33 +255,33 @@ public class UnitItemMain : MonoBehaviour
                 }
                 int cost = 0;
 
-                PresetEquipment peu = null; //Equipment yang mau di-upgrade
-                PresetEquipment pem = null; //Material upgrade
+                PresetEquipment upgradedEquipment = null; //Equipment yang mau di-upgrade
+                PresetEquipment materialEquipment = null; //Material upgrade
                 if (UserData.upgradedInventory[0] != 0)
                 {
-                    peu = PresetData.equipments[UserData.upgradedInventory[0]];
+                    upgradedEquipment = PresetData.equipments[UserData.upgradedInventory[0]];
                 }
-                pem = PresetData.equipments[UserData.mainInventory[indexNow - 1]];
-                if (peu != null)
+                materialEquipment = PresetData.equipments[UserData.mainInventory[indexNow - 1]];
+                if (upgradedEquipment != null)
                 {
-                    cost = peu.levelUpPrice[UserData.upgradedInventoryContent[0]];
+                    cost = upgradedEquipment.levelUpPrice[UserData.upgradedInventoryContent[0]];
                 }
-                if (pem != null && 
-                    pem.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]] > cost)
+                if (materialEquipment != null && 
+                    materialEquipment.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]] > cost)
                 {
-                    cost = pem.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]];
+                    cost = materialEquipment.levelUpPrice[UserData.mainInventoryContent[indexNow - 1]];
                 }
-                FindTransform(diyu4.transform, "TextCost").GetComponent<TextMesh>().text =
+                FindTransform(itemArea4.transform, "TextCost").GetComponent<TextMesh>().text =
                     "" + cost;
                 isEquip = true;
             }
         }
         if (isEquip)
         {
-            int totalChild = diyu.childCount;
+            int totalChild = dropArea.childCount;
             for (int i = 1; i <= totalChild; i++)
             {
-                GameObject item = FindTransform(diyu, "Item" + i) == null ? null : FindTransform(diyu, "Item" + i).gameObject;
+                GameObject item = FindTransform(dropArea, "Item" + i) == null ? null : FindTransform(dropArea, "Item" + i).gameObject;
 
                 if (item == null)
                 {
@@ -310,7 +310,7 @@ public class UnitItemMain : MonoBehaviour
             int contentTo = 0;
 
             GameObject areaObjFrom = transform.parent.parent.gameObject;
-            GameObject areaObjTo = diyu.gameObject;
+            GameObject areaObjTo = dropArea.gameObject;
             if (areaObjFrom.name == "ItemArea1")
             {
                 idFrom = UserData.equippedInventory[(UnitConstants.xNow * 5) + (indexNow - 1)];
@@ -437,30 +437,30 @@ public class UnitItemMain : MonoBehaviour
             //Kondisi untuk dijual
             //Menghitung jumlah gold
             int id = 0;
-            int con = 0;
+            int content = 0;
             int cost = 0;
             GameObject areaObj = transform.parent.parent.gameObject;
             if (areaObj.name == "ItemArea1")
             {
                 id = UserData.equippedInventory[(UnitConstants.xNow * 5) + (indexNow - 1)];
-                con = UserData.equippedInventoryContent[(UnitConstants.xNow * 5) + (indexNow - 1)];
+                content = UserData.equippedInventoryContent[(UnitConstants.xNow * 5) + (indexNow - 1)];
             }
             else if (areaObj.name == "ItemArea2")
             {
                 id = UserData.mainInventory[indexNow - 1];
-                con = UserData.mainInventoryContent[indexNow - 1];
+                content = UserData.mainInventoryContent[indexNow - 1];
             }
             else if (areaObj.name == "ItemArea3")
             {
                 id = UserData.secondaryInventory[indexNow - 1];
-                con = UserData.secondaryInventoryContent[indexNow - 1];
+                content = UserData.secondaryInventoryContent[indexNow - 1];
             }
             else if (areaObj.name == "ItemArea4")
             {
                 id = UserData.upgradedInventory[indexNow - 1];
-                con = UserData.upgradedInventoryContent[indexNow - 1];
+                content = UserData.upgradedInventoryContent[indexNow - 1];
             }
-            for (int i = 0; i <= con; i++)
+            for (int i = 0; i <= content; i++)
             {
                 PresetEquipment tmpPE = PresetData.equipments[id];
                 if (i < tmpPE.levelUpPrice.Length)
