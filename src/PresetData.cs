@@ -121,8 +121,6 @@ public class PresetData
     public static int[][] population;
     public static int[][] cooldown;
 
-    private static Dictionary<string, int> mz;
-
     public static void Init()
     {
         if (isInitialized) return;

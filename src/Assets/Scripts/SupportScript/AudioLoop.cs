@@ -1,16 +1,16 @@
 using UnityEngine;
 
 public class AudioLoop : MonoBehaviour {
-    AudioSource aus;
-	AudioLoop al;
+    AudioSource audioSource;
+	AudioLoop audioLoop;
 	AudioClip sound;
 	float volume;
 	bool isInit = false;
 	GameObject target;
 
 	public void Init (AudioClip s, float v, GameObject t) {
-        aus = gameObject.GetComponent<AudioSource>();
-        al = gameObject.GetComponent<AudioLoop>();
+        audioSource = gameObject.GetComponent<AudioSource>();
+        audioLoop = gameObject.GetComponent<AudioLoop>();
 
 		sound = s;
 		volume = v;
@@ -42,13 +42,13 @@ public class AudioLoop : MonoBehaviour {
                 e.ToString();
                 Destroy(this.gameObject);
 
-                if(aus == null)
+                if(audioSource == null)
                 {
-                    aus = null;
+                    audioSource = null;
                 }
-                if(al == null)
+                if(audioLoop == null)
                 {
-                    al = null;
+                    audioLoop = null;
                 }
             }
 		}
