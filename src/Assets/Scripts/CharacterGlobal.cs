@@ -669,10 +669,10 @@ public class CharacterGlobal : MonoBehaviour
         // #nonstek
         if (res == 0)
         {
-            healthPoint = (this.preChara.health + this.preChara.health * (this.preChara.levelUpValue[this.preChara.level] + this.preChara.levelUpValue[this.preChara.level] / 2) / 100f) * 1;
+            healthPoint = this.preChara.health + this.preChara.health * (this.preChara.levelUpValue[this.preChara.level] + this.preChara.levelUpValue[this.preChara.level] / 2) / 100f;
         }
 
-        attackPoint = (this.preChara.attack + this.preChara.attack * this.preChara.levelUpValue[this.preChara.level] / 100f) * 1;
+        attackPoint = this.preChara.attack + this.preChara.attack * this.preChara.levelUpValue[this.preChara.level] / 100f;
 
         if (isCharacterPlayer() && this.preChara.id >= 7 && this.preChara.id <= 16)
         {
