@@ -507,8 +507,8 @@ public class CharacterPvpGlobal : MonoBehaviour {
 	}
 
 	private IEnumerator ResetStatusCharacter(int res, OnFinishedEvent finishedEvent) {
-		moveSpeed1 = (preChara.moveSpeed1 + 0) / 100f;
-		moveSpeed2 = (preChara.moveSpeed2 + 0) / 100f;
+		moveSpeed1 = preChara.moveSpeed1 / 100f;
+		moveSpeed2 = preChara.moveSpeed2 / 100f;
 		characterType = preChara.type + 1;
 		if (characterType == 3 && string.IsNullOrEmpty (PresetDefault.MAGIC_PREFABS_ID [preChara.id]) == true) {
 			isMagicAsMeleeAttack = true;
@@ -516,10 +516,10 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		characterSize = preChara.size;
 
 		if (res == 0) {
-			healthPoint = ( preChara.health + ( preChara.health * ( preChara.levelUpValue[preChara.level] + (preChara.levelUpValue[preChara.level] / 2)) / 100f ) ) * 1;
+			healthPoint = preChara.health + ( preChara.health * ( preChara.levelUpValue[preChara.level] + (preChara.levelUpValue[preChara.level] / 2)) / 100f );
 		}
 
-		attackPoint = ( preChara.attack +  ( preChara.attack * preChara.levelUpValue[preChara.level] / 100f ) ) * 1;
+		attackPoint = preChara.attack +  ( preChara.attack * preChara.levelUpValue[preChara.level] / 100f );
 
 		if (isCharacterPlayer () == true && preChara.id >= 7 && preChara.id <= 16) {
 			int[] plusTitan = new int[]{ 0, 10, 20, 30, 40 };
@@ -527,51 +527,51 @@ public class CharacterPvpGlobal : MonoBehaviour {
 			attackPoint += (plusTitan [UserData.templeLevel [2]] / 100f) * attackPoint;
 		}
 
-		defensePoint = preChara.defense + 0;
+		defensePoint = preChara.defense;
 		CheckMaxDefense ();
 		yield return new WaitForEndOfFrame ();
 
-		meleeResistant = (preChara.meleeResist + 0) / 100f;
-		rangeResistant = (preChara.rangeResist + 0) / 100f;
-		magicResistant = (preChara.magicResist + 0) / 100f;
+		meleeResistant = preChara.meleeResist / 100f;
+		rangeResistant = preChara.rangeResist / 100f;
+		magicResistant = preChara.magicResist / 100f;
 		if (meleeResistant > 75 / 100f) { meleeResistant = 75 / 100f; }
 		if (rangeResistant > 75 / 100f) { rangeResistant = 75 / 100f; }
 		if (magicResistant > 75 / 100f) { magicResistant = 75 / 100f; }
 
-		stunChance = (preChara.stunChance + 0) / 100f;
-		stunPower = (preChara.stunPower + 0) / 100f;
-		stunResist = (preChara.stunResist + 0) / 100f;
-		stunValue = (preChara.stunValue + 0) / 100f;
+		stunChance = preChara.stunChance / 100f;
+		stunPower = preChara.stunPower / 100f;
+		stunResist = preChara.stunResist / 100f;
+		stunValue = preChara.stunValue / 100f;
 
-		freezeChance = (preChara.freezeChance + 0) / 100f;
-		freezePower = (preChara.freezePower + 0) / 100f;
-		freezeResist = (preChara.freezeResist + 0) / 100f;
-		freezeValue = (preChara.freezeValue + 0) / 100f;
+		freezeChance = preChara.freezeChance / 100f;
+		freezePower = preChara.freezePower / 100f;
+		freezeResist = preChara.freezeResist / 100f;
+		freezeValue = preChara.freezeValue / 100f;
 
-		knockChance = (preChara.knockChance + 0) / 100f;
-		knockPower = (preChara.knockPower + 0) / 100f;
-		knockResist = (preChara.knockResist + 0) / 100f;
-		knockValue = (preChara.knockValue + 0) / 100f;
+		knockChance = preChara.knockChance / 100f;
+		knockPower = preChara.knockPower / 100f;
+		knockResist = preChara.knockResist / 100f;
+		knockValue = preChara.knockValue / 100f;
 
-		flyChance = (preChara.flyChance + 0) / 100f;
-		flyPower = (preChara.flyPower + 0) / 100f;
-		flyResist = (preChara.flyResist + 0) / 100f;
-		flyValue = (preChara.flyValue + 0) / 100f;
+		flyChance = preChara.flyChance / 100f;
+		flyPower = preChara.flyPower / 100f;
+		flyResist = preChara.flyResist / 100f;
+		flyValue = preChara.flyValue / 100f;
 
-		poisonChance = (preChara.poisonChance + 0) / 100f;
-		poisonPower = (preChara.poisonPower + 0) / 100f;
-		poisonResist = (preChara.poisonResist + 0) / 100f;
-		poisonValue = (preChara.poisonValue + 0) / 100f;
+		poisonChance = preChara.poisonChance / 100f;
+		poisonPower = preChara.poisonPower / 100f;
+		poisonResist = preChara.poisonResist / 100f;
+		poisonValue = preChara.poisonValue / 100f;
 
-		burnChance = (preChara.burnChance + 0) / 100f;
-		burnPower = (preChara.burnPower + 0) / 100f;
-		burnResist = (preChara.burnResist + 0) / 100f;
-		burnValue = (preChara.burnValue + 0) / 100f;
+		burnChance = preChara.burnChance / 100f;
+		burnPower = preChara.burnPower / 100f;
+		burnResist = preChara.burnResist / 100f;
+		burnValue = preChara.burnValue / 100f;
 
-		fatalityChance = (preChara.fatalityChance + 0) / 100f;
-		fatalityPower = (preChara.fatalityPower + 0) / 100f;
-		fatalityResist = (preChara.fatalityResist + 0) / 100f;
-		fatalityValue = (preChara.fatalityValue + 0) / 100f;
+		fatalityChance = preChara.fatalityChance / 100f;
+		fatalityPower = preChara.fatalityPower / 100f;
+		fatalityResist = preChara.fatalityResist / 100f;
+		fatalityValue = preChara.fatalityValue / 100f;
 		yield return new WaitForEndOfFrame ();
 
 		if (isCharacterPlayer () == true) {
