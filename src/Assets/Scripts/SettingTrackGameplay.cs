@@ -16,18 +16,18 @@ public class SettingTrackGameplay : MonoBehaviour
 
 	private void Start()
 	{
-		if (base.gameObject.name == "TrackBgm")
+		if (gameObject.name == "TrackBgm")
 		{
 			value = GameData.settingBgm;
 		}
-		if (base.gameObject.name == "TrackSfx")
+		if (gameObject.name == "TrackSfx")
 		{
 			value = GameData.settingSfx;
 		}
-		track = FindTransform(base.transform, "Track");
-		textMesh = FindTransform(base.transform, "Text").GetComponent<TextMesh>();
-		max = base.transform.position.x + base.gameObject.GetComponent<BoxCollider2D>().size.x / 2f;
-		min = base.transform.position.x - base.gameObject.GetComponent<BoxCollider2D>().size.x / 2f;
+		track = FindTransform(transform, "Track");
+		textMesh = FindTransform(transform, "Text").GetComponent<TextMesh>();
+		max = transform.position.x + gameObject.GetComponent<BoxCollider2D>().size.x / 2f;
+		min = transform.position.x - gameObject.GetComponent<BoxCollider2D>().size.x / 2f;
 		track.transform.position = new Vector3(min + (max - min) * value, track.transform.position.y, track.transform.position.z);
 		textMesh.text = string.Empty + Mathf.FloorToInt(value * 100f);
 	}
@@ -59,12 +59,12 @@ public class SettingTrackGameplay : MonoBehaviour
 			value = (track.transform.position.x - min) / (max - min);
 			value = Mathf.Round(value * 100f) / 100f;
 			textMesh.text = string.Empty + Mathf.FloorToInt(value * 100f);
-			if (base.gameObject.name == "TrackBgm")
+			if (gameObject.name == "TrackBgm")
 			{
 				GameData.settingBgm = value;
 				AdsManager.ReportEvent("Button Settings TrackBgm " + value);
 			}
-			if (base.gameObject.name == "TrackSfx")
+			if (gameObject.name == "TrackSfx")
 			{
 				GameData.settingSfx = value;
 				AdsManager.ReportEvent("Button Settings TrackSfx " + value);

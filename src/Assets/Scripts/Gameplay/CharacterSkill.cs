@@ -28,15 +28,15 @@ public class CharacterSkill : MonoBehaviour
 		fromCastle = c.GetComponent<CharacterGlobal>().GetFromCastle();
 		if (skeletonAnimation == null)
 		{
-			skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+			skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 			skeletonAnimation.state.Event += Event;
 		}
 		ForceAnimation("effect");
 		if (bc == null)
 		{
-			bc = base.gameObject.GetComponent<BoxCollider2D>();
+			bc = gameObject.GetComponent<BoxCollider2D>();
 		}
-		base.enabled = true;
+		enabled = true;
 		isStart = true;
 	}
 
@@ -86,7 +86,7 @@ public class CharacterSkill : MonoBehaviour
 
 	private void EndAnimation()
 	{
-		Object.Destroy(base.gameObject);
+		Object.Destroy(gameObject);
 	}
 
 	private void OnTriggerEnter2D(Collider2D c)
@@ -95,8 +95,8 @@ public class CharacterSkill : MonoBehaviour
 		{
 			return;
 		}
-		CharacterGlobal component = c.transform.parent.GetComponent<CharacterGlobal>();
-		if (!(component != null))
+		CharacterGlobal cg = c.transform.parent.GetComponent<CharacterGlobal>();
+		if (cg == null)
 		{
 			return;
 		}
@@ -105,52 +105,52 @@ public class CharacterSkill : MonoBehaviour
 		case 2:
 		case 8:
 		case 11:
-			if (!component.GetGameObject().name.Contains("Castle"))
+			if (!cg.GetGameObject().name.Contains("Castle"))
 			{
 				if (isCharacterPlayer() && isCharacterPlayer(c))
 				{
-					ProcessBuff(component);
+					ProcessBuff(cg);
 				}
 				else if (isCharacterEnemy() && isCharacterEnemy(c))
 				{
-					ProcessBuff(component);
+					ProcessBuff(cg);
 				}
 			}
 			break;
 		case 14:
 		case 56:
-			if (!component.GetGameObject().name.Contains("Castle"))
+			if (!cg.GetGameObject().name.Contains("Castle"))
 			{
 				if (isCharacterPlayer() && isCharacterEnemy(c))
 				{
-					ProcessBuff(component);
+					ProcessBuff(cg);
 				}
 				else if (isCharacterEnemy() && isCharacterPlayer(c))
 				{
-					ProcessBuff(component);
+					ProcessBuff(cg);
 				}
 			}
 			break;
 		case 5:
-			if (!component.GetGameObject().name.Contains("Castle") && component.isCharacterEnemy())
+			if (!cg.GetGameObject().name.Contains("Castle") && cg.isCharacterEnemy())
 			{
-				component.ApplyDamage(presetSkill, chara, 6);
+				cg.ApplyDamage(presetSkill, chara, 6);
 			}
 			break;
 		case 17:
-			if (!component.GetGameObject().name.Contains("Castle") && component.isCharacterEnemy())
+			if (!cg.GetGameObject().name.Contains("Castle") && cg.isCharacterEnemy())
 			{
-				component.ApplyDamage(presetSkill, chara, 1);
+				cg.ApplyDamage(presetSkill, chara, 1);
 			}
 			break;
 		default:
 			if (isCharacterPlayer() && isCharacterEnemy(c))
 			{
-				ProcessDamage(component);
+				ProcessDamage(cg);
 			}
 			else if (isCharacterEnemy() && isCharacterPlayer(c))
 			{
-				ProcessDamage(component);
+				ProcessDamage(cg);
 			}
 			break;
 		}
@@ -202,7 +202,7 @@ public class CharacterSkill : MonoBehaviour
 	public void ForceAnimation(string name)
 	{
 		skeletonAnimation.state.ClearTracks();
-		skeletonAnimation.state.AddAnimation(0, "" + name, loop: false, 0f);
+		skeletonAnimation.state.AddAnimation(0, "" + name, false, 0f);
 	}
 
 	private bool isCharacterEnemy()
@@ -244,6 +244,6 @@ public class CharacterSkill : MonoBehaviour
 	private void SetEnabled(bool b)
 	{
 		bc.enabled = b;
-		base.enabled = b;
+		enabled = b;
 	}
 }

@@ -14,16 +14,16 @@ public class CharacterTrigger : MonoBehaviour
 
 	public void Start()
 	{
-		pg = base.transform.parent.GetComponent<CharacterGlobal>();
+		pg = transform.parent.GetComponent<CharacterGlobal>();
 	}
 
 	public void Init(int t, int f)
 	{
 		if (bc == null)
 		{
-			bc = base.gameObject.GetComponent<BoxCollider2D>();
+			bc = gameObject.GetComponent<BoxCollider2D>();
 		}
-		SetEnabled(b: true);
+		SetEnabled(true);
 		type = t;
 		characterOwner = f;
 	}
@@ -61,7 +61,7 @@ public class CharacterTrigger : MonoBehaviour
 		if (pg != null)
 		{
 			pg.ForceAnimation("move");
-			SetEnabled(b: false);
+			SetEnabled(false);
 		}
 	}
 
@@ -94,7 +94,7 @@ public class CharacterTrigger : MonoBehaviour
 				pg.ForceAnimation("attack2");
 			}
 		}
-		else if (base.transform.parent.gameObject.name.Contains("Upgrade"))
+		else if (transform.parent.gameObject.name.Contains("Upgrade"))
 		{
 			pg.ForceAnimation("attack2");
 		}
@@ -102,7 +102,7 @@ public class CharacterTrigger : MonoBehaviour
 		{
 			pg.ForceAnimation("attack1");
 		}
-		SetEnabled(b: false);
+		SetEnabled(false);
 	}
 
 	private void Type3(Collider2D c)
@@ -161,6 +161,6 @@ public class CharacterTrigger : MonoBehaviour
 	private void SetEnabled(bool b)
 	{
 		bc.enabled = b;
-		base.enabled = b;
+		enabled = b;
 	}
 }

@@ -12,7 +12,7 @@ public class EffectBlood : MonoBehaviour
 
 	public void Init()
 	{
-		skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+		skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 		skeletonAnimation.state.Event += Event;
 		ForceAnimation(0, "effect");
 		start = false;
@@ -21,7 +21,7 @@ public class EffectBlood : MonoBehaviour
 	public void Init(GameObject o)
 	{
 		parent = o;
-		skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+		skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 		skeletonAnimation.state.Event += Event;
 		ForceAnimation(0, "effect");
 		start = true;
@@ -33,18 +33,18 @@ public class EffectBlood : MonoBehaviour
 		{
 			if (parent == null)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 				return;
 			}
-			base.transform.position = new Vector3(FindTransform(parent.transform, "BodyCollider").position.x, FindTransform(parent.transform, "BodyCollider").position.y, FindTransform(parent.transform, "BodyCollider").position.z - 10f);
+			transform.position = new Vector3(FindTransform(parent.transform, "BodyCollider").position.x, FindTransform(parent.transform, "BodyCollider").position.y, FindTransform(parent.transform, "BodyCollider").position.z - 10f);
 			if (isEnd)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 			}
 		}
 		else if (isEnd)
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 
@@ -59,7 +59,7 @@ public class EffectBlood : MonoBehaviour
 	public void ForceAnimation(int state, string name)
 	{
 		skeletonAnimation.state.ClearTracks();
-		skeletonAnimation.state.AddAnimation(0, "" + name, loop: false, 0f);
+		skeletonAnimation.state.AddAnimation(0, "" + name, false, 0f);
 	}
 
 	private Transform FindTransform(Transform parent, string name)

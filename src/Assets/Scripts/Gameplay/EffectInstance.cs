@@ -16,7 +16,7 @@ public class EffectInstance : MonoBehaviour
 		{
 			parent = target;
 		}
-		skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+		skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 		skeletonAnimation.state.Event += Event;
 		ForceAnimation(0, "effect");
 		start = true;
@@ -28,18 +28,18 @@ public class EffectInstance : MonoBehaviour
 		{
 			if (parent == null)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 				return;
 			}
-			base.transform.position = new Vector3(parent.transform.position.x, parent.transform.position.y, parent.transform.position.z - 0.01f);
+			transform.position = new Vector3(parent.transform.position.x, parent.transform.position.y, parent.transform.position.z - 0.01f);
 			if (isEnd)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 			}
 		}
 		else if (isEnd)
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 
@@ -54,7 +54,7 @@ public class EffectInstance : MonoBehaviour
 	public void ForceAnimation(int state, string name)
 	{
 		skeletonAnimation.state.ClearTracks();
-		skeletonAnimation.state.AddAnimation(0, "" + name, loop: false, 0f);
+		skeletonAnimation.state.AddAnimation(0, "" + name, false, 0f);
 	}
 
 	private Transform FindTransform(Transform parent, string name)

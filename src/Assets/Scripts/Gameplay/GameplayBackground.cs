@@ -38,7 +38,7 @@ public class GameplayBackground : MonoBehaviour
 			target2 = 0;
 		}
 		yield return new WaitForEndOfFrame();
-		base.gameObject.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Image Bg/" + (target1 * 2 + target2 + 1));
+		gameObject.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Image Bg/" + (target1 * 2 + target2 + 1));
 		yield return new WaitForEndOfFrame();
 		GameObject res = Resources.Load<GameObject>("Prefab Bg/" + (target1 + 1));
 		yield return new WaitForEndOfFrame();

@@ -24,7 +24,7 @@ public class GameplayButton : MonoBehaviour
 
 	private void Awake()
 	{
-		cacheTransform = base.transform;
+		cacheTransform = transform;
 	}
 
 	private void Start()
@@ -32,7 +32,7 @@ public class GameplayButton : MonoBehaviour
 		x0 = cacheTransform.localScale.x;
 		y0 = cacheTransform.localScale.y;
 		z0 = cacheTransform.localScale.z;
-		script = base.transform.parent.GetComponent<GameplayTitan>();
+		script = transform.parent.GetComponent<GameplayTitan>();
 		script2 = GameObject.Find("_Constants").GetComponent<GameplayConstants>();
 		if (gamePlay == null)
 		{
@@ -54,12 +54,12 @@ public class GameplayButton : MonoBehaviour
 	private void OnMouseUpAsButton()
 	{
 		cacheTransform.localScale = new Vector3(x0, y0, z0);
-		if (base.gameObject.name == "ArrowPrev")
+		if (gameObject.name == "ArrowPrev")
 		{
 			AdsManager.ReportEvent("Button Gameplay Titan Prev");
 			script.xNow--;
 		}
-		else if (base.gameObject.name == "ArrowNext")
+		else if (gameObject.name == "ArrowNext")
 		{
 			AdsManager.ReportEvent("Button Gameplay Titan Next");
 			script.xNow++;
@@ -70,15 +70,15 @@ public class GameplayButton : MonoBehaviour
 			GameplayConstants.gc.DetectUnits();
 			if (GameplayConstants.gc.titanUnitTotal < 5)
 			{
-				int num = script.referenceStock[script.xNow + (int.Parse("" + base.gameObject.name[9]) - 1)];
-				StartCoroutine(summonCharacter("SpawnCenter", LocalData.GetUserCharacter(7 + num), delegate(Transform result)
+				int titanIndex = script.referenceStock[script.xNow + (int.Parse("" + gameObject.name[9]) - 1)];
+				StartCoroutine(summonCharacter("SpawnCenter", LocalData.GetUserCharacter(7 + titanIndex), delegate(Transform result)
 				{
 					result.gameObject.name = "Titan_" + result.gameObject.name;
 					AdsManager.ReportEvent("Button Gameplay Titan Summon " + result.gameObject.name);
 				}));
-				GameplayButtonTitan gameplayButtonTitan = FindTransform(base.transform.parent.parent, "ButtonTitan").GetComponent<GameplayButtonTitan>();
-				gameplayButtonTitan.ButtonPressed();
-				gameplayButtonTitan.TimerSet();
+				GameplayButtonTitan buttonTitan = FindTransform(transform.parent.parent, "ButtonTitan").GetComponent<GameplayButtonTitan>();
+				buttonTitan.ButtonPressed();
+				buttonTitan.TimerSet();
 			}
 			else
 			{
@@ -95,7 +95,7 @@ public class GameplayButton : MonoBehaviour
 		Transform sp = null;
 		float positionY = 0f;
 		float positionZ = 0f;
-		float randomRange2 = (float)Random.Range(-5, 5) / 100f;
+		float randomRange2 = Random.Range(-5, 5) / 100f;
 		string name = "" + PresetDefault.CHARACTER_PREFABS_NAME[prechara.id];
 		int size = PresetData.characters[PresetUtils.GetIndexCharacter(name)].size;
 		int fromCastle = 1;
@@ -143,7 +143,7 @@ public class GameplayButton : MonoBehaviour
 			chara = list[0].transform;
 			GameplayConstants.gc.graveyardCharacter[prechara.id].RemoveAt(0);
 			chara.position = new Vector3(sp.position.x, positionY, positionZ);
-			chara.gameObject.SetActive(value: true);
+			chara.gameObject.SetActive(true);
 			yield return new WaitForEndOfFrame();
 		}
 		else

@@ -14,7 +14,7 @@ public class ImpactInstance : MonoBehaviour
 		{
 			parent = target;
 		}
-		skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+		skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 		skeletonAnimation.state.Event += Event;
 		ForceAnimation(0, "effect");
 		start = true;
@@ -22,9 +22,9 @@ public class ImpactInstance : MonoBehaviour
 
 	private void Update()
 	{
-		if (start && !(parent == null))
+		if (start && parent != null)
 		{
-			base.transform.position = new Vector3(parent.transform.position.x, base.transform.position.y, parent.transform.position.z - 0.01f);
+			transform.position = new Vector3(parent.transform.position.x, transform.position.y, parent.transform.position.z - 0.01f);
 		}
 	}
 
@@ -32,14 +32,14 @@ public class ImpactInstance : MonoBehaviour
 	{
 		if (e.ToString() == "End")
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 
 	public void ForceAnimation(int state, string name)
 	{
 		skeletonAnimation.state.ClearTracks();
-		skeletonAnimation.state.AddAnimation(0, "" + name, loop: false, 0f);
+		skeletonAnimation.state.AddAnimation(0, "" + name, false, 0f);
 	}
 
 	private Transform FindTransform(Transform parent, string name)
