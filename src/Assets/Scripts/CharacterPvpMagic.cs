@@ -46,7 +46,7 @@ public class CharacterPvpMagic : MonoBehaviour
 		
 		if(skeletonAnimation == null)
 		{
-			skeletonAnimation = base.gameObject.GetComponent<SkeletonAnimation>();
+			skeletonAnimation = gameObject.GetComponent<SkeletonAnimation>();
 			skeletonAnimation.state.Event += Event;
 		}
 		ForceAnimation("effect");
@@ -55,11 +55,11 @@ public class CharacterPvpMagic : MonoBehaviour
 		
 		if(bc == null)
 		{
-			bc = base.gameObject.GetComponent<BoxCollider2D>();
+			bc = gameObject.GetComponent<BoxCollider2D>();
 		}
 		bc.enabled = false;
 		
-		base.enabled = true;
+		enabled = true;
 		
 		Destroy(GetComponent<CharacterMagic>());
 		
@@ -154,8 +154,8 @@ public class CharacterPvpMagic : MonoBehaviour
 			}
 			else
 			{
-				script.graveyardMagic[id].Add(base.gameObject);
-				base.gameObject.SetActive(false);
+				script.graveyardMagic[id].Add(gameObject);
+				gameObject.SetActive(false);
 			}
 		}));
 	}
@@ -195,8 +195,8 @@ public class CharacterPvpMagic : MonoBehaviour
 		if(!initTarget)
 		{
 			initTarget = true;
-			spawnHitEffect(hitEffect, base.gameObject);
-			spawnBloodEffect(base.gameObject);
+			spawnHitEffect(hitEffect, gameObject);
+			spawnBloodEffect(gameObject);
 		}
 	}
 	
@@ -338,7 +338,7 @@ public class CharacterPvpMagic : MonoBehaviour
 	{
 		bc.enabled = b;
 		
-		base.enabled = b;
+		enabled = b;
 	}
 	
 }

@@ -62,7 +62,7 @@ public class CharacterPvpPlace : MonoBehaviour
 
 	private void Start()
 	{
-		cam = base.transform.parent; // dapatkan game object darimana shader ini diassign = camera
+		cam = transform.parent; // dapatkan game object darimana shader ini diassign = camera
 		cameraComponent =cam.GetComponent<Camera>();
 		script = GameplayPvpConstants.gc;
 		

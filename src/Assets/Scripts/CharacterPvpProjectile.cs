@@ -103,11 +103,11 @@ public class CharacterPvpProjectile : MonoBehaviour
 		
 		if(bc == null)
 		{
-			bc = base.gameObject.GetComponent<BoxCollider2D>();
+			bc = gameObject.GetComponent<BoxCollider2D>();
 		}
 		bc.enabled = true;
 		
-		base.enabled = true;
+		enabled = true;
 		
 		Destroy(GetComponent<CharacterProjectile>()); // hilangkan CharacterProjectile agar tidak terjadi tumpangtindih
 		
@@ -219,8 +219,8 @@ public class CharacterPvpProjectile : MonoBehaviour
 	/** MENGHILANGKAN PANAH **/
 	private void DestroyArrow()
 	{
-		script.graveyardArrow[id].Add(base.gameObject);
-		base.gameObject.SetActive(false);
+		script.graveyardArrow[id].Add(gameObject);
+		gameObject.SetActive(false);
 		isGround = false;
 		timeGround = 0;
 		projectileStart = false;
@@ -293,7 +293,7 @@ public class CharacterPvpProjectile : MonoBehaviour
 		photonEffect.GetComponent<CharacterEffect>().InitX(t, he);
 		yield return new WaitForEndOfFrame();
 		
-		script.graveyardArrow[id].Add(base.gameObject);
-		base.gameObject.SetActive(false);
+		script.graveyardArrow[id].Add(gameObject);
+		gameObject.SetActive(false);
 	}
 }
