@@ -130,8 +130,6 @@ public class CharacterGlobal : MonoBehaviour
            }));
     }
 
-    private int n;
-
     private IEnumerator Init(OnFinishedEvent finishedEvent)
     {
         if (skeletonAnimation == null)
@@ -1643,8 +1641,6 @@ public class CharacterGlobal : MonoBehaviour
 
         if (forcedMove)
         {
-            n++;
-
             if (cacheTransform.localScale.x < 0)
             {
                 if (xGlobal > 0)
@@ -2131,7 +2127,7 @@ public class CharacterGlobal : MonoBehaviour
                 {
                     if (isCharacterEnemy())
                     {
-                        if (((float)healthPoint / maxHealthPoint) * 100 >= (margin + 30))
+                        if ((healthPoint / maxHealthPoint) * 100 >= (margin + 30))
                         {
                             margin -= 30;
                             ForcedMove(script.castleCenter.transform.localPosition.x - objCastle.transform.localPosition.x);
@@ -2199,7 +2195,7 @@ public class CharacterGlobal : MonoBehaviour
                 {
                     if (isCharacterEnemy())
                     {
-                        if (((float)healthPoint / maxHealthPoint) * 100 <= margin)
+                        if ((healthPoint / maxHealthPoint) * 100 <= margin)
                         {
                             forcedRecover = true;
                             ForcedMove(spawnPoint);
@@ -3941,7 +3937,7 @@ public class CharacterGlobal : MonoBehaviour
 
     public int GetHealthPercent()
     {
-        return (int)((float)healthPoint / maxHealthPoint * 100f);
+        return (int)(healthPoint / maxHealthPoint * 100f);
     }
 
     public int GetHealthCharacter()

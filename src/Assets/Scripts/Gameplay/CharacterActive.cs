@@ -433,9 +433,9 @@ public class CharacterActive : MonoBehaviour {
 		}
 		List<GameObject> list = script.countCharacter[lining[index - 1]];
 		for(int i = 0; i < list.Count; i++) {
-			GameObject gameObject = (GameObject) list[i];
-			if(gameObject != null) {
-				gameObject.GetComponent<CharacterGlobal>().GetArrowActive().SetActive(buttonActive);
+			GameObject unit = list[i];
+			if(unit != null) {
+				unit.GetComponent<CharacterGlobal>().GetArrowActive().SetActive(buttonActive);
 			}
 		}
 		borderActive.SetActive(buttonActive);

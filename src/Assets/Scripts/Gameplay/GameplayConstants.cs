@@ -838,8 +838,8 @@ public class GameplayConstants : MonoBehaviour
 		gameplayWin.SetActive(true);
 
 		crystalReward = 0;
-		goldReward = GameData.stage.goldReward + (int)(GameData.stage.goldReward*goldAlchemy[UserData.templeLevel[0]]/100);
-		experienceReward = GameData.stage.experienceReward + (int)(GameData.stage.experienceReward*expAlchemy[UserData.templeLevel[1]]/100);
+		goldReward = GameData.stage.goldReward + GameData.stage.goldReward*goldAlchemy[UserData.templeLevel[0]]/100;
+		experienceReward = GameData.stage.experienceReward + GameData.stage.experienceReward*expAlchemy[UserData.templeLevel[1]]/100;
 
 		int itemCounter = 1;
 		int countWin = 0;
