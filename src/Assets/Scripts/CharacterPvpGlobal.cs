@@ -155,8 +155,6 @@ public class CharacterPvpGlobal : MonoBehaviour {
 	public float gravity = -0.0005f;
 	private float rangeColliderLocalX = 9999; //not initialized
 
-	private int n = 0;
-
 	private float defColorR = 1.0f;
 	private float defColorG = 1.0f;
 	private float defColorB = 1.0f;
@@ -1106,7 +1104,6 @@ public class CharacterPvpGlobal : MonoBehaviour {
 		}
 
 		if (forcedMove) {
-			n++;
 			if (cacheTransform.localScale.x < 0) {
 				if (xGlobal > 0) {
 					xGlobal -= (moveSpeed1 * Time.deltaTime);

@@ -364,7 +364,7 @@ public class CharacterPvpPlace : MonoBehaviour
 
 			if(script.audioHero[indeks] == null)
 			{
-				script.audioHero[indeks] = (AudioClip) Resources.Load<AudioClip>("Audio/" + audios[audioNumber]);
+				script.audioHero[indeks] = Resources.Load<AudioClip>("Audio/" + audios[audioNumber]);
 				yield return new WaitForEndOfFrame();
 			}
 			

@@ -98,7 +98,7 @@ public class CharacterPvpSkill : MonoBehaviour
 	{
 		if (isStart)
 		{
-			CharacterPvpGlobal cg = (CharacterPvpGlobal)c.transform.parent.GetComponent <CharacterPvpGlobal>();
+			CharacterPvpGlobal cg = c.transform.parent.GetComponent <CharacterPvpGlobal>();
 			if (cg != null)
 			{
 				switch (presetSkill.id)
