@@ -118,9 +118,9 @@ public class TacticModule : MonoBehaviour {
 					la = (float)eq.levelUpValue[ic]/100;
 				}
 
-				healthPoint += healthPoint*((float)eq.health + eq.health*la)/100;
-				attackPoint += attackPoint*((float)eq.attack + eq.attack*la)/100;
-				defensePoint += defensePoint*((float)eq.defense + eq.defense*la)/100;
+				healthPoint += healthPoint*(eq.health + eq.health*la)/100;
+				attackPoint += attackPoint*(eq.attack + eq.attack*la)/100;
+				defensePoint += defensePoint*(eq.defense + eq.defense*la)/100;
 				if(defensePoint>90)defensePoint=90;
 
 			}

@@ -177,8 +177,6 @@ public class TitanConstants : MonoBehaviour {
 					else if (xNow == 8) {
 						index = 9;
 					}
-
-					string priceString = StoreWrapper.GetFormattedPrice(5);
 					FindTransform(buttonStock.transform, "TextPrice").GetComponent<TextMesh>().text = "" + StoreWrapper.GetFormattedPrice(index);
 				}
 				else {

@@ -138,7 +138,7 @@ public class UnitInfo : MonoBehaviour
 		FindTransform(value3.transform,"TextLevelValue").GetComponent<TextMesh>().text="Level "+(userChara.level+1);
 		if(userChara.level<userChara.maxLevel-1)
 		{
-			float expContentValue=((float)int.Parse(""+userChara.experience))/((float)int.Parse(""+userChara.levelUpExperience[userChara.level]));
+			float expContentValue=(float)userChara.experience/userChara.levelUpExperience[userChara.level];
 			if(expContentValue>1f)
 				expContentValue=0.9f;
 			FindTransform(value3.transform,"TextExpMaxed").gameObject.SetActive(false);
