@@ -246,8 +246,8 @@ public class PresetData
             {
                 // calculate-ish
                 int MAX_SAMPLE = 10;
-                double stepData = ((double)MAX_SAMPLE / (double)(characters[i].maxPopulation - characters[i].startPopulation));
-                double step = ((double)Math.Ceiling((double)(characters[i].maxPopulation - characters[i].startPopulation) / (double)MAX_SAMPLE));
+                double stepData = (double)MAX_SAMPLE / (characters[i].maxPopulation - characters[i].startPopulation);
+                double step = Math.Ceiling((double)(characters[i].maxPopulation - characters[i].startPopulation) / MAX_SAMPLE);
                 double iterator = stepData;
                 int iterator2 = characters[i].startPopulation;
                 // prepare structure
@@ -296,8 +296,8 @@ public class PresetData
             // prepare
             int MAX_SAMPLE = characters[i].maxLevel;
             int INCREMENTOR = (characters[i].cooldown - characters[i].cooldownMax);
-            double STEP_DATA = ((double)MAX_SAMPLE / (double)(INCREMENTOR));
-            int STEP = (int)Math.Ceiling((double)(characters[i].cooldown - characters[i].cooldownMax) / (double)MAX_SAMPLE);
+            double STEP_DATA = (double)MAX_SAMPLE / INCREMENTOR;
+            int STEP = (int)Math.Ceiling((double)INCREMENTOR / MAX_SAMPLE);
             double step_iterator = STEP_DATA;
             int expected_cooldown = characters[i].cooldown;
             // init

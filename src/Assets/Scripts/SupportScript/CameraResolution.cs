@@ -4,7 +4,7 @@ public class CameraResolution : MonoBehaviour {
 
 	void Start () {
 		float targetAspect = 1.7777778f;
-		float windowAspect = (float)Screen.width / (float)Screen.height;
+		float windowAspect = (float)Screen.width / Screen.height;
 		float scaleHeight = windowAspect / targetAspect;
 		Camera camera = GetComponent<Camera>();
 

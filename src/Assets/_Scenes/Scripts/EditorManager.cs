@@ -36,7 +36,7 @@ public class EditorManager : MonoBehaviour {
 		instance=this;
 		cache=new LocalData();
 
-		camera.backgroundColor = new Color32((byte)0, (byte)0, (byte)0, (byte)0);
+		camera.backgroundColor = new Color32(0, 0, 0, 0);
 		textScale=1.0f;
 		if (Screen.width>1200) {
 			textScale=1.5f;

@@ -426,7 +426,7 @@ public class PageLogin : MonoBehaviour {
 			boxtop = 0f;
 			
 			//rotation
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			if (Input.deviceOrientation == DeviceOrientation.LandscapeRight)
 			{
 				GUIUtility.RotateAroundPivot(-90f, pivotPoint);
@@ -448,7 +448,7 @@ public class PageLogin : MonoBehaviour {
 		{
 			boxtop = (Screen.height*0.2f);
 			
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			GUIUtility.RotateAroundPivot(0, pivotPoint);
 		}
 		GUI.DrawTexture(new Rect(Screen.width * 0.2f, boxtop, Screen.width * 0.6f, Screen.height * 0.44f), panelbox);
@@ -582,7 +582,7 @@ public class PageLogin : MonoBehaviour {
 			boxtop = 0f;
 			
 			//rotation
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			if (Input.deviceOrientation == DeviceOrientation.LandscapeRight)
 			{
 				GUIUtility.RotateAroundPivot(-90f, pivotPoint);
@@ -604,7 +604,7 @@ public class PageLogin : MonoBehaviour {
 		{
 			boxtop = (Screen.height*0.2f);
 			
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			GUIUtility.RotateAroundPivot(0, pivotPoint);
 		}
 		GUI.DrawTexture(new Rect(Screen.width * 0.2f, boxtop, Screen.width * 0.6f, Screen.height * 0.44f), panelbox);
@@ -727,7 +727,7 @@ public class PageLogin : MonoBehaviour {
 			}
 			
 			//rotation
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			if (Input.deviceOrientation == DeviceOrientation.LandscapeRight)
 			{
 				GUIUtility.RotateAroundPivot(-90f, pivotPoint);
@@ -749,7 +749,7 @@ public class PageLogin : MonoBehaviour {
 		{
 			boxtop = (Screen.height*0.2f);
 			
-			Vector2 pivotPoint = new Vector2((float)(Screen.width / 2), (float)(Screen.height / 2));
+			Vector2 pivotPoint = new Vector2(Screen.width / 2, Screen.height / 2);
 			GUIUtility.RotateAroundPivot(0, pivotPoint);
 		}
 		GUI.DrawTexture(new Rect(Screen.width * 0.2f, boxtop, Screen.width * 0.6f, Screen.height * 0.57f), panelbox);
