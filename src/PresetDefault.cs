@@ -6,12 +6,12 @@ using System.Collections.Generic;
 public static class PresetDefault
 {
 	public const int STATUS_AILMENT_STUN = 1;
-	public const int STATUS_AILMENT_FREEZE = 2;
-	public const int STATUS_AILMENT_KNOCKBACK = 3;
-	public const int STATUS_AILMENT_FLY = 4;
-	public const int STATUS_AILMENT_POISON = 5;
-	public const int STATUS_AILMENT_BURN = 6;
-	public const int STATUS_AILMENT_FATALITY = 7;
+	public const int STATUS_AILMENT_FREEZE = 3;
+	public const int STATUS_AILMENT_KNOCKBACK = 7;
+	public const int STATUS_AILMENT_FLY = 6;
+	public const int STATUS_AILMENT_POISON = 2;
+	public const int STATUS_AILMENT_BURN = 4;
+	public const int STATUS_AILMENT_FATALITY = 5;
 
 	public static bool IS_TRIAL_STAGES_AVAILABLE = true;
 

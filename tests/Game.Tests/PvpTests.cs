@@ -234,6 +234,25 @@ public class PvpBattleTests : GameTest
 
 		var skill = PresetUtils.GetUserCharacterSkill(1, 0); // his poisoned blade, learnt past its table: its last level's bonus, once
 		skill.level = skill.attack.Count;
+
+		// his skill's effect raises "Poison" before it strikes: the archer it strikes is poisoned, not frozen
+		CharacterPvpGlobal struck = null;
+		Assert.True(Host.RunUntil(() => (struck = Host.Objects.Where(g => g.name == "Character79Enemy" && g.activeInHierarchy).Select(g => g.GetComponent<CharacterPvpGlobal>()).FirstOrDefault(c => c.updateOn)) != null, 3000));
+		BattleTests.Field(struck, "healthPoint", 1000);
+		Host.Build(() =>
+		{
+			var effect = Tree("Skill0:BoxCollider2D,SkeletonAnimation,CharacterPvpSkill");
+			effect.GetComponent<BoxCollider2D>().enabled = false; // it strikes from its StartEvent on
+			effect.GetComponent<SkeletonAnimation>().skeletonDataAsset = BootScenes.Skeleton("skill", BootScenes.Anim("effect", 0.6f, "Poison@0.05", "StartEvent@0.1", "EndEvent@0.4", "End@0.6"));
+			Host.Register("Prefab Skill/skill0", Host.Prefab(effect));
+		});
+		var cast = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefab Skill/skill0"), struck.transform.position, Quaternion.identity);
+		cast.GetComponent<CharacterPvpSkill>().Init(skill, hero.gameObject); // as CharacterPvpPlace casts it
+		System.Func<string, bool> ailment = name => (bool)typeof(CharacterPvpGlobal).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(struck);
+		Assert.True(Host.RunUntil(() => ailment("isPoison") || ailment("isFreeze"), 60));
+		Assert.True(ailment("isPoison"));
+		Assert.False(ailment("isFreeze"));
+
 		BattleTests.Field(archer, "healthPoint", 1000); // a sturdy archer, to take the whole blow
 		before = archer.GetHealthCharacter(); attack = BattleTests.Field(hero, "attackPoint"); defense = BattleTests.Field(archer, "defensePoint");
 		expected = (attack - attack * defense / 100f) * (1 - BattleTests.Field(archer, "rangeResistant"));
